@@ -1,0 +1,82 @@
+using AntdUI;
+using Library.Common;
+using Microsoft.Office.Interop.Excel;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+//数据录入
+namespace Library
+{
+    public partial class ExcelAction : CommonAction
+    {
+        //数据去重复
+        public static void Button_shanchu_chongfu(Microsoft.Office.Core.IRibbonControl Control)
+        {
+            try
+            {
+                StartAction();
+                string idc = UI.Input("指定重复列，默认为A列", string.Empty, string.Empty, true);
+                if (Globals.IsInputCancel(idc)) return;
+                dynamic sheet = Globals.XlsApp.ActiveSheet;
+                // The last row is found from column A even when another column is checked, so rows
+                // below A's last filled cell are never examined.
+                int lm = sheet.Range["A1048576"].End[XlDirection.xlUp].Row;
+                List<string> quchuchongfu = new List<string>();
+                List<int> hccf = new List<int>();
+                // Row 1 is seeded first so a later row repeating the header value is treated as a
+                // duplicate and deleted.
+                object value22 = ((Range)sheet.Range[idc + "1"]).Value;
+                if (value22 != null) quchuchongfu.Add(value22.ToString());
+                IEnumerator enumerator;
+                // Rows start at 2; when lm is 1 the range runs upward to row 1.
+                for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + lm.ToString()]).GetEnumerator(); enumerator.MoveNext();)
+                {
+                    global::Microsoft.Office.Interop.Excel.Range range7 = (Range)enumerator.Current;
+                    // Blank cells give null, so the first blank row is kept and every later blank
+                    // row is deleted as a repeat.
+                    if (!quchuchongfu.Contains(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString())) quchuchongfu.Add(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString());
+                    else hccf.Add(range7.Row);
+                }
+                // Deletes bottom-up so earlier deletions do not shift the row numbers still
+                // waiting in hccf; deleting top-down would remove the wrong rows.
+                for (int j = hccf.Count - 1; j >= 0; j--) sheet.Range[idc + hccf[j]].EntireRow.Delete();
+                quchuchongfu = null;
+                hccf = null;
+                Library.Common.CToast.Success("去除重复SKU任务执行成功");
+            }
+            catch (Exception ex)
+            {
+                Err(ex, true);
+            }
+        }
+
+        //数据拆分
+        public static async void Button_datamerge1(Microsoft.Office.Core.IRibbonControl Control)
+        {
+            try
+            {
+                StartAction();
+                string json = await Helper.Tools.JuheAiAsync(
+                   $@"[请我处理这段文本]
+                   ""{string.Join("，", GetHashRows(7, 20))}""
+                   [请你仅输出json格式]
+                    示例 [0803_1,0803_2]
+                    "
+                );
+                // Throws if the reply holds no parsable string array; the catch reports it.
+                List<string> list = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(Library.Helper.Tools.GetJsonArray(json));
+
+                Library.WPF.ExcelResult excelResult = new WPF.ExcelResult();
+                excelResult.textbox1.Text = string.Join(",", list);
+                excelResult.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                Err(ex, true);
+            }
+        }
+
+    }
+}

@@ -1,0 +1,104 @@
+using Library.Common;
+using Library.Domains;
+using Library.Excel;
+using Library.WPF;
+using Microsoft.Office.Interop.Excel;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Windows.Media.TextFormatting;
+
+namespace Library
+{
+    public partial class ExcelAction : CommonAction
+    {
+        /// <summary>
+        /// Splits data rows of the active sheet into one new sheet per distinct key value; header
+        /// rows go on top of each new sheet and footer rows are appended after all data.
+        /// </summary>
+        private async Task SplitRowsToSheets()
+        {
+            // Screen updating is turned off for speed; the finally block restores it on every
+            // exit, including a cancelled prompt.
+            Globals.XlsApp.ScreenUpdating = false;
+            try
+            {
+                dynamic activeSheet = Globals.XlsApp.ActiveSheet;
+                object tempInput = Input.ShowInput(StringLookup.cdw(-2064179281), StringLookup.cdw(-2064179326), string.Empty);
+                if (Globals.IsInputCancel(tempInput))
+                {
+                    return;
+                }
+                string sheetName = tempInput.ToString();
+                object tempInput2 = Input.ShowInput(StringLookup.cdw(-2064129929), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161059));
+                if (Globals.IsInputCancel(tempInput2))
+                {
+                    return;
+                }
+                // i is the number of header rows; data starts at row i + 1.
+                int i = BKMath.Str2Int(tempInput2.ToString());
+                Range range = activeSheet.Range[StringLookup.cdw(-2064129956) + i];
+                object tempInput3 = Input.ShowInput(StringLookup.cdw(-2064129963), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161051));
+                if (Globals.IsInputCancel(tempInput3))
+                {
+                    return;
+                }
+                // num is the number of footer rows, counted back from the last used cell's row.
+                int num = BKMath.Str2Int(tempInput3.ToString());
+                int end = activeSheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
+                Range range2 = activeSheet.Range[string.Format(StringLookup.cdw(-2064130003), end - num + 1, end)];
+                Loading.Show(StringLookup.cdw(-2064130013));
+                List<string> shtList = new List<string>();
+                // A blank key cell yields null, which is treated as one more distinct key.
+                for (int j = i + 1; j <= end - num; j++)
+                {
+                    string text3 = activeSheet.Range[sheetName + j].Value?.ToString();
+                    if (!shtList.Contains(text3))
+                    {
+                        shtList.Add(text3);
+                        // A new sheet is created the first time a key is seen and receives the
+                        // header before any data row is pasted.
+                        dynamic newSheet = Globals.XlsApp.Sheets.Add(After: Globals.XlsApp.ActiveWorkbook.Sheets[Globals.XlsApp.ActiveWorkbook.Sheets.Count]);
+                        newSheet.Name = text3;
+                        range.Copy();
+                        newSheet.Range[StringLookup.cdw(-2064129820)].PasteSpecial(XlPasteType.xlPasteAll);
+                    }
+                    activeSheet.Range[string.Format(StringLookup.cdw(-2064129856), sheetName, j)].EntireRow.Copy();
+                    Worksheet targetSheet = Library.Excel.ExcelFunction.GetWorksheetByName(text3);
+                    // The paste row is one below the last filled cell found by searching up from
+                    // the bottom of one column.
+                    int num2 = targetSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
+                    targetSheet.Range[StringLookup.cdw(-2064172917) + num2].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
+                    // Data rows fill 0 to 90 percent of the progress; footers fill the rest. With
+                    // i = 1, num = 2 and end = 11, row 6 shows 5 / 8 * 90 = 56.
+                    Library.Common.Loading.Show(string.Format(StringLookup.cdw(-2064129884), (int)((double)(j - i) / (double)(end - i - num) * 90.0)));
+                }
+                if (num > 0)
+                {
+                    int process = 0;
+                    // The footer is copied once and pasted into every new sheet.
+                    range2.Copy();
+                    foreach (string item in shtList)
+                    {
+                        Worksheet itemSheet = Library.Excel.ExcelFunction.GetWorksheetByName(item);
+                        int num3 = itemSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
+                        itemSheet.Range[StringLookup.cdw(-2064172917) + num3].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
+                        process++;
+                        Loading.Show(string.Format(StringLookup.cdw(-2064129884), (int)((double)process / (double)shtList.Count * 10.0 + 90.0)));
+                    }
+                }
+                Library.Common.CToast.Success(StringLookup.cdw(-2064129901));
+            }
+            catch (Exception ex)
+            {
+                Library.Common.Log.Err(ex, true);
+            }
+            finally
+            {
+                Library.Common.Loading.Hide();
+                Globals.XlsApp.ScreenUpdating = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Library;
+
+public partial class ExcelAction : CommonAction
+{
+}
