@@ -1,15 +1,7 @@
 using System;
-using System.Linq;
-using System.Windows.Forms;
-using Excel = Microsoft.Office.Interop.Excel;
-using System.Data;
-using Yoko;
 using Library.Common;
-using Newtonsoft.Json.Linq;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
-using Library;
-using System.Web;
 
 namespace Library
 {
@@ -54,6 +46,19 @@ namespace Library
             }, "此功能需要专业版");
         }
 
+        /// <summary>
+        /// 录入样式（Name 为录入项，如 CardId）：AsText 时按文本录入，长数字不被转成数值；列宽容纳 Length 个字符
+        /// </summary>
+        internal static void Insert_ys(string Name, bool AsText, int Length)
+        {
+            Range range = Globals.XlsApp.Selection;
+            if (AsText)
+            {
+                range.NumberFormatLocal = "@";
+            }
+            range.ColumnWidth = Length;
+        }
+
         #region 通配符
         public static void Button_cardid_2(IRibbonControl Control)
         {
@@ -64,7 +69,7 @@ namespace Library
                 return;
             }
             //选择返回目标单元格区域
-            Range cell = Globals.XlsApp.InputBox("请选择通配符公式起始单元格！", Type: 8);
+            Range cell = Globals.XlsApp.InputBox("请选择通配符公式起始单元格！", Type: 8) as Range;
             if (cell is null)
             {
                 return;

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Reflection;
-using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;
 using Library.Common;
@@ -261,15 +259,15 @@ namespace Library.Excel
                             string makeResult = string.Empty;
                             if (ServiceType == "0")
                             {
-                                makeResult = Library.Common.QR.Generate(range.get_Value(Missing.Value) + string.Empty);
+                                makeResult = Library.Common.QR.SaveQrCodeToFile(range.get_Value(Missing.Value) + string.Empty);
                             }
                             else if (ServiceType == "1")
                             {
-                                makeResult = Library.Common.QR.GenerateBarcode(range.get_Value(Missing.Value) + string.Empty, string.Empty);
+                                makeResult = Library.Common.QR.SaveBarCode128ToFile(range.get_Value(Missing.Value) + string.Empty, string.Empty);
                             }
                             else if (ServiceType == "2")
                             {
-                                makeResult = Library.Common.QR.GenerateCode(range.get_Value(Missing.Value) + string.Empty, string.Empty);
+                                makeResult = Library.Common.QR.SaveBarEAN13ToFile(range.get_Value(Missing.Value) + string.Empty, string.Empty);
                             }
                             // The generator writes an image file. It is embedded, not linked, so
                             // the file can be deleted afterwards.

@@ -1,0 +1,75 @@
+// Does Office's part for the add-in: opens a document in the stand-in application, connects
+// Library.AddIn, selects and clicks ribbon buttons as the command line says, prints the document.
+// Usage: OfficeHost <file.csv|file.txt> [--select <range>] [--click <button id>] ...
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Extensibility;
+using Microsoft.Office.Core;
+using Excel = Microsoft.Office.Interop.Excel;
+using Word = Microsoft.Office.Interop.Word;
+
+static class Program
+{
+    [STAThread]
+    static int Main(string[] args)
+    {
+        Console.OutputEncoding = new UTF8Encoding(false);
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("usage: OfficeHost <file.csv|file.txt> [--select <range>] [--click <button id>] ...");
+            return 2;
+        }
+        object app, document;
+        string ribbonId;
+        if (args[0].EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
+        {
+            var excel = new Excel.ApplicationClass();
+            document = excel.Workbooks.Open(args[0]);
+            (app, ribbonId) = (excel, "Microsoft.Excel.Workbook");
+        }
+        else
+        {
+            var word = new Word.ApplicationClass();
+            document = word.Open(args[0]);
+            (app, ribbonId) = (word, "Microsoft.Word.Document");
+        }
+
+        var addIn = new Library.AddIn();
+        Array custom = new object[0];
+        addIn.OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+        XElement ribbon = XElement.Parse(addIn.GetCustomUI(ribbonId));
+        Callback(addIn, (string)ribbon.Attribute("onLoad"), new RibbonUI());
+
+        for (int i = 1; i + 1 < args.Length; i += 2)
+        {
+            string value = args[i + 1];
+            if (args[i] == "--select")
+            {
+                ((Excel.ApplicationClass)app).ResolveRange(value).Select();
+            }
+            else if (args[i] == "--click")
+            {
+                XElement button = ribbon.Descendants().FirstOrDefault(e => (string)e.Attribute("id") == value)
+                    ?? throw new ArgumentException("no ribbon button " + value);
+                Console.WriteLine("[click] " + value + " (" + (string)button.Attribute("label") + ")");
+                Callback(addIn, (string)button.Attribute("onAction"), new RibbonControl { Id = value, Tag = (string)button.Attribute("tag") });
+            }
+        }
+        while (Application.OpenForms.Count > 0)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+
+        Console.WriteLine(document);
+        addIn.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+        return 0;
+    }
+
+    static void Callback(object addIn, string name, object argument) =>
+        addIn.GetType().GetMethod(name).Invoke(addIn, new[] { argument });
+}

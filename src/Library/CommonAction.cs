@@ -1,0 +1,46 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Library.Common;
+using Microsoft.Office.Core;
+
+namespace Library
+{
+    /// <summary>
+    /// 功能区按钮的公共基类：按按钮的 Tag 运行功能
+    /// </summary>
+    public class CommonAction
+    {
+        /// <summary>
+        /// 运行一次点击：Tag 为“类.方法”时调用该方法（方法带控件参数时传入控件），
+        /// Tag 为窗口类时创建并显示窗口。类名相对于 Library 命名空间。
+        /// </summary>
+        public static void Run(IRibbonControl Control)
+        {
+            try
+            {
+                Assembly assembly = typeof(CommonAction).Assembly;
+                Type formType = assembly.GetType("Library." + Control.Tag);
+                if (formType != null && typeof(Form).IsAssignableFrom(formType))
+                {
+                    ((Form)Activator.CreateInstance(formType, true)).Show();
+                    return;
+                }
+                int dot = Control.Tag.LastIndexOf('.');
+                Type type = assembly.GetType("Library." + Control.Tag.Substring(0, dot), true);
+                MethodInfo method = type.GetMethod(Control.Tag.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
+                    ?? throw new MissingMethodException(type.FullName, Control.Tag.Substring(dot + 1));
+                object target = method.IsStatic ? null : Activator.CreateInstance(type, true);
+                method.Invoke(target, method.GetParameters().Length == 1 ? new object[] { Control } : null);
+            }
+            catch (TargetInvocationException Ex)
+            {
+                Log.Err(Ex.InnerException, true);
+            }
+            catch (Exception Ex)
+            {
+                Log.Err(Ex, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,659 @@
+// Stand-in for the Excel interop assembly (Microsoft.Office.Interop.Excel): the interfaces with
+// the members the add-in calls, and classes that hold workbooks, sheets and cells in memory.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Microsoft.Office;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
+    public enum XlDirection { xlDown = -4121, xlToLeft = -4159, xlToRight = -4161, xlUp = -4162 }
+
+    public interface Application
+    {
+        dynamic Selection { get; }
+        dynamic ActiveSheet { get; }
+        Range ActiveCell { get; }
+        Workbook ActiveWorkbook { get; }
+        Workbooks Workbooks { get; }
+        Sheets Sheets { get; }
+        Sheets Worksheets { get; }
+        Indexed<Range> Range { get; }
+        string Version { get; }
+        bool DisplayAlerts { get; set; }
+        bool ScreenUpdating { get; set; }
+        int Hwnd { get; }
+        dynamic InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null);
+    }
+
+    public interface Workbooks : IEnumerable
+    {
+        int Count { get; }
+        Workbook Add(object Template = null);
+        Workbook Open(string Filename);
+    }
+
+    public interface Workbook
+    {
+        string Name { get; }
+        string FullName { get; }
+        Sheets Sheets { get; }
+        Sheets Worksheets { get; }
+        dynamic ActiveSheet { get; }
+        void Activate();
+    }
+
+    public interface Sheets : IEnumerable
+    {
+        int Count { get; }
+        dynamic this[object Index] { get; }
+        dynamic Add(object Before = null, object After = null, object Count = null, object Type = null);
+    }
+
+    public interface Worksheet
+    {
+        string Name { get; set; }
+        int Index { get; }
+        Range Cells { get; }
+        Range UsedRange { get; }
+        Range Rows { get; }
+        Range Columns { get; }
+        Indexed<Range> Range { get; }
+        Range get_Range(object Cell1, object Cell2 = null);
+        dynamic Parent { get; }
+        void Activate();
+    }
+
+    public interface Range : IEnumerable
+    {
+        dynamic Value { get; set; }
+        dynamic Value2 { get; set; }
+        dynamic Text { get; }
+        dynamic NumberFormat { get; set; }
+        dynamic NumberFormatLocal { get; set; }
+        dynamic ColumnWidth { get; set; }
+        dynamic RowHeight { get; set; }
+        dynamic Left { get; }
+        dynamic Top { get; }
+        dynamic Width { get; }
+        dynamic Height { get; }
+        Indexed<Range> End { get; }
+        int Row { get; }
+        int Column { get; }
+        int Count { get; }
+        Range Cells { get; }
+        Range Rows { get; }
+        Range Columns { get; }
+        dynamic Address { get; }
+        string get_Address(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null);
+        dynamic get_Value(object RangeValueDataType = null);
+        void set_Value(object RangeValueDataType, object value);
+        Worksheet Worksheet { get; }
+        dynamic Parent { get; }
+        Range this[object RowIndex, object ColumnIndex = null] { get; set; }
+        dynamic Select();
+        dynamic Activate();
+    }
+
+    /// <summary>Excel itself: its workbooks, the active sheet and the selection.</summary>
+    public class ApplicationClass : ComObject, Application
+    {
+        private dynamic selection;
+        public WorkbooksClass Workbooks { get; }
+        Workbooks Application.Workbooks => Workbooks;
+        public WorkbookClass ActiveWorkbook { get; internal set; }
+        Workbook Application.ActiveWorkbook => ActiveWorkbook;
+        public string Version => "16.0";
+        public bool DisplayAlerts { get; set; } = true;
+        public bool ScreenUpdating { get; set; } = true;
+        public int Hwnd => 0;
+        /// <summary>Where InputBox reads its answers; standard input by default.</summary>
+        public TextReader Input { get; set; } = Console.In;
+
+        public ApplicationClass()
+        {
+            Workbooks = new WorkbooksClass(this);
+        }
+
+        public dynamic ActiveSheet => ActiveWorkbook?.ActiveSheet;
+        public SheetsClass Sheets => ActiveWorkbook?.Sheets;
+        Sheets Application.Sheets => Sheets;
+        public SheetsClass Worksheets => Sheets;
+        Sheets Application.Worksheets => Sheets;
+
+        public dynamic Selection
+        {
+            get => selection ?? (ActiveSheet == null ? null : ((WorksheetClass)ActiveSheet).Cell(1, 1));
+            set => selection = value;
+        }
+
+        public RangeClass ActiveCell => Selection is RangeClass r ? r.Worksheet.Cell(r.Row, r.Column) : null;
+        Range Application.ActiveCell => ActiveCell;
+
+        public Indexed<Range> Range => new Indexed<Range>((a, b) => ((WorksheetClass)ActiveSheet).get_Range(a, b));
+
+        /// <summary>
+        /// Shows the prompt and reads the answer from <see cref="Input"/>: an empty line or the end
+        /// of input cancels and gives false; Type 8 wants a cell reference, Type 1 a number.
+        /// </summary>
+        public dynamic InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null)
+        {
+            int type = Absent(Type) ? 2 : Convert.ToInt32(Type);
+            while (true)
+            {
+                Console.WriteLine("[InputBox] " + (Absent(Title) ? "" : Title + ": ") + Prompt);
+                string answer = Input.ReadLine()?.Trim();
+                if (string.IsNullOrEmpty(answer)) return false;
+                try
+                {
+                    switch (type)
+                    {
+                        case 8: return ResolveRange(answer);
+                        case 1: return double.Parse(answer, CultureInfo.InvariantCulture);
+                        case 4: return bool.Parse(answer);
+                        default: return answer;
+                    }
+                }
+                catch (FormatException)
+                {
+                    Console.WriteLine("[InputBox] 无效的输入: " + answer);
+                }
+            }
+        }
+
+        /// <summary>A reference such as <c>B2:C4</c> on the active sheet or <c>Sheet2!B2</c>.</summary>
+        public RangeClass ResolveRange(string reference)
+        {
+            int bang = reference.LastIndexOf('!');
+            WorksheetClass sheet = bang < 0 ? (WorksheetClass)ActiveSheet : ActiveWorkbook.Sheets.Find(reference.Substring(0, bang).Trim('\''))
+                ?? throw new FormatException(reference);
+            return sheet.get_Range(bang < 0 ? reference : reference.Substring(bang + 1));
+        }
+    }
+
+    public class WorkbooksClass : ComObject, Workbooks
+    {
+        private readonly ApplicationClass app;
+        private readonly List<WorkbookClass> books = new List<WorkbookClass>();
+
+        internal WorkbooksClass(ApplicationClass app) { this.app = app; }
+
+        public int Count => books.Count;
+        public WorkbookClass this[object Index] => Index is string name ? books.First(b => b.Name == name) : books[Convert.ToInt32(Index) - 1];
+        public IEnumerator GetEnumerator() => books.GetEnumerator();
+
+        public WorkbookClass Add(object Template = null)
+        {
+            var book = new WorkbookClass(app, "工作簿" + (books.Count + 1));
+            book.Sheets.Add();
+            books.Add(book);
+            book.Activate();
+            return book;
+        }
+        Workbook Workbooks.Add(object Template) => Add(Template);
+
+        /// <summary>Opens a .csv file as a workbook of one sheet, as Excel does.</summary>
+        public WorkbookClass Open(string Filename)
+        {
+            var book = new WorkbookClass(app, System.IO.Path.GetFileName(Filename)) { FullName = System.IO.Path.GetFullPath(Filename) };
+            WorksheetClass sheet = book.Sheets.Add();
+            sheet.Name = System.IO.Path.GetFileNameWithoutExtension(Filename);
+            string[] lines = File.ReadAllLines(Filename, Encoding.UTF8);
+            for (int r = 0; r < lines.Length; r++)
+            {
+                List<(string text, bool quoted)> fields = SplitCsv(lines[r]);
+                for (int c = 0; c < fields.Count; c++)
+                {
+                    if (fields[c].text.Length == 0) continue;
+                    // Unquoted numbers become numbers; a quoted field stays text.
+                    sheet.Cell(r + 1, c + 1).Value = !fields[c].quoted && double.TryParse(fields[c].text, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)
+                        ? (object)d : fields[c].text;
+                }
+            }
+            books.Add(book);
+            book.Activate();
+            return book;
+        }
+        Workbook Workbooks.Open(string Filename) => Open(Filename);
+
+        private static List<(string, bool)> SplitCsv(string line)
+        {
+            var fields = new List<(string, bool)>();
+            var field = new StringBuilder();
+            bool quoted = false, inQuotes = false;
+            for (int i = 0; i < line.Length; i++)
+            {
+                char ch = line[i];
+                if (inQuotes)
+                {
+                    if (ch == '"' && i + 1 < line.Length && line[i + 1] == '"') { field.Append('"'); i++; }
+                    else if (ch == '"') inQuotes = false;
+                    else field.Append(ch);
+                }
+                else if (ch == '"') { inQuotes = quoted = true; }
+                else if (ch == ',') { fields.Add((field.ToString(), quoted)); field.Clear(); quoted = false; }
+                else field.Append(ch);
+            }
+            fields.Add((field.ToString(), quoted));
+            return fields;
+        }
+    }
+
+    public class WorkbookClass : ComObject, Workbook
+    {
+        internal WorkbookClass(ApplicationClass app, string name)
+        {
+            Application = app;
+            Name = name;
+            FullName = name;
+            Sheets = new SheetsClass(this);
+        }
+
+        public ApplicationClass Application { get; }
+        public string Name { get; set; }
+        public string FullName { get; set; }
+        public SheetsClass Sheets { get; }
+        Sheets Workbook.Sheets => Sheets;
+        public SheetsClass Worksheets => Sheets;
+        Sheets Workbook.Worksheets => Sheets;
+        public WorksheetClass ActiveSheet { get; internal set; }
+        dynamic Workbook.ActiveSheet => ActiveSheet;
+
+        public void Activate()
+        {
+            Application.ActiveWorkbook = this;
+            ActiveSheet?.Activate();
+        }
+
+        /// <summary>Every sheet as rows of cell texts; text that reads as a number starts with '.</summary>
+        public override string ToString() => string.Join(Environment.NewLine, Sheets.Items.Select(s => s.ToString()));
+    }
+
+    public class SheetsClass : ComObject, Sheets
+    {
+        private readonly WorkbookClass book;
+        internal readonly List<WorksheetClass> Items = new List<WorksheetClass>();
+
+        internal SheetsClass(WorkbookClass book) { this.book = book; }
+
+        public int Count => Items.Count;
+        public IEnumerator GetEnumerator() => Items.GetEnumerator();
+        public dynamic this[object Index] => Index is string name
+            ? Find(name) ?? throw new ArgumentException("没有名为 " + name + " 的工作表")
+            : Items[Convert.ToInt32(Index) - 1];
+        internal WorksheetClass Find(string name) => Items.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>A new sheet before <paramref name="Before"/>, after <paramref name="After"/>, or before the active one; it becomes active.</summary>
+        public WorksheetClass Add(object Before = null, object After = null, object Count = null, object Type = null)
+        {
+            int n = 1;
+            while (Find("Sheet" + n) != null) n++;
+            var sheet = new WorksheetClass(book, "Sheet" + n);
+            int at = !Absent(Before) ? Items.IndexOf((WorksheetClass)Before)
+                : !Absent(After) ? Items.IndexOf((WorksheetClass)After) + 1
+                : book.ActiveSheet == null ? Items.Count : Items.IndexOf(book.ActiveSheet);
+            Items.Insert(at, sheet);
+            sheet.Activate();
+            return sheet;
+        }
+        dynamic Sheets.Add(object Before, object After, object Count, object Type) => Add(Before, After, Count, Type);
+    }
+
+    /// <summary>One cell's state.</summary>
+    public class Cell
+    {
+        public object Value;
+        public string NumberFormat = "General";
+    }
+
+    public class WorksheetClass : ComObject, Worksheet
+    {
+        public const int MaxRows = 1048576, MaxColumns = 16384;
+        internal readonly Dictionary<(int, int), Cell> Store = new Dictionary<(int, int), Cell>();
+        internal readonly Dictionary<int, double> ColumnWidths = new Dictionary<int, double>();
+        internal readonly Dictionary<int, double> RowHeights = new Dictionary<int, double>();
+        internal double ColumnPoints(int column) => (ColumnWidths.TryGetValue(column, out double w) ? w : 8.43) * 48 / 8.43;
+        internal double RowPoints(int row) => RowHeights.TryGetValue(row, out double h) ? h : 15;
+
+        internal WorksheetClass(WorkbookClass book, string name)
+        {
+            Workbook = book;
+            Name = name;
+        }
+
+        public WorkbookClass Workbook { get; }
+        public dynamic Parent => Workbook;
+        public string Name { get; set; }
+        public int Index => Workbook.Sheets.Items.IndexOf(this) + 1;
+
+        internal Cell CellState(int row, int column, bool create)
+        {
+            if (row < 1 || column < 1 || row > MaxRows || column > MaxColumns)
+                throw new ArgumentException("单元格超出工作表范围");
+            if (!Store.TryGetValue((row, column), out Cell cell) && create)
+                Store[(row, column)] = cell = new Cell();
+            return cell;
+        }
+
+        public RangeClass Cell(int row, int column) => new RangeClass(this, row, column, row, column);
+        public RangeClass Cells => new RangeClass(this, 1, 1, MaxRows, MaxColumns);
+        Range Worksheet.Cells => Cells;
+
+        public RangeClass UsedRange
+        {
+            get
+            {
+                var used = Store.Where(kv => kv.Value.Value != null || kv.Value.NumberFormat != "General").Select(kv => kv.Key).ToList();
+                if (used.Count == 0) return Cell(1, 1);
+                return new RangeClass(this, used.Min(k => k.Item1), used.Min(k => k.Item2), used.Max(k => k.Item1), used.Max(k => k.Item2));
+            }
+        }
+        Range Worksheet.UsedRange => UsedRange;
+
+        public RangeClass Rows => new RangeClass(this, 1, 1, MaxRows, MaxColumns, RangeClass.Mode.Rows);
+        Range Worksheet.Rows => Rows;
+        public RangeClass Columns => new RangeClass(this, 1, 1, MaxRows, MaxColumns, RangeClass.Mode.Columns);
+        Range Worksheet.Columns => Columns;
+
+        public Indexed<Range> Range => new Indexed<Range>((a, b) => get_Range(a, b));
+
+        /// <summary>A range from an address (<c>A1</c>, <c>$A$1:B3</c>, <c>A:A</c>, <c>1:3</c>) or from two corner cells.</summary>
+        public RangeClass get_Range(object Cell1, object Cell2 = null)
+        {
+            RangeClass first = Cell1 as RangeClass ?? Parse(Cell1.ToString());
+            if (Absent(Cell2)) return first;
+            RangeClass second = Cell2 as RangeClass ?? Parse(Cell2.ToString());
+            return new RangeClass(this, Math.Min(first.Row, second.Row), Math.Min(first.Column, second.Column),
+                Math.Max(first.LastRow, second.LastRow), Math.Max(first.LastColumn, second.LastColumn));
+        }
+        Range Worksheet.get_Range(object Cell1, object Cell2) => get_Range(Cell1, Cell2);
+
+        private RangeClass Parse(string address)
+        {
+            string[] parts = address.Replace("$", "").Trim().ToUpperInvariant().Split(':');
+            if (parts.Length > 2 || parts.Any(p => p.Length == 0)) throw new FormatException("无效的地址: " + address);
+            var corners = parts.Select(ParseCell).ToList();
+            var a = corners[0];
+            var b = corners[corners.Count - 1];
+            int r1 = a.row ?? 1, c1 = a.col ?? 1, r2 = b.row ?? MaxRows, c2 = b.col ?? MaxColumns;
+            if ((a.row == null) != (b.row == null) || (a.col == null) != (b.col == null)) throw new FormatException("无效的地址: " + address);
+            if (a.row == null) { r1 = 1; r2 = MaxRows; }
+            if (a.col == null) { c1 = 1; c2 = MaxColumns; }
+            return new RangeClass(this, Math.Min(r1, r2), Math.Min(c1, c2), Math.Max(r1, r2), Math.Max(c1, c2));
+        }
+
+        private static (int? row, int? col) ParseCell(string text)
+        {
+            int i = 0, col = 0;
+            while (i < text.Length && text[i] >= 'A' && text[i] <= 'Z') col = col * 26 + text[i++] - 'A' + 1;
+            string digits = text.Substring(i);
+            if ((i == 0 && digits.Length == 0) || (digits.Length > 0 && !digits.All(char.IsDigit))) throw new FormatException("无效的地址: " + text);
+            int? row = digits.Length == 0 ? (int?)null : int.Parse(digits);
+            if (row < 1 || row > MaxRows || col > MaxColumns) throw new FormatException("无效的地址: " + text);
+            return (row, i == 0 ? (int?)null : col);
+        }
+
+        public void Activate()
+        {
+            Workbook.ActiveSheet = this;
+            Workbook.Application.ActiveWorkbook = Workbook;
+            Workbook.Application.Selection = Cell(1, 1);
+        }
+
+        public override string ToString()
+        {
+            var sb = new StringBuilder("[" + Name + "]");
+            if (Store.Count == 0) return sb.ToString();
+            RangeClass used = UsedRange;
+            for (int r = used.Row; r <= used.LastRow; r++)
+            {
+                sb.AppendLine().Append(r).Append(':');
+                for (int c = used.Column; c <= used.LastColumn; c++)
+                {
+                    Cell cell = CellState(r, c, false);
+                    string text = cell == null ? "" : RangeClass.Format(cell);
+                    if (cell?.Value is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) text = "'" + text;
+                    sb.Append('\t').Append(text);
+                }
+            }
+            return sb.ToString();
+        }
+    }
+
+    /// <summary>A rectangle of cells on a sheet; seen as its cells, its rows or its columns.</summary>
+    public class RangeClass : ComObject, Range
+    {
+        public enum Mode { Cells, Rows, Columns }
+        private readonly Mode mode;
+
+        internal RangeClass(WorksheetClass sheet, int row, int column, int lastRow, int lastColumn, Mode mode = Mode.Cells)
+        {
+            Worksheet = sheet;
+            Row = row;
+            Column = column;
+            LastRow = lastRow;
+            LastColumn = lastColumn;
+            this.mode = mode;
+        }
+
+        private RangeClass As(Mode m) => new RangeClass(Worksheet, Row, Column, LastRow, LastColumn, m);
+
+        public WorksheetClass Worksheet { get; }
+        Worksheet Range.Worksheet => Worksheet;
+        public dynamic Parent => Worksheet;
+        public int Row { get; }
+        public int Column { get; }
+        public int LastRow { get; }
+        public int LastColumn { get; }
+        public int RowCount => LastRow - Row + 1;
+        public int ColumnCount => LastColumn - Column + 1;
+        public int Count => mode == Mode.Rows ? RowCount : mode == Mode.Columns ? ColumnCount : (int)Math.Min(int.MaxValue, (long)RowCount * ColumnCount);
+
+        public IEnumerator GetEnumerator()
+        {
+            if (mode != Mode.Cells)
+            {
+                for (int i = 1; i <= Count; i++) yield return this[i];
+                yield break;
+            }
+            for (int r = Row; r <= LastRow; r++)
+                for (int c = Column; c <= LastColumn; c++)
+                    yield return Worksheet.Cell(r, c);
+        }
+
+        private IEnumerable<Cell> States(bool create)
+        {
+            for (int r = Row; r <= LastRow; r++)
+                for (int c = Column; c <= LastColumn; c++)
+                    if (create || Worksheet.Store.ContainsKey((r, c)))
+                        yield return Worksheet.CellState(r, c, create);
+        }
+
+        private Cell First => Worksheet.CellState(Row, Column, false);
+
+        /// <summary>One cell's value; a larger range gives a 1-based two-dimensional array, and takes one.</summary>
+        public dynamic Value
+        {
+            get
+            {
+                if (Count == 1) return First?.Value;
+                var values = (object[,])Array.CreateInstance(typeof(object), new[] { RowCount, ColumnCount }, new[] { 1, 1 });
+                for (int r = Row; r <= LastRow; r++)
+                    for (int c = Column; c <= LastColumn; c++)
+                        values[r - Row + 1, c - Column + 1] = Worksheet.CellState(r, c, false)?.Value;
+                return values;
+            }
+            set
+            {
+                if (value is Array array && array.Rank == 2)
+                {
+                    int lr = array.GetLowerBound(0), lc = array.GetLowerBound(1);
+                    for (int r = 0; r < RowCount; r++)
+                        for (int c = 0; c < ColumnCount; c++)
+                            Worksheet.CellState(Row + r, Column + c, true).Value = r < array.GetLength(0) && c < array.GetLength(1)
+                                ? Normalize(array.GetValue(lr + r, lc + c)) : null;
+                    return;
+                }
+                object v = Normalize(value);
+                foreach (Cell cell in States(v != null)) cell.Value = v;
+            }
+        }
+
+        public dynamic Value2 { get => Value; set => Value = value; }
+        public dynamic get_Value(object RangeValueDataType = null) => Value;
+        public void set_Value(object RangeValueDataType, object value) => Value = value;
+
+        /// <summary>Excel keeps numbers as doubles; empty text clears the cell.</summary>
+        private static object Normalize(object value)
+        {
+            switch (value)
+            {
+                case null: return null;
+                case string s: return s.Length == 0 ? null : s;
+                case bool b: return b;
+                case DateTime d: return d;
+                case IConvertible n when n.GetTypeCode() >= TypeCode.SByte && n.GetTypeCode() <= TypeCode.Decimal: return n.ToDouble(CultureInfo.InvariantCulture);
+                default: return value.ToString();
+            }
+        }
+
+        /// <summary>The shown text of the first cell.</summary>
+        public dynamic Text => First == null ? "" : Format(First);
+
+        internal static string Format(Cell cell)
+        {
+            if (!(cell.Value is double d)) return cell.Value is DateTime t ? t.ToString("yyyy/M/d") : Convert.ToString(cell.Value, CultureInfo.InvariantCulture) ?? "";
+            string format = cell.NumberFormat;
+            if (format == "General" || format == "@") return d.ToString(CultureInfo.InvariantCulture);
+            string section = format.Split(';')[0];
+            section = System.Text.RegularExpressions.Regex.Replace(section, @"\[[^\]]*\]", "");
+            section = System.Text.RegularExpressions.Regex.Replace(section, "_.", " ");
+            return d.ToString(section, CultureInfo.InvariantCulture);
+        }
+
+        public dynamic NumberFormat
+        {
+            get => First?.NumberFormat ?? "General";
+            set { foreach (Cell cell in States(true)) cell.NumberFormat = (string)value; }
+        }
+
+        public dynamic NumberFormatLocal { get => NumberFormat; set => NumberFormat = value; }
+
+        public dynamic ColumnWidth
+        {
+            get => Worksheet.ColumnWidths.TryGetValue(Column, out double w) ? w : 8.43;
+            set { for (int c = Column; c <= LastColumn; c++) Worksheet.ColumnWidths[c] = Convert.ToDouble(value); }
+        }
+
+        /// <summary>Cells[i] counts across then down; Cells[r, c] is relative to the top-left cell.</summary>
+        public Range this[object RowIndex, object ColumnIndex = null]
+        {
+            get
+            {
+                if (Absent(ColumnIndex))
+                {
+                    int i = Convert.ToInt32(RowIndex) - 1;
+                    if (mode == Mode.Rows) return new RangeClass(Worksheet, Row + i, Column, Row + i, LastColumn);
+                    if (mode == Mode.Columns) return new RangeClass(Worksheet, Row, Column + i, LastRow, Column + i);
+                    return Worksheet.Cell(Row + i / ColumnCount, Column + i % ColumnCount);
+                }
+                int column = ColumnIndex is string letters ? letters.ToUpperInvariant().Aggregate(0, (n, ch) => n * 26 + ch - 'A' + 1) : Convert.ToInt32(ColumnIndex);
+                int r = Row + Convert.ToInt32(RowIndex) - 1, c = Column + column - 1;
+                Worksheet.CellState(r, c, false);
+                return Worksheet.Cell(r, c);
+            }
+            set => this[RowIndex, ColumnIndex].Value = value;
+        }
+
+        public RangeClass Cells => As(Mode.Cells);
+        Range Range.Cells => Cells;
+        public RangeClass Rows => As(Mode.Rows);
+        Range Range.Rows => Rows;
+        public RangeClass Columns => As(Mode.Columns);
+        Range Range.Columns => Columns;
+
+        public dynamic RowHeight
+        {
+            get => Worksheet.RowPoints(Row);
+            set { for (int r = Row; r <= LastRow; r++) Worksheet.RowHeights[r] = Convert.ToDouble(value); }
+        }
+
+        public dynamic Left => Enumerable.Range(1, Column - 1).Sum(Worksheet.ColumnPoints);
+        public dynamic Top => Enumerable.Range(1, Row - 1).Sum(Worksheet.RowPoints);
+        public dynamic Width => Enumerable.Range(Column, ColumnCount).Sum(Worksheet.ColumnPoints);
+        public dynamic Height => Enumerable.Range(Row, RowCount).Sum(Worksheet.RowPoints);
+
+        /// <summary>End[direction]: as Ctrl+arrow from the top-left cell.</summary>
+        public Indexed<Range> End => new Indexed<Range>((d, _) => EndOf((XlDirection)Convert.ToInt32(d)));
+
+        private RangeClass EndOf(XlDirection direction)
+        {
+            bool vertical = direction == XlDirection.xlDown || direction == XlDirection.xlUp;
+            int step = direction == XlDirection.xlDown || direction == XlDirection.xlToRight ? 1 : -1;
+            int pos = vertical ? Row : Column, edge = step > 0 ? (vertical ? WorksheetClass.MaxRows : WorksheetClass.MaxColumns) : 1;
+            var filled = new HashSet<int>(Worksheet.Store.Where(kv => kv.Value.Value != null && (vertical ? kv.Key.Item2 == Column : kv.Key.Item1 == Row))
+                .Select(kv => vertical ? kv.Key.Item1 : kv.Key.Item2));
+            if (pos != edge)
+            {
+                if (filled.Contains(pos) && filled.Contains(pos + step))
+                    while (pos != edge && filled.Contains(pos + step)) pos += step;
+                else
+                {
+                    var ahead = filled.Where(p => (p - pos) * step > 0).ToList();
+                    pos = ahead.Count == 0 ? edge : step > 0 ? ahead.Min() : ahead.Max();
+                }
+            }
+            return vertical ? Worksheet.Cell(pos, Column) : Worksheet.Cell(Row, pos);
+        }
+
+        public static string ColumnName(int column)
+        {
+            string name = "";
+            for (; column > 0; column = (column - 1) / 26) name = (char)('A' + (column - 1) % 26) + name;
+            return name;
+        }
+
+        public string get_Address(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null)
+        {
+            string rowMark = Absent(RowAbsolute) || (bool)RowAbsolute ? "$" : "";
+            string colMark = Absent(ColumnAbsolute) || (bool)ColumnAbsolute ? "$" : "";
+            string Corner(int r, int c) => colMark + ColumnName(c) + rowMark + r;
+            string address = Count == 1 ? Corner(Row, Column) : Corner(Row, Column) + ":" + Corner(LastRow, LastColumn);
+            return !Absent(External) && (bool)External ? "[" + Worksheet.Workbook.Name + "]" + Worksheet.Name + "!" + address : address;
+        }
+
+        /// <summary>The address; indexed like COM's Address[RowAbsolute, ColumnAbsolute, ReferenceStyle].</summary>
+        public dynamic Address => new AddressProperty(this);
+
+        public dynamic Select()
+        {
+            Worksheet.Activate();
+            Worksheet.Workbook.Application.Selection = this;
+            return true;
+        }
+
+        public dynamic Activate() => Select();
+
+        public override string ToString() => get_Address();
+    }
+
+    /// <summary>Range.Address read as a string, or indexed with its optional arguments.</summary>
+    public sealed class AddressProperty
+    {
+        private readonly RangeClass range;
+        internal AddressProperty(RangeClass range) { this.range = range; }
+
+        [System.Runtime.CompilerServices.IndexerName("Item")]
+        public string this[object RowAbsolute, object ColumnAbsolute = null, object ReferenceStyle = null, object External = null, object RelativeTo = null]
+            => range.get_Address(RowAbsolute, ColumnAbsolute, XlReferenceStyle.xlA1, External, RelativeTo);
+
+        public string Replace(string oldValue, string newValue) => ToString().Replace(oldValue, newValue);
+        public override string ToString() => range.get_Address();
+        public static implicit operator string(AddressProperty address) => address.ToString();
+    }
+}
