@@ -4,10 +4,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml.Linq;
 using Extensibility;
+using Microsoft.Office;
 using Microsoft.Office.Core;
 using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
@@ -38,6 +37,7 @@ static class Program
             (app, ribbonId) = (word, "Microsoft.Word.Document");
         }
 
+        UiThread ui = UiThread.Install();
         var addIn = new Library.AddIn();
         Array custom = new object[0];
         addIn.OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
@@ -57,12 +57,8 @@ static class Program
                     ?? throw new ArgumentException("no ribbon button " + value);
                 Console.WriteLine("[click] " + value + " (" + (string)button.Attribute("label") + ")");
                 Callback(addIn, (string)button.Attribute("onAction"), new RibbonControl { Id = value, Tag = (string)button.Attribute("tag") });
+                ui.RunUntilIdle();
             }
-        }
-        while (Application.OpenForms.Count > 0)
-        {
-            Application.DoEvents();
-            Thread.Sleep(20);
         }
 
         Console.WriteLine(document);

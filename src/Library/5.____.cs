@@ -1,10 +1,8 @@
-using AntdUI;
 using Library.Common;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 //数据录入
 namespace Library
@@ -17,12 +15,11 @@ namespace Library
             try
             {
                 StartAction();
-                string idc = UI.Input("指定重复列，默认为A列", string.Empty, string.Empty, true);
+                string idc = Library.WPF.Input.ShowInput("指定重复列，默认为A列", string.Empty, "A");
                 if (Globals.IsInputCancel(idc)) return;
                 dynamic sheet = Globals.XlsApp.ActiveSheet;
-                // The last row is found from column A even when another column is checked, so rows
-                // below A's last filled cell are never examined.
-                int lm = sheet.Range["A1048576"].End[XlDirection.xlUp].Row;
+                // The last row is found from the checked column.
+                int lm = sheet.Range[idc + "1048576"].End[XlDirection.xlUp].Row;
                 List<string> quchuchongfu = new List<string>();
                 List<int> hccf = new List<int>();
                 // Row 1 is seeded first so a later row repeating the header value is treated as a
@@ -30,8 +27,8 @@ namespace Library
                 object value22 = ((Range)sheet.Range[idc + "1"]).Value;
                 if (value22 != null) quchuchongfu.Add(value22.ToString());
                 IEnumerator enumerator;
-                // Rows start at 2; when lm is 1 the range runs upward to row 1.
-                for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + lm.ToString()]).GetEnumerator(); enumerator.MoveNext();)
+                // Rows start at 2, also when only row 1 is filled.
+                for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + Math.Max(lm, 2).ToString()]).GetEnumerator(); enumerator.MoveNext();)
                 {
                     global::Microsoft.Office.Interop.Excel.Range range7 = (Range)enumerator.Current;
                     // Blank cells give null, so the first blank row is kept and every later blank

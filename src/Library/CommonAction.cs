@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Library.Common;
 using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Excel;
 
 namespace Library
 {
@@ -11,6 +14,26 @@ namespace Library
     /// </summary>
     public class CommonAction
     {
+        /// <summary>开始一个功能：记下起始时间</summary>
+        public static void StartAction()
+        {
+            TimeTracker.StartTime();
+        }
+
+        /// <summary>记录错误，ShowErr 时提示</summary>
+        public static void Err(Exception Ex, bool ShowErr)
+        {
+            Log.Err(Ex, ShowErr);
+        }
+
+        /// <summary>选区前 Rows 行，每行前 Columns 个单元格的文本以 # 连接</summary>
+        public static IEnumerable<string> GetHashRows(int Columns, int Rows)
+        {
+            Range selection = Globals.XlsApp.Selection;
+            return selection.Rows.Cast<Range>().Take(Rows)
+                .Select(row => string.Join("#", row.Cells.Cast<Range>().Take(Columns).Select(cell => (string)cell.Text)));
+        }
+
         /// <summary>
         /// 运行一次点击：Tag 为“类.方法”时调用该方法（方法带控件参数时传入控件），
         /// Tag 为窗口类时创建并显示窗口。类名相对于 Library 命名空间。
@@ -35,11 +58,11 @@ namespace Library
             }
             catch (TargetInvocationException Ex)
             {
-                Log.Err(Ex.InnerException, true);
+                Err(Ex.InnerException, true);
             }
             catch (Exception Ex)
             {
-                Log.Err(Ex, true);
+                Err(Ex, true);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Library
     /// <summary>
     /// Excel操作
     /// </summary>
-    public class ExcelAction: CommonAction
+    public partial class ExcelAction: CommonAction
     {
         /// <summary>
 		/// 删除空白列
@@ -20,7 +20,7 @@ namespace Library
             {
                 // Rows are scanned from the sheet's last used cell down to row 1.
                 int hang = Globals.XlsApp.ActiveSheet.UsedRange.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
-                int len = Globals.XlsApp.ActiveSheet.UsedRange.Columns.Count;
+                int len = Globals.XlsApp.ActiveSheet.UsedRange.SpecialCells(XlCellType.xlCellTypeLastCell).Column;
 
                 // Walks columns from right to left so that deleting a column only shifts columns
                 // already checked; going left to right would skip the column that slides into the

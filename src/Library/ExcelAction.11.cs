@@ -1,12 +1,8 @@
 using Library.Common;
-using Library.Forms;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Windows.Forms;
-using static Library.Forms.SetTextOInsertwind;
 
 namespace Library
 {

@@ -1,5 +1,4 @@
 using Library.Common;
-using Library.Excel;
 using System;
 using System.Collections.Generic;
 

@@ -38,9 +38,12 @@ public partial class ExcelAction : CommonAction
                 if (!Globals.IsInputCancel(strChar))
                 {
 
-                    foreach (Microsoft.Office.Interop.Excel.Range item in selection)
+                    // Every selected value is read before any piece is written, so pieces landing
+                    // on selected cells below do not change what is split.
+                    var items = new System.Collections.Generic.List<(Microsoft.Office.Interop.Excel.Range, object)>();
+                    foreach (Microsoft.Office.Interop.Excel.Range cell in selection) items.Add((cell, cell.Value));
+                    foreach (var (item, cellValue) in items)
                     {
-                        dynamic cellValue = item.Value;
                         string cellText = cellValue?.ToString();
                         // Empty cells have a null Value and are skipped without writing.
                         if (cellText == null)
@@ -57,8 +60,7 @@ public partial class ExcelAction : CommonAction
                         for (i = 0; i < rowArrays.Length; i++)
                         {
                             // Writes go through the application's Range on the active sheet.
-                            // Pieces from one cell can overwrite cells below it, including later
-                            // selected cells before they are read.
+                            // Pieces from one cell can overwrite cells below it.
                             Globals.XlsApp.Range[newCol + (currRow + i)].Value = rowArrays[i];
                         }
 

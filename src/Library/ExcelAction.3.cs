@@ -1,11 +1,7 @@
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System;
-using System.Data;
-using System.Linq;
-using System.Windows.Forms;
 using Library.Common;
-using Library.Excel;
 
 namespace Library
 {
@@ -18,7 +14,7 @@ namespace Library
         /// </summary>
         public static void Button_cardid_4(IRibbonControl Control)
         {
-            Range range = G.XlsApp.Selection as Range;
+            Range range = Globals.XlsApp.Selection as Range;
             if (range == null)
             {
                 return;

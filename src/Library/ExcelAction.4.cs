@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Library
 {
-    public class ExcelAction : CommonAction
+    public partial class ExcelAction : CommonAction
     {
         public static void Button_gantetu(IRibbonControl Control)
         {
@@ -92,9 +92,9 @@ namespace Library
             {
                 span = 10;
             }
-            // With a one-day span (daynum 0) the division gives Infinity; otherwise a 40-day
-            // project at span 20 gives 0.5 cells per day.
-            double rate = (double)span / daynum;
+            // A one-day span (daynum 0) counts as one day; a 40-day project at span 20 gives 0.5
+            // cells per day.
+            double rate = (double)span / Math.Max(daynum, 1);
             //生成甘特图
             int width ;
             int del;
@@ -104,9 +104,9 @@ namespace Library
                 if (lstStart[i] != DateTime.MinValue && lstEnd[i]!= DateTime.MinValue)
                 {
                     days = lstEnd[i] - lstStart[i];
-                    // Bar lengths are truncated, e.g. 7 days at rate 0.5 gives 3 cells, and a task
-                    // shorter than 1/rate days draws no bar.
-                    width = (int)(days.Days * rate);
+                    // Bar lengths are rounded up, e.g. 7 days at rate 0.5 gives 4 cells, so a short
+                    // task still draws a bar.
+                    width = (int)Math.Ceiling(days.Days * rate);
                     days = lstStart[i] - first;
                     del = (int)(days.Days * rate);
                     int color = ColorTranslator.ToOle(Color.FromArgb(random.Next(50, 200), random.Next(50, 200), random.Next(50, 200)));
@@ -119,9 +119,8 @@ namespace Library
                     Range rg = Globals.XlsApp.ActiveSheet.Cells[1, del + 2];
                     rg.Value = lstStart[i];
                     rg.EntireColumn.AutoFit();
-                    // When width is 0, the end date lands left of the start column and overwrites
-                    // the cell before it.
-                    rg = Globals.XlsApp.ActiveSheet.Cells[1, del + 1 + width];
+                    // A task of no length still puts its end date in its own start column.
+                    rg = Globals.XlsApp.ActiveSheet.Cells[1, del + 1 + Math.Max(width, 1)];
                     rg.Value = lstEnd[i];
                     rg.EntireColumn.AutoFit();
                 }

@@ -8,8 +8,6 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 
 using Library.Common;
-using Library.WPF;
-using Library.WPF.ViewModels;
 
 namespace Library
 {
@@ -40,7 +38,7 @@ namespace Library
             short numberRowsCount = 0;
 
             // InputBox with type 8 returns a Range, or false when cancelled.
-            if (titleRange == null || numberRange == null)
+            if (Globals.IsInputCancel(titleRange) || Globals.IsInputCancel(numberRange))
             {
                 CToast.Err("选择范围" + ERR.Cancel.ToLocalTest());
                 return;
@@ -52,7 +50,7 @@ namespace Library
             for (int sr = 2; sr <= numberRowsCount; ++sr)
             {
                 titleRange.Select();
-                Globals.XlsApp.Selection.EntireColumn.Copy();
+                Globals.XlsApp.Selection.EntireRow.Copy();
                 // Each inserted block takes the header rows plus one data row, so the insert point
                 // steps by headerRowsCount + 1 per data row after the first.
                 int row = titleRange.Row + (headerRowsCount + 1) * (sr - 1);
@@ -81,18 +79,18 @@ namespace Library
             for (int t = 1; t <= collectionCount - 1; t++)
             {
                 // Each share falls in [avg/2, avg*1.5) with avg = total / count (integer
-                // division); e.g. total 100 over 4 cells gives avg 25 and shares in 12..36.
-                randNums.Add(ran.Next(totalFields / collectionCount / 2, (int)(totalFields / collectionCount * 1.5)));
+                // division); e.g. total 100 over 4 cells gives avg 25 and shares in 12..36. It is
+                // capped so that every cell still to come can get at least one.
+                randNums.Add(Math.Min(ran.Next(totalFields / collectionCount / 2, (int)(totalFields / collectionCount * 1.5)), totalFields - SumList(randNums) - (collectionCount - t)));
             }
-            // The last share absorbs the remainder so the values sum exactly to the total; it is
-            // not bounded by the range above and can be zero or negative.
+            // The last share absorbs the remainder so the values sum exactly to the total.
             randNums.Add(totalFields - SumList(randNums));
             // Shuffling moves the remainder share to a random cell instead of always the last one.
             Shuffle(randNums);
             int quSeq = 1;
             foreach (int i in randNums)
             {
-                collectRange.Cells[quSeq].VALUE = i;
+                collectRange.Cells[quSeq].Value = i;
                 quSeq++;
             }
             CToast.Success("分配成功");
@@ -130,7 +128,7 @@ namespace Library
             }
             catch (Exception ex)
             {
-                Library.Common.SimpleLog.Warn(ex.Message);
+                Library.Common.Log.Write(ex.Message);
             }
             // Only non-empty text is passed on, so nothing happens on a failure or an empty
             // result.
@@ -139,6 +137,15 @@ namespace Library
                 DingDing.Transform(txt);
                 CToast.Success("识别成功");
             }
+        }
+
+        /// <summary>
+        /// 选择图片文件，返回识别出的文字；取消时为空
+        /// </summary>
+        public static string ExcelApp_ocr_data(IRibbonControl Control)
+        {
+            object file = Globals.XlsApp.GetOpenFilename("图片文件 (*.jpg;*.jpeg;*.png;*.bmp),*.jpg;*.jpeg;*.png;*.bmp", Type.Missing, "请选择要识别的图片");
+            return Globals.IsInputCancel(file) ? string.Empty : OCR.General(file.ToString());
         }
         #endregion
 
@@ -182,9 +189,8 @@ namespace Library
             {
                 System.Drawing.Color selectedColor = colorDialog.Color;
                 Ini.Sets("RUNTIME", "gehangtianse", string.Format("{0},{1},{2}", selectedColor.R, selectedColor.G, selectedColor.B), string.Empty, true);
+                CToast.Success("设置隔行颜色成功");
             }
-            // The toast is shown even when the dialog is cancelled and nothing is saved.
-            CToast.Success("设置隔行颜色成功");
         }
 
         #region 其他功能

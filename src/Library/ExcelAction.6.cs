@@ -1,16 +1,8 @@
 using Library.Common;
-using Library.Common.StaticAuthorization;
-using Library.ExcelOperation.Common;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System;
-using System.CodeDom;
-using System.Windows;
 using static Library.WPF.Input;
-using static Library.WPF.Loading;
-using Application = Microsoft.Office.Interop.Excel.Application;
-using Clipboard = System.Windows.Clipboard;
-using Point = System.Drawing.Point;
 
 namespace Library
 {

@@ -1,17 +1,6 @@
 using System;
-using System.Windows.Forms;
-using System.Windows.Markup;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using Microsoft.Office.Core;
-using Microsoft.Office.Interop.Excel;
-using Library.Api.DeepSeek;
 using Library.Common;
-using Library.Forms;
-using Library.Office.Excel.TableEditor;
-using Library.Services;
-using System.Linq.Expressions;
-using Library.WebViews;
-using Library.Api.Fay;
 
 namespace Library
 {
@@ -62,44 +51,44 @@ namespace Library
                             // Bands are checked from the top down, so each score lands in exactly
                             // one band. With a full mark of 100: 90 and up is excellent, 80–89
                             // good, 60–79 pass, below 60 fail.
-                            if (BKMath.Str2Int(range.Value.ToString()) >= fullScore * 0.9)
+                            if (BKMath.Str2Double(range.Value.ToString()) >= fullScore * 0.9)
                             {
                                 rowEd += 1;
-                                score += BKMath.Str2Int(range.Value.ToString());
+                                score += BKMath.Str2Double(range.Value.ToString());
                             }
-                            else if (BKMath.Str2Int(range.Value.ToString()) >= fullScore * 0.8)
+                            else if (BKMath.Str2Double(range.Value.ToString()) >= fullScore * 0.8)
                             {
                                 rowSc += 1;
-                                score += BKMath.Str2Int(range.Value.ToString());
+                                score += BKMath.Str2Double(range.Value.ToString());
                             }
-                            else if (BKMath.Str2Int(range.Value.ToString()) >= fullScore * 0.6)
+                            else if (BKMath.Str2Double(range.Value.ToString()) >= fullScore * 0.6)
                             {
                                 rowSt += 1;
-                                score += BKMath.Str2Int(range.Value.ToString());
+                                score += BKMath.Str2Double(range.Value.ToString());
                             }
                             else
                             {
                                 rowCu += 1;
-                                score += BKMath.Str2Int(range.Value.ToString());
+                                score += BKMath.Str2Double(range.Value.ToString());
                             }
                         }
                     }
 
-                    //区间统计
-                    responseRow.Cells[0, 0].Value = "总分";
-                    responseRow.Cells[0, 1].Value = score;
-                    responseRow.Cells[1, 0].Value = "平均分";
+                    //区间统计：选中单元格起，每行一个名称和数值
+                    responseRow.Cells[1, 1].Value = "总分";
+                    responseRow.Cells[1, 2].Value = score;
+                    responseRow.Cells[2, 1].Value = "平均分";
                     // score is a double, so if no cell was counted this is 0/0 and writes NaN
                     // rather than throwing.
-                    responseRow.Cells[1, 1].Value = Math.Round(score / rowNo, 2);
-                    responseRow.Cells[2, 0].Value = "优秀";
-                    responseRow.Cells[2, 1].Value = rowEd;
-                    responseRow.Cells[3, 0].Value = "良好";
-                    responseRow.Cells[3, 1].Value = rowSc;
-                    responseRow.Cells[4, 0].Value = "及格";
-                    responseRow.Cells[4, 1].Value = rowSt;
-                    responseRow.Cells[5, 0].Value = "不及格";
-                    responseRow.Cells[5, 1].Value = rowCu;
+                    responseRow.Cells[2, 2].Value = Math.Round(score / rowNo, 2);
+                    responseRow.Cells[3, 1].Value = "优秀";
+                    responseRow.Cells[3, 2].Value = rowEd;
+                    responseRow.Cells[4, 1].Value = "良好";
+                    responseRow.Cells[4, 2].Value = rowSc;
+                    responseRow.Cells[5, 1].Value = "及格";
+                    responseRow.Cells[5, 2].Value = rowSt;
+                    responseRow.Cells[6, 1].Value = "不及格";
+                    responseRow.Cells[6, 2].Value = rowCu;
 
                     CToast.Success("成绩统计完成");
                 }

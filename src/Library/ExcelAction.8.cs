@@ -16,7 +16,7 @@ namespace Library
             try
             {
                 Range range;
-                var replaceString = new string[] { " ", "　", "", "‌", "­", "\u00A0", "\u200B", "\u200C", "\u200D", "\u00AD" };
+                var replaceString = new string[] { " ", "　", "‌", "­", "\u00A0", "\u200B", "\u200C", "\u200D", "\u00AD" };
                 foreach (Range item in (Range)Globals.XlsApp.Selection)
                 {
                     range = item;
@@ -24,10 +24,10 @@ namespace Library
                     // skipped; only values longer than ten characters are cleaned here.
                     if (range.Value?.ToString().Length > 10)
                     {
-                        System.Diagnostics.Trace.WriteLine(range.Value);
-                        // The format is set before the cleaned value is written back, so a numeric
-                        // result shows at least ten digits, zero-padded.
-                        range.NumberFormatLocal = "0000000000_ ";
+                        System.Diagnostics.Trace.WriteLine((object)range.Value);
+                        // The text format is set before the cleaned value is written back, so long
+                        // digit strings such as ID numbers keep every digit.
+                        range.NumberFormatLocal = "@";
                         foreach (var item1 in replaceString)
                         {
                             range.Value = range.Value.ToString().Replace(item1, string.Empty);

@@ -1,11 +1,10 @@
 using System;
 using Library.Common;
-using Library.Ocr;
 using Microsoft.Office.Interop.Excel;
 
 namespace Library
 {
-    public class ExcelAction : CommonAction
+    public partial class ExcelAction : CommonAction
     {
 
         public static void Button_shanchu_konghang(Microsoft.Office.Core.IRibbonControl Control)
@@ -15,7 +14,7 @@ namespace Library
                 // RowCount is the row of the sheet's last used cell, so the scan never visits rows
                 // below the used range.
                 int RowCount = Globals.XlsApp.ActiveSheet.UsedRange.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
-                int ColumnCount = Globals.XlsApp.ActiveSheet.UsedRange.Columns.Count;
+                int ColumnCount = Globals.XlsApp.ActiveSheet.UsedRange.SpecialCells(XlCellType.xlCellTypeLastCell).Column;
                 string TemporaryDirectory;
                 int nullCount;
                 // Rows are walked bottom-up so a deletion shifts only rows already checked;

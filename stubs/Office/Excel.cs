@@ -13,6 +13,11 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
     public enum XlDirection { xlDown = -4121, xlToLeft = -4159, xlToRight = -4161, xlUp = -4162 }
+    public enum XlCellType { xlCellTypeConstants = 2, xlCellTypeBlanks = 4, xlCellTypeLastCell = 11, xlCellTypeVisible = 12 }
+    public enum XlLookAt { xlWhole = 1, xlPart = 2 }
+    public enum XlSearchOrder { xlByRows = 1, xlByColumns = 2 }
+    public enum XlDeleteShiftDirection { xlShiftToLeft = -4159, xlShiftUp = -4162 }
+    public enum XlInsertShiftDirection { xlShiftDown = -4121, xlShiftToRight = -4161 }
 
     public interface Application
     {
@@ -29,6 +34,8 @@ namespace Microsoft.Office.Interop.Excel
         bool ScreenUpdating { get; set; }
         int Hwnd { get; }
         dynamic InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null);
+        dynamic GetOpenFilename(object FileFilter = null, object FilterIndex = null, object Title = null, object ButtonText = null, object MultiSelect = null);
+        Range Rows { get; }
     }
 
     public interface Workbooks : IEnumerable
@@ -83,6 +90,16 @@ namespace Microsoft.Office.Interop.Excel
         dynamic Width { get; }
         dynamic Height { get; }
         Indexed<Range> End { get; }
+        Interior Interior { get; }
+        dynamic HorizontalAlignment { get; set; }
+        Range EntireRow { get; }
+        Range EntireColumn { get; }
+        dynamic Delete(object Shift = null);
+        dynamic Insert(object Shift = null, object CopyOrigin = null);
+        dynamic Copy(object Destination = null);
+        dynamic AutoFit();
+        bool Replace(object What, object Replacement, object LookAt = null, object SearchOrder = null, object MatchCase = null, object MatchByte = null, object SearchFormat = null, object ReplaceFormat = null);
+        Range SpecialCells(XlCellType Type, object Value = null);
         int Row { get; }
         int Column { get; }
         int Count { get; }
@@ -100,6 +117,14 @@ namespace Microsoft.Office.Interop.Excel
         dynamic Activate();
     }
 
+    public interface Interior
+    {
+        dynamic Color { get; set; }
+        dynamic ColorIndex { get; set; }
+        dynamic Pattern { get; set; }
+        dynamic PatternColorIndex { get; set; }
+    }
+
     /// <summary>Excel itself: its workbooks, the active sheet and the selection.</summary>
     public class ApplicationClass : ComObject, Application
     {
@@ -112,6 +137,11 @@ namespace Microsoft.Office.Interop.Excel
         public bool DisplayAlerts { get; set; } = true;
         public bool ScreenUpdating { get; set; } = true;
         public int Hwnd => 0;
+        /// <summary>The cells last copied without a destination, by offset from the copied range's corner.</summary>
+        internal Dictionary<(int, int), Cell> Clipboard;
+        internal (int rows, int columns, bool entireRows) ClipboardShape;
+        public RangeClass Rows => ((WorksheetClass)ActiveSheet).Rows;
+        Range Application.Rows => Rows;
         /// <summary>Where InputBox reads its answers; standard input by default.</summary>
         public TextReader Input { get; set; } = Console.In;
 
@@ -166,6 +196,14 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
+        /// <summary>The file picker: reads a path from <see cref="Input"/>; an empty line cancels and gives false.</summary>
+        public dynamic GetOpenFilename(object FileFilter = null, object FilterIndex = null, object Title = null, object ButtonText = null, object MultiSelect = null)
+        {
+            Console.WriteLine("[GetOpenFilename] " + (Absent(Title) ? "" : Title + " ") + (Absent(FileFilter) ? "" : FileFilter));
+            string answer = Input.ReadLine()?.Trim();
+            return string.IsNullOrEmpty(answer) ? (object)false : answer;
+        }
+
         /// <summary>A reference such as <c>B2:C4</c> on the active sheet or <c>Sheet2!B2</c>.</summary>
         public RangeClass ResolveRange(string reference)
         {
@@ -211,8 +249,10 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     if (fields[c].text.Length == 0) continue;
                     // Unquoted numbers become numbers; a quoted field stays text.
-                    sheet.Cell(r + 1, c + 1).Value = !fields[c].quoted && double.TryParse(fields[c].text, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)
-                        ? (object)d : fields[c].text;
+                    string text = fields[c].text;
+                    sheet.CellState(r + 1, c + 1, true).Value = fields[c].quoted ? text
+                        : double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d
+                        : DateTime.TryParseExact(text, new[] { "yyyy-M-d", "yyyy/M/d" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime t) ? (object)t : text;
                 }
             }
             books.Add(book);
@@ -309,6 +349,11 @@ namespace Microsoft.Office.Interop.Excel
     {
         public object Value;
         public string NumberFormat = "General";
+        /// <summary>Fill colour as an OLE colour (0xBBGGRR), null for no fill.</summary>
+        public int? Color;
+        public int Pattern;
+        public object HorizontalAlignment;
+        public Cell Clone() => (Cell)MemberwiseClone();
     }
 
     public class WorksheetClass : ComObject, Worksheet
@@ -341,6 +386,34 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public RangeClass Cell(int row, int column) => new RangeClass(this, row, column, row, column);
+
+        /// <summary>
+        /// Inserts (count &gt; 0) or deletes (count &lt; 0) rows or columns at <paramref name="at"/>,
+        /// moving the cells beyond; only cells between lo and hi across the other way take part.
+        /// </summary>
+        internal void Shift(bool rows, int at, int count, int lo, int hi)
+        {
+            var kept = new Dictionary<(int, int), Cell>();
+            foreach (var kv in Store)
+            {
+                int pos = rows ? kv.Key.Item1 : kv.Key.Item2, across = rows ? kv.Key.Item2 : kv.Key.Item1;
+                if (across < lo || across > hi || pos < at) { kept[kv.Key] = kv.Value; continue; }
+                if (count < 0 && pos < at - count) continue;
+                int moved = pos + count;
+                if (moved <= (rows ? MaxRows : MaxColumns)) kept[rows ? (moved, across) : (across, moved)] = kv.Value;
+            }
+            Store.Clear();
+            foreach (var kv in kept) Store[kv.Key] = kv.Value;
+            Dictionary<int, double> sizes = rows ? RowHeights : ColumnWidths;
+            if (lo == 1 && hi == (rows ? MaxColumns : MaxRows))
+            {
+                var old = sizes.ToList();
+                sizes.Clear();
+                foreach (var kv in old)
+                    if (kv.Key < at) sizes[kv.Key] = kv.Value;
+                    else if (count > 0 || kv.Key >= at - count) sizes[kv.Key + count] = kv.Value;
+            }
+        }
         public RangeClass Cells => new RangeClass(this, 1, 1, MaxRows, MaxColumns);
         Range Worksheet.Cells => Cells;
 
@@ -348,7 +421,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             get
             {
-                var used = Store.Where(kv => kv.Value.Value != null || kv.Value.NumberFormat != "General").Select(kv => kv.Key).ToList();
+                var used = Store.Where(kv => kv.Value.Value != null || kv.Value.NumberFormat != "General" || kv.Value.Color != null).Select(kv => kv.Key).ToList();
                 if (used.Count == 0) return Cell(1, 1);
                 return new RangeClass(this, used.Min(k => k.Item1), used.Min(k => k.Item2), used.Max(k => k.Item1), used.Max(k => k.Item2));
             }
@@ -417,6 +490,7 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     Cell cell = CellState(r, c, false);
                     string text = cell == null ? "" : RangeClass.Format(cell);
+                    if (cell?.Color != null) text += "{#" + (cell.Color.Value & 0xFF).ToString("X2") + (cell.Color.Value >> 8 & 0xFF).ToString("X2") + (cell.Color.Value >> 16 & 0xFF).ToString("X2") + "}";
                     if (cell?.Value is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) text = "'" + text;
                     sb.Append('\t').Append(text);
                 }
@@ -468,11 +542,19 @@ namespace Microsoft.Office.Interop.Excel
 
         private IEnumerable<Cell> States(bool create)
         {
+            if (!create)
+                return Worksheet.Store.Where(kv => Contains(kv.Key.Item1, kv.Key.Item2)).Select(kv => kv.Value).ToList();
+            var cells = new List<Cell>();
             for (int r = Row; r <= LastRow; r++)
                 for (int c = Column; c <= LastColumn; c++)
-                    if (create || Worksheet.Store.ContainsKey((r, c)))
-                        yield return Worksheet.CellState(r, c, create);
+                    cells.Add(Worksheet.CellState(r, c, true));
+            return cells;
         }
+
+        private bool Contains(int r, int c) => r >= Row && r <= LastRow && c >= Column && c <= LastColumn;
+
+        private bool IsEntireRows => Column == 1 && LastColumn == WorksheetClass.MaxColumns;
+        private bool IsEntireColumns => Row == 1 && LastRow == WorksheetClass.MaxRows;
 
         private Cell First => Worksheet.CellState(Row, Column, false);
 
@@ -495,14 +577,20 @@ namespace Microsoft.Office.Interop.Excel
                     int lr = array.GetLowerBound(0), lc = array.GetLowerBound(1);
                     for (int r = 0; r < RowCount; r++)
                         for (int c = 0; c < ColumnCount; c++)
-                            Worksheet.CellState(Row + r, Column + c, true).Value = r < array.GetLength(0) && c < array.GetLength(1)
-                                ? Normalize(array.GetValue(lr + r, lc + c)) : null;
+                        {
+                            Cell cell = Worksheet.CellState(Row + r, Column + c, true);
+                            cell.Value = r < array.GetLength(0) && c < array.GetLength(1) ? Coerce(Normalize(array.GetValue(lr + r, lc + c)), cell) : null;
+                        }
                     return;
                 }
                 object v = Normalize(value);
-                foreach (Cell cell in States(v != null)) cell.Value = v;
+                foreach (Cell cell in States(v != null)) cell.Value = Coerce(v, cell);
             }
         }
+
+        /// <summary>As typed into a cell: text that reads as a number becomes one, unless the cell is formatted as text.</summary>
+        private static object Coerce(object value, Cell cell) =>
+            value is string s && cell.NumberFormat != "@" && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : value;
 
         public dynamic Value2 { get => Value; set => Value = value; }
         public dynamic get_Value(object RangeValueDataType = null) => Value;
@@ -557,6 +645,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 if (Absent(ColumnIndex))
                 {
+                    if (RowIndex is string address) return Worksheet.get_Range(address);
                     int i = Convert.ToInt32(RowIndex) - 1;
                     if (mode == Mode.Rows) return new RangeClass(Worksheet, Row + i, Column, Row + i, LastColumn);
                     if (mode == Mode.Columns) return new RangeClass(Worksheet, Row, Column + i, LastRow, Column + i);
@@ -587,6 +676,116 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic Top => Enumerable.Range(1, Row - 1).Sum(Worksheet.RowPoints);
         public dynamic Width => Enumerable.Range(Column, ColumnCount).Sum(Worksheet.ColumnPoints);
         public dynamic Height => Enumerable.Range(Row, RowCount).Sum(Worksheet.RowPoints);
+
+        public InteriorClass Interior => new InteriorClass(this);
+        Interior Range.Interior => Interior;
+        internal IEnumerable<Cell> CellStates(bool create) => States(create);
+
+        public dynamic HorizontalAlignment
+        {
+            get => First?.HorizontalAlignment;
+            set { foreach (Cell cell in States(true)) cell.HorizontalAlignment = value; }
+        }
+
+        public RangeClass EntireRow => new RangeClass(Worksheet, Row, 1, LastRow, WorksheetClass.MaxColumns, Mode.Rows);
+        Range Range.EntireRow => EntireRow;
+        public RangeClass EntireColumn => new RangeClass(Worksheet, 1, Column, WorksheetClass.MaxRows, LastColumn, Mode.Columns);
+        Range Range.EntireColumn => EntireColumn;
+
+        /// <summary>Deletes the cells; those below move up, or those to the right move left.</summary>
+        public dynamic Delete(object Shift = null)
+        {
+            bool up = IsEntireRows || (!IsEntireColumns && (Absent(Shift) ? RowCount <= ColumnCount : Convert.ToInt32(Shift) == (int)XlDeleteShiftDirection.xlShiftUp));
+            if (up) Worksheet.Shift(true, Row, -RowCount, Column, LastColumn);
+            else Worksheet.Shift(false, Column, -ColumnCount, Row, LastRow);
+            return true;
+        }
+
+        /// <summary>Inserts blank cells here, or the copied cells when something was copied; the cells here move down or right.</summary>
+        public dynamic Insert(object Shift = null, object CopyOrigin = null)
+        {
+            ApplicationClass app = Worksheet.Workbook.Application;
+            var clip = app.Clipboard;
+            bool down = IsEntireRows || (!IsEntireColumns && (Absent(Shift) ? RowCount <= ColumnCount : Convert.ToInt32(Shift) == (int)XlInsertShiftDirection.xlShiftDown));
+            int rows = clip != null ? app.ClipboardShape.rows : RowCount, columns = clip != null ? app.ClipboardShape.columns : ColumnCount;
+            if (down) Worksheet.Shift(true, Row, rows, Column, clip != null && app.ClipboardShape.entireRows ? WorksheetClass.MaxColumns : LastColumn);
+            else Worksheet.Shift(false, Column, columns, Row, LastRow);
+            if (clip != null)
+            {
+                Paste(clip, Row, app.ClipboardShape.entireRows ? 1 : Column);
+                app.Clipboard = null;
+            }
+            return true;
+        }
+
+        /// <summary>Copies the cells to Destination, or keeps them for a later Insert.</summary>
+        public dynamic Copy(object Destination = null)
+        {
+            var cells = Worksheet.Store.Where(kv => Contains(kv.Key.Item1, kv.Key.Item2))
+                .ToDictionary(kv => (kv.Key.Item1 - Row, kv.Key.Item2 - Column), kv => kv.Value.Clone());
+            if (Destination is RangeClass target)
+            {
+                target.Paste(cells, target.Row, target.Column);
+                return true;
+            }
+            ApplicationClass app = Worksheet.Workbook.Application;
+            app.Clipboard = cells;
+            app.ClipboardShape = (RowCount, ColumnCount, IsEntireRows);
+            return true;
+        }
+
+        private void Paste(Dictionary<(int, int), Cell> cells, int row, int column)
+        {
+            foreach (var kv in cells) Worksheet.Store[(row + kv.Key.Item1, column + kv.Key.Item2)] = kv.Value.Clone();
+        }
+
+        /// <summary>Fits each column's width to its longest shown text (a CJK character counts as two).</summary>
+        public dynamic AutoFit()
+        {
+            for (int c = Column; c <= LastColumn; c++)
+            {
+                var texts = Worksheet.Store.Where(kv => kv.Key.Item2 == c && kv.Value.Value != null).Select(kv => Format(kv.Value)).ToList();
+                if (texts.Count > 0) Worksheet.ColumnWidths[c] = texts.Max(t => t.Sum(ch => ch > 0x2E80 ? 2 : 1)) + 1;
+            }
+            return true;
+        }
+
+        /// <summary>Replaces What by Replacement in the shown text of each cell; the result is typed in again.</summary>
+        public bool Replace(object What, object Replacement, object LookAt = null, object SearchOrder = null, object MatchCase = null, object MatchByte = null, object SearchFormat = null, object ReplaceFormat = null)
+        {
+            string what = What?.ToString(), with = Replacement?.ToString() ?? "";
+            if (string.IsNullOrEmpty(what)) return false;
+            bool whole = !Absent(LookAt) && Convert.ToInt32(LookAt) == (int)XlLookAt.xlWhole;
+            var comparison = !Absent(MatchCase) && (bool)MatchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+            foreach (Cell cell in States(false).Where(c => c.Value != null))
+            {
+                string text = Convert.ToString(cell.Value, CultureInfo.InvariantCulture);
+                string result = whole ? (string.Equals(text, what, comparison) ? with : text) : ReplaceAll(text, what, with, comparison);
+                if (result != text) cell.Value = Coerce(Normalize(result), cell);
+            }
+            return true;
+        }
+
+        private static string ReplaceAll(string text, string what, string with, StringComparison comparison)
+        {
+            var sb = new StringBuilder();
+            int at = 0, found;
+            while ((found = text.IndexOf(what, at, comparison)) >= 0)
+            {
+                sb.Append(text, at, found - at).Append(with);
+                at = found + what.Length;
+            }
+            return sb.Append(text.Substring(at)).ToString();
+        }
+
+        /// <summary>The last cell of the used range, the blank cells or the filled cells in this range.</summary>
+        public RangeClass SpecialCells(XlCellType Type, object Value = null)
+        {
+            RangeClass used = Worksheet.UsedRange;
+            if (Type == XlCellType.xlCellTypeLastCell) return Worksheet.Cell(used.LastRow, used.LastColumn);
+            throw new NotSupportedException("SpecialCells " + Type);
+        }
+        Range Range.SpecialCells(XlCellType Type, object Value) => SpecialCells(Type, Value);
 
         /// <summary>End[direction]: as Ctrl+arrow from the top-left cell.</summary>
         public Indexed<Range> End => new Indexed<Range>((d, _) => EndOf((XlDirection)Convert.ToInt32(d)));
@@ -640,6 +839,36 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic Activate() => Select();
 
         public override string ToString() => get_Address();
+    }
+
+    public class InteriorClass : ComObject, Interior
+    {
+        private readonly RangeClass range;
+        internal InteriorClass(RangeClass range) { this.range = range; }
+
+        private Cell First => range.CellStates(false).FirstOrDefault();
+
+        /// <summary>The fill colour; white (16777215) where there is none.</summary>
+        public dynamic Color
+        {
+            get => First?.Color ?? 16777215;
+            set { foreach (Cell cell in range.CellStates(true)) cell.Color = Convert.ToInt32(value); }
+        }
+
+        /// <summary>xlNone (-4142) clears the fill.</summary>
+        public dynamic ColorIndex
+        {
+            get => First?.Color == null ? -4142 : 0;
+            set { if (Convert.ToInt32(value) == -4142) foreach (Cell cell in range.CellStates(false)) cell.Color = null; }
+        }
+
+        public dynamic Pattern
+        {
+            get => First?.Pattern ?? 0;
+            set { foreach (Cell cell in range.CellStates(true)) cell.Pattern = Convert.ToInt32(value); }
+        }
+
+        public dynamic PatternColorIndex { get; set; }
     }
 
     /// <summary>Range.Address read as a string, or indexed with its optional arguments.</summary>

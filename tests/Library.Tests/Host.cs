@@ -18,6 +18,7 @@ namespace Library.Tests
     public sealed class Host : IDisposable
     {
         public readonly XL.ApplicationClass Excel = new XL.ApplicationClass();
+        public readonly Microsoft.Office.UiThread Ui = Microsoft.Office.UiThread.Install();
         public readonly AddIn AddIn = new AddIn();
         public readonly XElement Ribbon;
         public XL.WorksheetClass Sheet => (XL.WorksheetClass)Excel.ActiveSheet;
@@ -40,9 +41,13 @@ namespace Library.Tests
             XElement button = Ribbon.Descendants().Single(e => (string)e.Attribute("id") == id);
             AddIn.GetType().GetMethod((string)button.Attribute("onAction"))
                 .Invoke(AddIn, new object[] { new RibbonControl { Id = id, Tag = (string)button.Attribute("tag") } });
+            Ui.RunUntilIdle();
         }
 
         public object this[string address] => Excel.ResolveRange(address).Value;
+
+        public object[] Values(string address) => ((Array)Excel.ResolveRange(address).Value).Cast<object>().ToArray();
+
 
         public void Dispose()
         {

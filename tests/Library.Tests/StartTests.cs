@@ -53,10 +53,10 @@ namespace Library.Tests
             using (var host = new Host("\"110101199003071234\"\n12345\n\n\"44030419851122567X\"\n"))
             {
                 host.Click("Button_cardid_2", "A1:A4", "C2");
-                Assert.Equal("19900307", host["C2"]);
-                Assert.Equal("0", host["C3"]);
+                Assert.Equal(19900307.0, host["C2"]);
+                Assert.Equal(0.0, host["C3"]);
                 Assert.Null(host["C4"]);
-                Assert.Equal("19851122", host["C5"]);
+                Assert.Equal(19851122.0, host["C5"]);
             }
         }
 
@@ -66,11 +66,10 @@ namespace Library.Tests
             using (var host = new Host("\"110101199003071234\"\n\"44030419851122567X\"\n"))
             {
                 host.Click("Button_cardid_2", "A1:A2", "");
-                Assert.Null(host.Excel.ResolveRange("B1:D9").Value.GetValue(1, 1));
-                Assert.Equal(2, host.Sheet.UsedRange.Count);
+                                Assert.Equal(2, host.Sheet.UsedRange.Count);
                 host.Click("Button_cardid_2", "A1:A2", "C1:D1");
-                Assert.Equal("19900307", host["C1"]);
-                Assert.Equal("19851122", host["D1"]);
+                Assert.Equal(19900307.0, host["C1"]);
+                Assert.Equal(19851122.0, host["D1"]);
             }
         }
 

@@ -1,0 +1,19 @@
+namespace Library.Common
+{
+    /// <summary>
+    /// 操作结果
+    /// </summary>
+    public enum ERR
+    {
+        Cancel
+    }
+
+    public static class ERRExtensions
+    {
+        /// <summary>结果的中文说明</summary>
+        public static string ToLocalTest(this ERR Err)
+        {
+            return Err == ERR.Cancel ? "已取消" : Err.ToString();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+// Part of the Office stand-in: the message loop of Office's UI thread, on which ribbon callbacks
+// run and to which the add-in's async callbacks return.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Microsoft.Office
+{
+    /// <summary>
+    /// Runs posted work on the thread that calls <see cref="RunUntilIdle"/>, and counts the async
+    /// void callbacks still running, so a host can wait until every started job has finished.
+    /// </summary>
+    public sealed class UiThread : SynchronizationContext
+    {
+        private readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        private int pending;
+
+        /// <summary>Makes this the current thread's context, as Office's UI thread has one.</summary>
+        public static UiThread Install()
+        {
+            var context = new UiThread();
+            SetSynchronizationContext(context);
+            return context;
+        }
+
+        public override void OperationStarted() => Interlocked.Increment(ref pending);
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref pending);
+            queue.Add((_ => { }, null));
+        }
+
+        public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+
+        /// <summary>Runs posted work and window messages until no async callback is running and no window is open.</summary>
+        public void RunUntilIdle()
+        {
+            while (Volatile.Read(ref pending) > 0 || queue.Count > 0 || Application.OpenForms.Count > 0)
+            {
+                if (queue.TryTake(out var work, 20)) work.Item1(work.Item2);
+                Application.DoEvents();
+            }
+        }
+    }
+}
