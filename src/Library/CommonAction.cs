@@ -35,7 +35,7 @@ namespace Library
         }
 
         /// <summary>
-        /// 运行一次点击：Tag 为“类.方法”时调用该方法（方法带控件参数时传入控件），
+        /// 运行一次点击：Tag 为“类.方法”时调用该方法（方法带控件参数时传入控件，事件处理方法另得空的事件参数），
         /// Tag 为窗口类时创建并显示窗口。类名相对于 Library 命名空间。
         /// </summary>
         public static void Run(IRibbonControl Control)
@@ -54,7 +54,10 @@ namespace Library
                 MethodInfo method = type.GetMethod(Control.Tag.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
                     ?? throw new MissingMethodException(type.FullName, Control.Tag.Substring(dot + 1));
                 object target = method.IsStatic ? null : Activator.CreateInstance(type, true);
-                method.Invoke(target, method.GetParameters().Length == 1 ? new object[] { Control } : null);
+                // 参数：控件（或事件的 sender）、事件参数，其余取默认值
+                object[] arguments = method.GetParameters().Select(p => p.ParameterType.IsInstanceOfType(Control) ? Control
+                    : p.ParameterType == typeof(EventArgs) ? EventArgs.Empty : p.DefaultValue).ToArray();
+                method.Invoke(target, arguments);
             }
             catch (TargetInvocationException Ex)
             {

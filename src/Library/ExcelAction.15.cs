@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Microsoft.Office.Core;
@@ -72,7 +71,7 @@ namespace Library
                 }
             }
 
-            CToast.Success($"{dict.Count} 个重复");
+            CToast.Success($"{colorSet.Count} 个重复");
         }
         #endregion
     }

@@ -73,10 +73,7 @@ namespace Library
 				{
 					for (int l = 0; l <= 2; l++)
 					{
-						// The seed comes from a bitwise AND of row and column, not their sum, so
-						// many different cells share a seed and get the same digit.
-						int num3 = num & num2;
-						int num4 = new System.Random(num3.GetHashCode()).Next(0, 10);
+						int num4 = MyRandom.SJ_Number(0, 9, 1)[0];
 						dynamic val = Globals.XlsApp.ActiveSheet.Cells[num, num2];
 						val.Value = num4;
 						num2++;

@@ -1,12 +1,9 @@
 using Library.Common;
 using Library.Excel;
-using Library.MyControl;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System;
-using System.Reflection;
 using System.Windows.Forms;
-using System.Linq;
 
 namespace Library
 {
@@ -25,7 +22,7 @@ namespace Library
             // silently above.
             if (cell.Cells.Count < 1)
             {
-                CToast.Alert("选择", "请先选择参数所在列上的单元格，再执行本命令。");
+                CToast.Alert("请先选择参数所在列上的单元格，再执行本命令。", "选择");
                 return;
             }
             int iCount = 0;
@@ -77,7 +74,7 @@ namespace Library
         {
             // Splitting runs only when the workbook has a sheet. The other split and merge
             // commands do no such check.
-            if (xlH.HasSheet) await xlHelper.SplitSheet在单表中(Globals.XlsApp);
+            if (xlHelper.HasSheet) await xlHelper.SplitSheet在单表中(Globals.XlsApp);
         }
         /// <summary>
         /// 多表合成
@@ -128,11 +125,13 @@ namespace Library
                 // hidden-cell pass below relies on.
                 sh.Rows[$"1:{maxRows}"].Copy();
                 sh1.Range["A1"].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone, Type.Missing, Type.Missing);
-                // Deleting inside this loop shifts the cells below or to the right into positions
-                // already visited, so adjacent hidden rows or columns can be skipped. A cell in a
-                // hidden row removes the row. Otherwise its hidden column is removed.
-                foreach (Range i in sh1.Range[$"A1:{Excel.ExcelFunction.Num2Char(maxColumns)}{maxRows}"])
+                // Walking from the last cell back deletes each hidden row or column after every cell
+                // that a deletion would shift. A cell in a hidden row removes the row. Otherwise its
+                // hidden column is removed.
+                Range all = sh1.Range[$"A1:{Excel.ExcelFunction.Num2Char(maxColumns)}{maxRows}"];
+                for (int n = all.Count; n >= 1; n--)
                 {
+                    Range i = all.Cells[n];
                     if (i.EntireRow.Hidden || i.EntireColumn.Hidden)
                     {
                         if (i.EntireRow.Hidden)
@@ -151,13 +150,14 @@ namespace Library
                     Filter = @"EXCEL文件|*.xlsx",
                     Title = @"另存为"
                 };
-                // If the dialog is cancelled, the new workbook stays open and unsaved, and the
-                // success toast still shows.
-                if (sfd.ShowDialog() == DialogResult.OK)
+                // If the dialog is cancelled, the new workbook is closed unsaved.
+                if (sfd.ShowDialog() != DialogResult.OK)
                 {
-                    wb.SaveAs(sfd.FileName);
-                    wb.Close();
+                    wb.Close(false);
+                    return;
                 }
+                wb.SaveAs(sfd.FileName);
+                wb.Close();
                 CToast.Success("任务完成！");
             }
             catch (Exception ErrMsg)

@@ -1,18 +1,10 @@
-using AntdUI;
 using Library.Common;
 using Microsoft.Office.Core;
-using Microsoft.Office.Interop.Excel;
-using Newtonsoft.Json;
 using System;
-using System.Windows.Forms;
-using TencentCloud.Ocr.V20181119.Models;
-using Application = Microsoft.Office.Interop.Excel.Application;
-using ComboBox = Library.Common.ComboBox;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Library
 {
-    public class ExcelAction : CommonAction
+    public partial class ExcelAction : CommonAction
     {
 
         #region 转置 CrossData

@@ -28,9 +28,9 @@ namespace Library
                     {
                         var folder = fd.SelectedPath;
 
-                        // The folder name drops a trailing ".xlsx" or ".xls", so "Report.xlsx"
-                        // gives a subfolder "Report".
-                        var bookfolder = activeWorkbook.Name.Replace(".xlsx", "").Replace(".xls", "");
+                        // The folder is named after the workbook without its extension, so
+                        // "Report.xlsx" gives a subfolder "Report".
+                        var bookfolder = System.IO.Path.GetFileNameWithoutExtension(activeWorkbook.Name);
 
                         var path = System.IO.Path.Combine(folder, bookfolder);
 
@@ -40,8 +40,7 @@ namespace Library
                         Loading.Show("正在处理...");
 
                         // Alerts stay off during the loop so deleting the placeholder and
-                        // overwriting files raise no prompts; an exception skips turning them back
-                        // on.
+                        // overwriting files raise no prompts; they come back on in finally.
                         Globals.XlsApp.DisplayAlerts = false;
 
                         var i = 1;
@@ -97,6 +96,7 @@ namespace Library
                 finally
                 {
                     // Runs whether the export succeeds, fails or the dialog is cancelled.
+                    Globals.XlsApp.DisplayAlerts = true;
                     Loading.Hide();
                 }
             }

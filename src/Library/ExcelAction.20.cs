@@ -1,13 +1,9 @@
 using Library.Common;
-using Library.Domains;
-using Library.Excel;
 using Library.WPF;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Windows.Forms;
-using System.Windows.Media.TextFormatting;
 
 namespace Library
 {

@@ -1,5 +1,4 @@
 using Library.Excel;
-using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -10,6 +9,12 @@ namespace Library
 {
     public partial class ExcelAction : CommonAction
     {
+        /// <summary>当前的聚光灯（未开启时为 null）</summary>
+        internal static SpotLight CurrentSpotLight { get; set; }
+
+        /// <summary>“开启划词”菜单项：每次点击在开和关之间切换</summary>
+        private readonly ToolStripMenuItem 开启划词ToolStripMenuItem = new ToolStripMenuItem { Checked = !SpotLight.State };
+
         private void 开启划词ToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
         {
             if (this.开启划词ToolStripMenuItem.Checked)

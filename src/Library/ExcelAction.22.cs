@@ -5,44 +5,13 @@ using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace Library
 {
     public partial class ExcelAction : CommonAction
     {
-        private partial struct DataMergeStateMachine : IAsyncStateMachine
-        {
-            void IAsyncStateMachine.MoveNext()
-            {
-                int state = State;
-                try
-                {
-                    try
-                    {
-                        MergeRows();
-                    }
-                    finally
-                    {
-                        // Hides the progress display once the method leaves, whether the merge
-                        // finished or threw.
-                        if (state < 0)
-                        {
-                            Loading.Hide();
-                        }
-                    }
-                }
-                catch (Exception exception)
-                {
-                    State = -2;
-                    Builder.SetException(exception);
-                    return;
-                }
-                State = -2;
-                Builder.SetResult();
-            }
-
-            private void MergeRows()
+            private async Task MergeRows()
             {
                 double number = default(double);
                 dynamic cellValue, targetSheet, sourceSheet;
@@ -72,9 +41,9 @@ namespace Library
                     {
                         return;
                     }
-                    // Entries are not trimmed, so a space typed after a comma becomes part of the
-                    // column letter used in each address.
-                    string[] sumColumns = columnsInput.Split(new char[] { ',' });
+                    // Entries are trimmed, so a space typed after a comma is not part of the column
+                    // letter used in each address.
+                    string[] sumColumns = Array.ConvertAll(columnsInput.Split(new char[] { ',' }), c => c.Trim());
                     headerInput = Input.ShowInput(StringLookup.cdw(-2064129929), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161059));
                     if (Globals.IsInputCancel(headerInput))
                     {
@@ -94,7 +63,7 @@ namespace Library
                     Loading.Show(StringLookup.cdw(-2064129659));
                     rowsByKey = new Dictionary<string, int>();
                     targetSheet = Globals.XlsApp.ActiveWorkbook.Sheets.Add(After: Globals.XlsApp.ActiveWorkbook.Sheets[Globals.XlsApp.ActiveWorkbook.Sheets.Count]);
-                    targetSheet.Name = Globals.XlsApp.ActiveSheet.Name + StringLookup.cdw(-2064129427);
+                    targetSheet.Name = sourceSheet.Name + StringLookup.cdw(-2064129427);
                     // The header row goes to the target first, so merged data rows land below it.
                     headerRange.Copy(Type.Missing);
                     targetSheet.Range[StringLookup.cdw(-2064129820)].PasteSpecial(Microsoft.Office.Interop.Excel.XlPasteType.xlPasteAll);
@@ -104,16 +73,15 @@ namespace Library
                     for (; row <= lastRow - footerRows; row = row + 1)
                     {
                         cellValue = sourceSheet.Range[keyColumn + row.ToString()].Value;
-                        // An empty key cell gives a null key, and the dictionary lookup then
-                        // throws. The catch below logs it, and the merge stops at that row.
-                        key = cellValue?.ToString();
+                        // An empty key cell gives the empty key, so blank rows merge together.
+                        key = cellValue?.ToString() ?? string.Empty;
                         // Only the first row for each key is copied whole. Its target row number
                         // is recorded so later duplicates know where to add their values.
                         if (!rowsByKey.ContainsKey(key))
                         {
                             Trace.WriteLine(key);
                             sourceSheet.Range[StringLookup.cdw(-2064172445) + keyColumn + StringLookup.cdw(-2064172445) + row.ToString()].EntireRow.Copy();
-                            position = ExcelFunction.GetPosition(targetSheet, keyColumn);
+                            position = ExcelFunction.GetMaxRow(targetSheet, keyColumn);
                             Trace.WriteLine(position);
                             targetSheet.Range[StringLookup.cdw(-2064172917) + (position + 1).ToString()].PasteSpecial(Microsoft.Office.Interop.Excel.XlPasteType.xlPasteAll);
                             // Stores the target row just pasted to, which is one past the returned
@@ -144,17 +112,21 @@ namespace Library
                                 targetSheet.Range[column + rowsByKey[key].ToString()].Value = merged;
                             }
                         }
-                        Loading.Show(string.Format(StringLookup.cdw(-2064129483), (int)((double)row / (double)(lastRow - footerRows - headerRow) * 100.0)));
+                        Loading.Show(string.Format(StringLookup.cdw(-2064129483), (int)((double)(row - headerRow) / (double)(lastRow - footerRows - headerRow) * 100.0)));
                     }
                     CToast.Success(StringLookup.cdw(-2064129508));
                 }
                 catch (Exception ex)
                 {
-                    // Errors are logged rather than rethrown, so the async builder normally
-                    // completes with a result, and any partly built sheet stays in the workbook.
+                    // Errors are logged rather than rethrown, so the task completes, and any partly
+                    // built sheet stays in the workbook.
                     Library.Common.Log.Err(ex, true);
                 }
+                finally
+                {
+                    // Hides the progress display whether the merge finished or threw.
+                    Loading.Hide();
+                }
             }
-        }
     }
 }

@@ -18,6 +18,14 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlSearchOrder { xlByRows = 1, xlByColumns = 2 }
     public enum XlDeleteShiftDirection { xlShiftToLeft = -4159, xlShiftUp = -4162 }
     public enum XlInsertShiftDirection { xlShiftDown = -4121, xlShiftToRight = -4161 }
+    public enum XlWindowState { xlMaximized = -4137, xlMinimized = -4140, xlNormal = -4143 }
+    public delegate void AppEvents_WorkbookActivateEventHandler(Workbook Wb);
+    public delegate void AppEvents_WorkbookBeforeCloseEventHandler(Workbook Wb, ref bool Cancel);
+    public enum XlSheetType { xlWorksheet = -4167 }
+    public enum XlSheetVisibility { xlSheetHidden = 0, xlSheetVeryHidden = 2, xlSheetVisible = -1 }
+    public enum XlPasteType { xlPasteAll = -4104, xlPasteValues = -4163, xlPasteFormats = -4122 }
+    public enum XlPasteSpecialOperation { xlPasteSpecialOperationNone = -4142 }
+    public enum XlFileFormat { xlCSV = 6, xlOpenXMLWorkbook = 51 }
 
     public interface Application
     {
@@ -36,6 +44,47 @@ namespace Microsoft.Office.Interop.Excel
         dynamic InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null);
         dynamic GetOpenFilename(object FileFilter = null, object FilterIndex = null, object Title = null, object ButtonText = null, object MultiSelect = null);
         Range Rows { get; }
+        Window ActiveWindow { get; }
+        double InchesToPoints(double Inches);
+        event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
+        event AppEvents_WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
+    }
+
+    public interface Window
+    {
+        dynamic Zoom { get; set; }
+        XlWindowState WindowState { get; set; }
+        double UsableWidth { get; }
+        double UsableHeight { get; }
+        int PointsToScreenPixelsX(int Points);
+        int PointsToScreenPixelsY(int Points);
+        dynamic RangeFromPoint(int x, int y);
+    }
+
+    /// <summary>The workbook window at the screen's top-left corner, 96 pixels to the inch.</summary>
+    public class WindowClass : ComObject, Window
+    {
+        private readonly ApplicationClass app;
+        internal WindowClass(ApplicationClass app) { this.app = app; }
+
+        public dynamic Zoom { get; set; } = 100;
+        public XlWindowState WindowState { get; set; } = XlWindowState.xlMaximized;
+        public double UsableWidth => 1000;
+        public double UsableHeight => 600;
+        public int PointsToScreenPixelsX(int Points) => Points * 96 / 72;
+        public int PointsToScreenPixelsY(int Points) => Points * 96 / 72;
+
+        /// <summary>The cell under a screen point, or null outside the sheet.</summary>
+        public dynamic RangeFromPoint(int x, int y)
+        {
+            var sheet = (WorksheetClass)app.ActiveSheet;
+            double px = x * 72.0 / 96, py = y * 72.0 / 96;
+            if (sheet == null || px < 0 || py < 0) return null;
+            int c = 1, r = 1;
+            for (double left = 0; left + sheet.ColumnPoints(c) <= px; left += sheet.ColumnPoints(c++)) { }
+            for (double top = 0; top + sheet.RowPoints(r) <= py; top += sheet.RowPoints(r++)) { }
+            return sheet.Cell(r, c);
+        }
     }
 
     public interface Workbooks : IEnumerable
@@ -53,6 +102,8 @@ namespace Microsoft.Office.Interop.Excel
         Sheets Worksheets { get; }
         dynamic ActiveSheet { get; }
         void Activate();
+        void SaveAs(object Filename, object FileFormat = null);
+        void Close(object SaveChanges = null);
     }
 
     public interface Sheets : IEnumerable
@@ -73,7 +124,83 @@ namespace Microsoft.Office.Interop.Excel
         Indexed<Range> Range { get; }
         Range get_Range(object Cell1, object Cell2 = null);
         dynamic Parent { get; }
+        XlSheetVisibility Visible { get; set; }
+        PageSetup PageSetup { get; }
+        dynamic Shapes { get; }
         void Activate();
+        void Copy(object Before = null, object After = null);
+        void Delete();
+    }
+
+    public interface PageSetup
+    {
+        string LeftHeader { get; set; }
+        string CenterHeader { get; set; }
+        string RightHeader { get; set; }
+        string LeftFooter { get; set; }
+        string CenterFooter { get; set; }
+        string RightFooter { get; set; }
+        double LeftMargin { get; set; }
+        double RightMargin { get; set; }
+        double TopMargin { get; set; }
+        double BottomMargin { get; set; }
+        double HeaderMargin { get; set; }
+        double FooterMargin { get; set; }
+        string PrintArea { get; set; }
+        string PrintTitleRows { get; set; }
+        string PrintTitleColumns { get; set; }
+        int Orientation { get; set; }
+        int PaperSize { get; set; }
+        int Order { get; set; }
+        dynamic FirstPageNumber { get; set; }
+        bool BlackAndWhite { get; set; }
+    }
+
+    public class PageSetupClass : ComObject, PageSetup
+    {
+        public string LeftHeader { get; set; } = "";
+        public string CenterHeader { get; set; } = "";
+        public string RightHeader { get; set; } = "";
+        public string LeftFooter { get; set; } = "";
+        public string CenterFooter { get; set; } = "";
+        public string RightFooter { get; set; } = "";
+        public double LeftMargin { get; set; } = 50.4;
+        public double RightMargin { get; set; } = 50.4;
+        public double TopMargin { get; set; } = 54;
+        public double BottomMargin { get; set; } = 54;
+        public double HeaderMargin { get; set; } = 21.6;
+        public double FooterMargin { get; set; } = 21.6;
+        public string PrintArea { get; set; } = "";
+        public string PrintTitleRows { get; set; } = "";
+        public string PrintTitleColumns { get; set; } = "";
+        public int Orientation { get; set; } = 1;
+        public int PaperSize { get; set; } = 9;
+        public int Order { get; set; } = 1;
+        public dynamic FirstPageNumber { get; set; } = -4105;
+        public bool BlackAndWhite { get; set; }
+    }
+
+    /// <summary>A picture placed on a sheet.</summary>
+    public class Picture
+    {
+        public string Name;
+        public byte[] Image;
+        public double Left, Top, Width, Height;
+    }
+
+    public class ShapesClass : ComObject, IEnumerable
+    {
+        internal readonly List<Picture> Items = new List<Picture>();
+        public int Count => Items.Count;
+        public IEnumerator GetEnumerator() => Items.GetEnumerator();
+
+        /// <summary>Places the picture file on the sheet; it is embedded, so the file may go afterwards.</summary>
+        public Picture AddPicture(string Filename, object LinkToFile, object SaveWithDocument, double Left, double Top, double Width = -1, double Height = -1)
+        {
+            var picture = new Picture { Name = "图片 " + (Items.Count + 1), Image = File.ReadAllBytes(Filename), Left = Left, Top = Top, Width = Width, Height = Height };
+            Items.Add(picture);
+            return picture;
+        }
     }
 
     public interface Range : IEnumerable
@@ -100,6 +227,12 @@ namespace Microsoft.Office.Interop.Excel
         dynamic AutoFit();
         bool Replace(object What, object Replacement, object LookAt = null, object SearchOrder = null, object MatchCase = null, object MatchByte = null, object SearchFormat = null, object ReplaceFormat = null);
         Range SpecialCells(XlCellType Type, object Value = null);
+        Range MergeArea { get; }
+        dynamic MergeCells { get; set; }
+        dynamic Merge(object Across = null);
+        Indexed<Range> Offset { get; }
+        dynamic Hidden { get; set; }
+        dynamic PasteSpecial(XlPasteType Paste = XlPasteType.xlPasteAll, XlPasteSpecialOperation Operation = XlPasteSpecialOperation.xlPasteSpecialOperationNone, object SkipBlanks = null, object Transpose = null);
         int Row { get; }
         int Column { get; }
         int Count { get; }
@@ -140,7 +273,23 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>The cells last copied without a destination, by offset from the copied range's corner.</summary>
         internal Dictionary<(int, int), Cell> Clipboard;
         internal (int rows, int columns, bool entireRows) ClipboardShape;
+        internal List<int> ClipboardHiddenRows = new List<int>();
         public RangeClass Rows => ((WorksheetClass)ActiveSheet).Rows;
+        public WindowClass ActiveWindow { get; }
+        Window Application.ActiveWindow => ActiveWindow;
+        public double InchesToPoints(double Inches) => Inches * 72;
+        public event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
+        public event AppEvents_WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
+
+        internal void Activated(WorkbookClass book) => WorkbookActivate?.Invoke(book);
+
+        /// <summary>Whether a WorkbookBeforeClose handler let the workbook close.</summary>
+        internal bool Closing(WorkbookClass book)
+        {
+            bool cancel = false;
+            WorkbookBeforeClose?.Invoke(book, ref cancel);
+            return !cancel;
+        }
         Range Application.Rows => Rows;
         /// <summary>Where InputBox reads its answers; standard input by default.</summary>
         public TextReader Input { get; set; } = Console.In;
@@ -148,6 +297,7 @@ namespace Microsoft.Office.Interop.Excel
         public ApplicationClass()
         {
             Workbooks = new WorkbooksClass(this);
+            ActiveWindow = new WindowClass(this);
         }
 
         public dynamic ActiveSheet => ActiveWorkbook?.ActiveSheet;
@@ -224,6 +374,12 @@ namespace Microsoft.Office.Interop.Excel
         public int Count => books.Count;
         public WorkbookClass this[object Index] => Index is string name ? books.First(b => b.Name == name) : books[Convert.ToInt32(Index) - 1];
         public IEnumerator GetEnumerator() => books.GetEnumerator();
+
+        internal void Remove(WorkbookClass book)
+        {
+            books.Remove(book);
+            if (app.ActiveWorkbook == book) { app.ActiveWorkbook = null; books.LastOrDefault()?.Activate(); }
+        }
 
         public WorkbookClass Add(object Template = null)
         {
@@ -304,12 +460,39 @@ namespace Microsoft.Office.Interop.Excel
         public WorksheetClass ActiveSheet { get; internal set; }
         dynamic Workbook.ActiveSheet => ActiveSheet;
 
+        /// <summary>Makes this the active workbook; WorkbookActivate fires when it was not.</summary>
         public void Activate()
         {
-            Application.ActiveWorkbook = this;
-            ActiveSheet?.Activate();
+            if (Application.ActiveWorkbook != this)
+            {
+                Application.ActiveWorkbook = this;
+                Application.Activated(this);
+            }
+            if (ActiveSheet != null) Application.Selection = ActiveSheet.Cell(1, 1);
         }
 
+        public string Path => System.IO.Path.GetDirectoryName(FullName) ?? "";
+
+        /// <summary>Saves every sheet's cell values to the file as CSV, each sheet after a line "[name]" (a stand-in's own format).</summary>
+        public void SaveAs(object Filename, object FileFormat = null)
+        {
+            var text = new StringBuilder();
+            foreach (WorksheetClass sheet in Sheets.Items)
+            {
+                text.Append('[').Append(sheet.Name).AppendLine("]");
+                RangeClass used = sheet.UsedRange;
+                for (int r = 1; r <= used.LastRow; r++)
+                    text.AppendLine(string.Join(",", Enumerable.Range(1, used.LastColumn).Select(c => RangeClass.CsvField(sheet.CellState(r, c, false)))));
+            }
+            File.WriteAllText(Filename.ToString(), text.ToString(), new UTF8Encoding(false));
+            FullName = System.IO.Path.GetFullPath(Filename.ToString());
+            Name = System.IO.Path.GetFileName(FullName);
+        }
+
+        public void Close(object SaveChanges = null)
+        {
+            if (Application.Closing(this)) Application.Workbooks.Remove(this);
+        }
         /// <summary>Every sheet as rows of cell texts; text that reads as a number starts with '.</summary>
         public override string ToString() => string.Join(Environment.NewLine, Sheets.Items.Select(s => s.ToString()));
     }
@@ -358,6 +541,36 @@ namespace Microsoft.Office.Interop.Excel
 
     public class WorksheetClass : ComObject, Worksheet
     {
+        internal readonly List<(int r1, int c1, int r2, int c2)> Merges = new List<(int, int, int, int)>();
+        internal readonly HashSet<int> HiddenRows = new HashSet<int>(), HiddenColumns = new HashSet<int>();
+        public XlSheetVisibility Visible { get; set; } = XlSheetVisibility.xlSheetVisible;
+        public PageSetupClass PageSetup { get; private set; } = new PageSetupClass();
+        PageSetup Worksheet.PageSetup => PageSetup;
+        public ShapesClass Shapes { get; private set; } = new ShapesClass();
+        dynamic Worksheet.Shapes => Shapes;
+
+        /// <summary>A copy of this sheet (cells, merges, hidden rows and columns, page setup) placed before or after a sheet, possibly in another workbook.</summary>
+        public void Copy(object Before = null, object After = null)
+        {
+            var anchor = (WorksheetClass)(Absent(Before) ? After : Before);
+            WorkbookClass book = anchor?.Workbook ?? Workbook;
+            var copy = new WorksheetClass(book, book.Sheets.Find(Name) == null ? Name : Name + " (2)") { PageSetup = PageSetup, Shapes = Shapes, Visible = Visible };
+            foreach (var kv in Store) copy.Store[kv.Key] = kv.Value.Clone();
+            copy.Merges.AddRange(Merges);
+            copy.HiddenRows.UnionWith(HiddenRows);
+            copy.HiddenColumns.UnionWith(HiddenColumns);
+            foreach (var kv in ColumnWidths) copy.ColumnWidths[kv.Key] = kv.Value;
+            int at = anchor == null ? book.Sheets.Items.Count : book.Sheets.Items.IndexOf(anchor) + (Absent(Before) ? 1 : 0);
+            book.Sheets.Items.Insert(at, copy);
+            copy.Activate();
+        }
+
+        public void Delete()
+        {
+            Workbook.Sheets.Items.Remove(this);
+            if (Workbook.ActiveSheet == this) Workbook.Sheets.Items.FirstOrDefault()?.Activate();
+        }
+
         public const int MaxRows = 1048576, MaxColumns = 16384;
         internal readonly Dictionary<(int, int), Cell> Store = new Dictionary<(int, int), Cell>();
         internal readonly Dictionary<int, double> ColumnWidths = new Dictionary<int, double>();
@@ -407,6 +620,10 @@ namespace Microsoft.Office.Interop.Excel
             Dictionary<int, double> sizes = rows ? RowHeights : ColumnWidths;
             if (lo == 1 && hi == (rows ? MaxColumns : MaxRows))
             {
+                HashSet<int> hidden = rows ? HiddenRows : HiddenColumns;
+                var moved = hidden.Where(i => i < at || count > 0 || i >= at - count).Select(i => i < at ? i : i + count).ToList();
+                hidden.Clear();
+                hidden.UnionWith(moved);
                 var old = sizes.ToList();
                 sizes.Clear();
                 foreach (var kv in old)
@@ -474,13 +691,14 @@ namespace Microsoft.Office.Interop.Excel
         public void Activate()
         {
             Workbook.ActiveSheet = this;
-            Workbook.Application.ActiveWorkbook = Workbook;
+            Workbook.Activate();
             Workbook.Application.Selection = Cell(1, 1);
         }
 
         public override string ToString()
         {
             var sb = new StringBuilder("[" + Name + "]");
+            foreach (Picture p in Shapes.Items) sb.AppendLine().Append($"({p.Name} {p.Image.Length} 字节, 位置 {p.Left:0.#},{p.Top:0.#} 大小 {p.Width:0.#}x{p.Height:0.#})");
             if (Store.Count == 0) return sb.ToString();
             RangeClass used = UsedRange;
             for (int r = used.Row; r <= used.LastRow; r++)
@@ -731,6 +949,7 @@ namespace Microsoft.Office.Interop.Excel
             ApplicationClass app = Worksheet.Workbook.Application;
             app.Clipboard = cells;
             app.ClipboardShape = (RowCount, ColumnCount, IsEntireRows);
+            app.ClipboardHiddenRows = IsEntireRows ? Worksheet.HiddenRows.Where(r => r >= Row && r <= LastRow).Select(r => r - Row).ToList() : new List<int>();
             return true;
         }
 
@@ -786,6 +1005,71 @@ namespace Microsoft.Office.Interop.Excel
             throw new NotSupportedException("SpecialCells " + Type);
         }
         Range Range.SpecialCells(XlCellType Type, object Value) => SpecialCells(Type, Value);
+
+        /// <summary>The merged area that holds the top-left cell, or that cell.</summary>
+        public RangeClass MergeArea
+        {
+            get
+            {
+                foreach (var m in Worksheet.Merges)
+                    if (Row >= m.r1 && Row <= m.r2 && Column >= m.c1 && Column <= m.c2) return new RangeClass(Worksheet, m.r1, m.c1, m.r2, m.c2);
+                return Worksheet.Cell(Row, Column);
+            }
+        }
+        Range Range.MergeArea => MergeArea;
+
+        public dynamic MergeCells
+        {
+            get => Worksheet.Merges.Contains((Row, Column, LastRow, LastColumn));
+            set { if ((bool)value) Merge(); else Worksheet.Merges.RemoveAll(m => Contains(m.r1, m.c1)); }
+        }
+
+        /// <summary>Merges the range; only the top-left value stays.</summary>
+        public dynamic Merge(object Across = null)
+        {
+            Worksheet.Merges.RemoveAll(m => Contains(m.r1, m.c1));
+            foreach (var key in Worksheet.Store.Keys.Where(k => Contains(k.Item1, k.Item2) && k != (Row, Column)).ToList()) Worksheet.Store.Remove(key);
+            Worksheet.Merges.Add((Row, Column, LastRow, LastColumn));
+            return true;
+        }
+
+        /// <summary>Offset[rows, columns]: the same-sized range moved.</summary>
+        public Indexed<Range> Offset => new Indexed<Range>((r, c) =>
+        {
+            int dr = Absent(r) ? 0 : Convert.ToInt32(r), dc = Absent(c) ? 0 : Convert.ToInt32(c);
+            Worksheet.CellState(Row + dr, Column + dc, false);
+            return new RangeClass(Worksheet, Row + dr, Column + dc, LastRow + dr, LastColumn + dc);
+        });
+
+        /// <summary>Whether the rows (of EntireRow) or columns (of EntireColumn) are hidden.</summary>
+        public dynamic Hidden
+        {
+            get => mode == Mode.Columns ? Worksheet.HiddenColumns.Contains(Column) : Worksheet.HiddenRows.Contains(Row);
+            set
+            {
+                var set = mode == Mode.Columns ? Worksheet.HiddenColumns : Worksheet.HiddenRows;
+                for (int i = mode == Mode.Columns ? Column : Row; i <= (mode == Mode.Columns ? LastColumn : LastRow); i++)
+                    if ((bool)value) set.Add(i); else set.Remove(i);
+            }
+        }
+
+        /// <summary>Pastes what was copied here, optionally transposed.</summary>
+        public dynamic PasteSpecial(XlPasteType Paste = XlPasteType.xlPasteAll, XlPasteSpecialOperation Operation = XlPasteSpecialOperation.xlPasteSpecialOperationNone, object SkipBlanks = null, object Transpose = null)
+        {
+            ApplicationClass app = Worksheet.Workbook.Application;
+            var clip = app.Clipboard ?? throw new InvalidOperationException("剪贴板为空");
+            bool transpose = !Absent(Transpose) && (bool)Transpose;
+            this.Paste(transpose ? clip.ToDictionary(kv => (kv.Key.Item2, kv.Key.Item1), kv => kv.Value) : clip, Row, Column);
+            // Whole rows bring their hidden state along.
+            if (!transpose) foreach (int r in app.ClipboardHiddenRows) Worksheet.HiddenRows.Add(Row + r);
+            return true;
+        }
+
+        internal static string CsvField(Cell cell)
+        {
+            string text = cell == null ? "" : Format(cell);
+            return text.IndexOfAny(new[] { ',', '"', '\n' }) >= 0 || cell?.Value is string && text.Length > 0 ? "\"" + text.Replace("\"", "\"\"") + "\"" : text;
+        }
 
         /// <summary>End[direction]: as Ctrl+arrow from the top-left cell.</summary>
         public Indexed<Range> End => new Indexed<Range>((d, _) => EndOf((XlDirection)Convert.ToInt32(d)));

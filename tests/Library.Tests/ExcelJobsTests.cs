@@ -57,13 +57,14 @@ namespace Library.Tests
         }
 
         [Fact]
-        public void Even_rows_get_the_band_colour_and_odd_rows_are_cleared()
+        public void Even_rows_get_the_saved_band_colour_and_odd_rows_are_cleared()
         {
             using (var host = new Host("1,2\n3,4\n5,6\n"))
             {
+                Ini.Sets("RUNTIME", "gehangtianse", "1,2,3", string.Empty, false);
                 host.Excel.ResolveRange("A1").Interior.Color = 255;
                 host.Click("Button_gehangtianse", "A1:B3");
-                Assert.Equal(0xFFEDDA, host.Excel.ResolveRange("B2").Interior.Color);
+                Assert.Equal(0x030201, host.Excel.ResolveRange("B2").Interior.Color);
                 Assert.Equal(-4142, host.Excel.ResolveRange("A1").Interior.ColorIndex);
                 Assert.Equal(-4142, host.Excel.ResolveRange("A3").Interior.ColorIndex);
             }
@@ -83,8 +84,8 @@ namespace Library.Tests
             }
         }
 
-        /// <summary>Presses OK on the next modal dialog, as a user would.</summary>
-        private static void AcceptNextDialog()
+        /// <summary>Presses OK (or another button) on the next modal dialog, as a user would.</summary>
+        internal static void AcceptNextDialog(string button = "OK")
         {
             new Thread(() =>
             {
@@ -92,14 +93,14 @@ namespace Library.Tests
                 {
                     Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
                     if (dialog == null) continue;
-                    dialog.BeginInvoke((Action)(() => OkButton(dialog).PerformClick()));
+                    dialog.BeginInvoke((Action)(() => FindButton(dialog, button).PerformClick()));
                     return;
                 }
             }) { IsBackground = true }.Start();
         }
 
-        private static Button OkButton(Control parent) =>
-            parent.Controls.Cast<Control>().Select(c => c is Button b && b.Text == "OK" ? b : OkButton(c)).FirstOrDefault(b => b != null);
+        private static Button FindButton(Control parent, string text) =>
+            parent.Controls.Cast<Control>().Select(c => c is Button b && b.Text == text ? b : FindButton(c, text)).FirstOrDefault(b => b != null);
 
         [Fact]
         public void Pay_slips_repeat_the_header_and_a_cancel_says_so()

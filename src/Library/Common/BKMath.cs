@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Globalization;
 
 namespace Library.Common
@@ -7,6 +9,14 @@ namespace Library.Common
     /// </summary>
     public static class BKMath
     {
+        private static readonly Random Rnd = new Random();
+
+        /// <summary>随机浅色（各分量 160～255）</summary>
+        public static Color GetLightRandomColor()
+        {
+            return Color.FromArgb(Rnd.Next(160, 256), Rnd.Next(160, 256), Rnd.Next(160, 256));
+        }
+
         /// <summary>文本转小数，无法转换时为 0</summary>
         public static double Str2Double(string Str)
         {

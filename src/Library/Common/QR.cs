@@ -23,7 +23,7 @@ namespace Library.Common
         {
             if (filePath == string.Empty)
             {
-                filePath = BKFile.CreateTempDir() + "\\" + Guid.NewGuid() + ".png";
+                filePath = System.IO.Path.Combine(BKFile.CreateTempDir(), Guid.NewGuid() + ".png");
             }
             QrCodeEncodingOptions options = new QrCodeEncodingOptions
             {
@@ -44,7 +44,7 @@ namespace Library.Common
         {
             if (filePath == string.Empty)
             {
-                filePath = BKFile.CreateTempDir() + "\\" + Guid.NewGuid() + ".png";
+                filePath = System.IO.Path.Combine(BKFile.CreateTempDir(), Guid.NewGuid() + ".png");
             }
             EncodingOptions options = new EncodingOptions
             {
@@ -63,7 +63,7 @@ namespace Library.Common
         {
             if (filePath == string.Empty)
             {
-                filePath = BKFile.CreateTempDir() + "\\" + Guid.NewGuid() + ".png";
+                filePath = System.IO.Path.Combine(BKFile.CreateTempDir(), Guid.NewGuid() + ".png");
             }
             EncodingOptions options = new EncodingOptions
             {

@@ -259,15 +259,15 @@ namespace Library.Excel
                             string makeResult = string.Empty;
                             if (ServiceType == "0")
                             {
-                                makeResult = Library.Common.QR.SaveQrCodeToFile(range.get_Value(Missing.Value) + string.Empty);
+                                makeResult = Library.Common.QR.SaveQrCodeToFile((string)(range.get_Value(Missing.Value) + string.Empty));
                             }
                             else if (ServiceType == "1")
                             {
-                                makeResult = Library.Common.QR.SaveBarCode128ToFile(range.get_Value(Missing.Value) + string.Empty, string.Empty);
+                                makeResult = Library.Common.QR.SaveBarCode128ToFile((string)(range.get_Value(Missing.Value) + string.Empty), string.Empty);
                             }
                             else if (ServiceType == "2")
                             {
-                                makeResult = Library.Common.QR.SaveBarEAN13ToFile(range.get_Value(Missing.Value) + string.Empty, string.Empty);
+                                makeResult = Library.Common.QR.SaveBarEAN13ToFile((string)(range.get_Value(Missing.Value) + string.Empty), string.Empty);
                             }
                             // The generator writes an image file. It is embedded, not linked, so
                             // the file can be deleted afterwards.

@@ -442,9 +442,9 @@ namespace Library.Excel
 
         private void LoadColor()
         {
-            // The value is expected as three comma-separated integers for red, green and blue.
-            // Fewer parts or non-numeric text throw here.
-            String[] h = Ini.Gets("CRCRITERIASPOTLIGHT", "COLOR", "PS", String.Empty, String.Empty).Split(',');
+            // The value is three comma-separated integers for red, green and blue, as
+            // Button_juguangdeng_set saves it; yellow until one is chosen.
+            String[] h = Ini.Gets("RUNTIME", "juguangdeng", "255,255,0", String.Empty, String.Empty).Split(',');
             col = Color.FromArgb(int.Parse(h[0]), int.Parse(h[1]), int.Parse(h[2]));
         }
     }
