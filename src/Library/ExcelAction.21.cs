@@ -103,8 +103,8 @@ namespace Library
                         Library.Common.Loading.Show($"图片{fileNumber}/{of.FileNames.Length}进行识别...");
                         bool isPDF = Path.GetExtension(file).ToUpper() == ".PDF";
                         Dictionary<string, string> dictionary = Common.OCR.VatInvoice(file, isPDF);
-                        // The file name always goes in column A, whatever header sits there.
-                        sheet.get_Range("A" + column, Type.Missing).set_Value(Type.Missing, Path.GetFileName(file));
+                        // The file name goes in the 文件名 column.
+                        sheet.get_Range(ExcelFunction.Num2Char(Array.IndexOf(headers, "文件名") + 1) + column, Type.Missing).set_Value(Type.Missing, Path.GetFileName(file));
                         
                         foreach (KeyValuePair<string, string> pair in dictionary)
                         {

@@ -129,12 +129,25 @@ namespace TencentCloud.Ocr.V20181119
                 }
                 // Columns: level page block par line word left top width height conf text.
                 var words = tsv.Split('\n').Skip(1).Select(l => l.Split('\t')).Where(f => f.Length == 12 && f[0] == "5" && f[11].Trim().Length > 0);
-                return words.GroupBy(f => f[2] + "." + f[3] + "." + f[4]).Select(line =>
+                // A line's words form one detection, split where a gap is wider than the line is high.
+                var detections = new List<List<string[]>>();
+                foreach (var line in words.GroupBy(f => f[2] + "." + f[3] + "." + f[4]))
                 {
-                    int left = line.Min(f => int.Parse(f[6])), top = line.Min(f => int.Parse(f[7]));
-                    int right = line.Max(f => int.Parse(f[6]) + int.Parse(f[8])), bottom = line.Max(f => int.Parse(f[7]) + int.Parse(f[9]));
+                    List<string[]> current = null;
+                    int height = line.Max(f => int.Parse(f[9])), right = 0;
+                    foreach (string[] word in line)
+                    {
+                        if (current == null || int.Parse(word[6]) - right > height) detections.Add(current = new List<string[]>());
+                        current.Add(word);
+                        right = int.Parse(word[6]) + int.Parse(word[8]);
+                    }
+                }
+                return detections.Select(part =>
+                {
+                    int left = part.Min(f => int.Parse(f[6])), top = part.Min(f => int.Parse(f[7]));
+                    int right = part.Max(f => int.Parse(f[6]) + int.Parse(f[8])), bottom = part.Max(f => int.Parse(f[7]) + int.Parse(f[9]));
                     var text = new StringBuilder();
-                    foreach (string word in line.Select(f => f[11].Trim()))
+                    foreach (string word in part.Select(f => f[11].Trim()))
                     {
                         // Latin words keep a space between them; Chinese characters run together.
                         if (text.Length > 0 && word[0] < 0x2E80 && text[text.Length - 1] < 0x2E80) text.Append(' ');

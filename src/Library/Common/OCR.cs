@@ -71,7 +71,7 @@ namespace Library.Common
             {
                 if ((string)item["Name"] == "校验码")
                 {
-                    dc.Add((string)item["Name"], ((string)item["Value"]).Substring(((string)item["Value"]).IndexOf("后六位")));
+                    dc.Add((string)item["Name"], ((string)item["Value"]).Contains("后六位") ? ((string)item["Value"]).Substring(((string)item["Value"]).IndexOf("后六位") + 3) : (string)item["Value"]);
                 }
                 else
                     dc.Add((string)item["Name"], (string)item["Value"]);
