@@ -1,6 +1,7 @@
 /* Stand-in for the Windows kernel32 profile functions (Get/WritePrivateProfileString) that
    Library.Common.Ini calls. Mono loads it as libkernel32.so. Arguments arrive as UTF-16 strings;
-   the file is kept as UTF-8 text with [section] and key=value lines; '\' in paths is read as '/'. */
+   the file is UTF-8 text, or UTF-16LE after a byte-order mark, with [section] and key=value lines;
+   '\' in paths is read as '/'. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -46,6 +47,8 @@ static int from_utf8(const char *s, wchar16 *buf, int size)
     return n;
 }
 
+static int utf16_file; /* whether the file last read was UTF-16LE */
+
 static char *read_file(const wchar16 *wpath)
 {
     char *path = to_utf8(wpath);
@@ -60,6 +63,14 @@ static char *read_file(const wchar16 *wpath)
     len = fread(text, 1, len, f);
     text[len] = 0;
     fclose(f);
+    utf16_file = len >= 2 && (unsigned char)text[0] == 0xFF && (unsigned char)text[1] == 0xFE;
+    if (utf16_file) {
+        wchar16 *wide = calloc(len / 2 + 1, sizeof(wchar16));
+        memcpy(wide, text + 2, len - 2);
+        free(text);
+        text = to_utf8(wide);
+        free(wide);
+    }
     return text;
 }
 
@@ -149,7 +160,15 @@ int WritePrivateProfileStringW(const wchar16 *section, const wchar16 *key, const
     for (char *c = p; *c; c++) if (*c == '\\') *c = '/';
     FILE *f = fopen(p, "wb");
     int ok = f != NULL;
-    if (f) { fwrite(out, 1, strlen(out), f); fclose(f); }
+    if (f && utf16_file) {
+        size_t n = strlen(out) + 1;
+        wchar16 *wide = malloc(n * sizeof(wchar16));
+        int chars = from_utf8(out, wide, n);
+        fwrite("\xFF\xFE", 1, 2, f);
+        fwrite(wide, sizeof(wchar16), chars, f);
+        free(wide);
+    } else if (f) fwrite(out, 1, strlen(out), f);
+    if (f) fclose(f);
     free(p); free(text); free(s); free(k); free(v); free(out);
     return ok;
 }

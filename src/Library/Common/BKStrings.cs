@@ -8,7 +8,8 @@ namespace Library.Common
         public const string Toast提示 = "[提示] ";
         public const string Toast警告 = "[警告] ";
         public const string 域名 = "https://app.example/";
-        public const string 身份证API前缀 = 域名 + "Api/IdCard?id=";
+        /// <summary>身份证接口地址（System.ini 的 [Api] IdCard）</summary>
+        public static string 身份证API前缀 => Ini.Gets("Api", "IdCard", 域名 + "Api/IdCard?id=");
 
         public static class Loading
         {

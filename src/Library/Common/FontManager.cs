@@ -15,16 +15,16 @@ namespace Library.Common
         /// <param name="fontName">字体文件名（不含扩展名）</param>
         internal static string LoadFont(string fontName)
         {
-            if (PrivateFontSearch.ContainsKey(fontName)) return fontName;
+            if (PrivateFontSearch.ContainsKey(fontName)) return PrivateFontSearch[fontName];
             try
             {
-                var fontPath = Path.Combine(Info.AppPath, @"Res\Font\" + fontName + ".ttf");
+                var fontPath = Path.Combine(Info.AppPath, "Res", "Font", fontName + ".ttf");
                 if (File.Exists(fontPath))
                 {
                     var realName = GetFontRealName(fontPath);
                     if (Win32.AddFontResource(fontPath) != 0)
                     {
-                        PrivateFontSearch.Add(fontName, fontPath);
+                        PrivateFontSearch.Add(fontName, realName);
                         return realName;
                     }
                     return fontName;

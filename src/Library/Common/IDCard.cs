@@ -49,7 +49,7 @@ namespace Library.Common
             var Rsp = GetRsp(id);
             if ((bool)Rsp[0])
             {
-                return Rsp[3].ToString();
+                return Rsp[5].ToString();
             }
             else
             {

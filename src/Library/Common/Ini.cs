@@ -108,7 +108,7 @@ namespace Library.Common
             Stream P_Data, T_Data;
             var cookie = Auth.Cookie;
             if (cookie == string.Empty) return;
-            Uri httpURL = new Uri("https://app.example/Public/UpLoadIni");
+            Uri httpURL = new Uri(Ini.Gets("Api", "UpLoadIni", "https://app.example/Public/UpLoadIni"));
             var filestr = File.ReadAllText(cf_INI_Path, Encoding.GetEncoding("GB2312"));
             byte[] bArr = Encoding.GetEncoding("utf-8").GetBytes(filestr);
             req = (HttpWebRequest)WebRequest.Create(httpURL);

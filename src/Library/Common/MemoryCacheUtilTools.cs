@@ -15,7 +15,7 @@ namespace Library.Common
             {
                 var config = new NameValueCollection();
                 config.Add("pollingInterval", "00:00:05"); // 轮询间隔（用于监视的时间）
-                config.Add("physical", "0");
+                config.Add("physicalMemoryLimitPercentage", "0");
                 var cache = new MemoryCache(name, config);
                 return cache;
             });

@@ -69,8 +69,8 @@ namespace Library.Common
             string[] provinceArry = { "14","12","13","11","15","64","63","15","21","34","36","35","44","45","61","32","36","22","37","42","43","31","15","23","65" };
             //随机生成下标(下标范围为省份编码表长度)  
             int index = rnd.Next(0, provinceArry.Length);
-            //返回省份编码值  
-            return provinceArry[index];
+            //返回地区编码（省份编码加 0101）
+            return provinceArry[index] + "0101";
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Library.Common
             int dayRange = ts.Days;  //取天数Days属性，Days属性介绍：获取由当前 TimeSpan 表示的整天数  
             int addDayNum = rnd.Next(0, dayRange);   //随机增加天数  
             DateTime birthday = star.AddDays(addDayNum);    //返回增加随机天数后的日期  
-            return birthday.ToString("yyMMdd");
+            return birthday.ToString("yyyyMMdd");
         }
 
         /// <summary>
@@ -105,10 +105,10 @@ namespace Library.Common
         {
             int sum = 0;
             int pi = 0;
-            for (int i = 0; i < Code.Length - 1; i++)
+            for (int i = 0; i < Code.Length; i++)
             {
                 int intTemp = int.Parse(Code[i].ToString());
-                int intTemp2 = (int)(Math.Pow(2, Code.Length - 1 - i) % 11);
+                int intTemp2 = (int)(Math.Pow(2, Code.Length - i) % 11);
                 sum = sum + intTemp * intTemp2;
 
             }

@@ -28,8 +28,8 @@ namespace Library.Common
 
                 if (char.IsDigit(char1) && char.IsDigit(char2))
                 {
-                    int num1 = ExtractNumber(s1, ref i);
-                    int num2 = ExtractNumber(s2, ref j);
+                    long num1 = ExtractNumber(s1, ref i);
+                    long num2 = ExtractNumber(s2, ref j);
 
                     if (num1 < num2)
                         return -1;
@@ -59,9 +59,9 @@ namespace Library.Common
             return 0;
         }
 
-        private static int ExtractNumber(string s, ref int index)
+        private static long ExtractNumber(string s, ref int index)
         {
-            int num = 0;
+            long num = 0;
             while (index < s.Length && char.IsDigit(s[index]))
             {
                 num = num * 10 + (int)char.GetNumericValue(s[index]);

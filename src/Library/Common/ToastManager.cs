@@ -11,7 +11,7 @@ namespace Library.Common
         {
             try
             {
-                string jsonMessage = $"{{\"Be\":\"{message}\",\"Err\":\"{isSuccess}\"}}";
+                string jsonMessage = $"{{\"Be\":{Newtonsoft.Json.JsonConvert.ToString(message)},\"Err\":\"{isSuccess}\"}}";
                 await SendToToastAsync(jsonMessage);
             }
             catch (Exception e)
