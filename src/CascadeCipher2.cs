@@ -14,7 +14,7 @@ abstract class CascadeCipher2
 
 	public CascadeCipher2(byte[] key, byte[] identifier)
 	{
-		eq eq = new eq(key, identifier, 1);
+		IterativeKeyDeriver eq = new IterativeKeyDeriver(key, identifier, 1);
 		SymmetricAlgorithm[] array = new SymmetricAlgorithm[5];
 		for (int i = 0; i < 5; i++)
 		{

@@ -127,7 +127,7 @@ sealed class LongValue : ValueWrapper
 			WriteValue(Convert.ToInt64(((ConvertibleNode)other).bps()));
 			break;
 		case 20:
-			WriteValue((long)((UIntPtrValue)other).GetUIntPtr().ToUInt64());
+			WriteValue((long)(ulong)((UIntPtrValue)other).GetUIntPtr());
 			break;
 		case 21:
 			throw new ArgumentOutOfRangeException();

@@ -1,7 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Threading;
-using Library.Common;
 
 namespace Library.WPF
 {

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Threading;
-using Library.Common;
-using vbAccelerator.Components.ShellLibrary;
 
 namespace Library.WPF
 {
