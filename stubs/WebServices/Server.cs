@@ -1,6 +1,9 @@
 // Stand-in for the add-in's web services, which cannot be had here. It serves on this machine:
 //   GET  /Api/IdCard?id=<number>  what the ID number itself tells: birth date, sex, region code;
-//   POST /Public/UpLoadIni        stores the settings file it is sent (the settings server).
+//   POST /Public/UpLoadIni        stores the settings file it is sent (the settings server);
+//   POST /Api/JuheAi              the AI chat service: not a language model, a plain stand-in that
+//                                 answers the quoted text of the question as a JSON array of its
+//                                 pieces between "，".
 // Usage: WebServices [port] [folder for uploads]; the add-in reaches it through System.ini ([Api]).
 using System;
 using System.Globalization;
@@ -56,6 +59,12 @@ public static class Server
                 using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                     File.WriteAllText(Path.Combine(folder, "System.ini"), reader.ReadToEnd());
                 return new JObject { ["code"] = "0", ["msg"] = "已保存" }.ToString();
+            case "/Api/JuheAi":
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    Match quoted = Regex.Match(reader.ReadToEnd(), "\"([^\"]*)\"");
+                    return new JArray(quoted.Groups[1].Value.Split(new[] { '，' }, StringSplitOptions.RemoveEmptyEntries)).ToString();
+                }
             default:
                 throw new ArgumentException("没有此接口: " + request.Url.AbsolutePath);
         }
