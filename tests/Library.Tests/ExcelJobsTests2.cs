@@ -87,6 +87,22 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void Each_sheet_is_saved_to_its_own_file_in_a_folder_named_after_the_workbook()
+        {
+            using (var host = new Host("a,1\n"))
+            {
+                host.Sheet.Workbook.Sheets.Add(After: host.Sheet).Range["A1"].Value = "第二表";
+                // The folder dialog is answered with OK and no folder chosen: the files go below the working folder.
+                ExcelJobsTests.AcceptNextDialog();
+                host.Click("Button_ExportSheets");
+                string folder = System.IO.Path.Combine(System.Environment.CurrentDirectory, System.IO.Path.GetFileNameWithoutExtension(host.Sheet.Workbook.Name));
+                Assert.Contains("\"第二表\"", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Sheet1.xlsx")));
+                Assert.Equal(1, host.Excel.Workbooks.Count);
+                Assert.True(host.Excel.DisplayAlerts);
+            }
+        }
+
+        [Fact]
         public void The_selection_is_transposed_to_the_picked_cell()
         {
             using (var host = new Host("1,2,3\n4,5,6\n"))
