@@ -44,9 +44,8 @@ namespace Library
                         }
                     }
 
-                    // Only the first cell of the picked range is used. The address is looked up on
-                    // the active sheet even if the pick was made on another sheet.
-                    Microsoft.Office.Interop.Excel.Range paramrange = (Microsoft.Office.Interop.Excel.Range)Globals.XlsApp.ActiveSheet.Range[paramRange.Address.Replace("$", string.Empty)];
+                    // Only the first cell of the picked range is used, on the sheet it was picked on.
+                    Microsoft.Office.Interop.Excel.Range paramrange = (Microsoft.Office.Interop.Excel.Range)paramRange.Worksheet.Range[paramRange.Address.Replace("$", string.Empty)];
                     string textmerge = Library.Excel.ExcelFunction.Num2Char(paramrange.Column);
                     int textrow = paramrange.Row;
                     int num = 0;
@@ -54,7 +53,7 @@ namespace Library
                     {
                         // Values go down from the picked row in first-seen order and overwrite
                         // whatever is already there.
-                        Globals.XlsApp.ActiveSheet.Range[textmerge + (textrow + num).ToString()].Value = mert;
+                        paramrange.Worksheet.Range[textmerge + (textrow + num).ToString()].Value = mert;
                         num = num + 1;
                     }
                     CToast.Success("合并成功");

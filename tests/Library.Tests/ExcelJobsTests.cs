@@ -157,12 +157,14 @@ namespace Library.Tests
         }
 
         [Fact]
-        public void Distinct_values_are_listed_at_the_picked_cell()
+        public void Distinct_values_are_listed_at_the_picked_cell_on_its_sheet()
         {
             using (var host = new Host("A\nB\nA\nC\n"))
             {
-                host.Click("Button_datamerge3", "A1:A4", "C2");
-                Assert.Equal(new object[] { "A", "B", "C", null }, host.Values("C2:C5"));
+                host.Sheet.Workbook.Sheets.Add(After: host.Sheet);
+                host.Sheet.Workbook.Sheets[1].Activate();
+                host.Click("Button_datamerge3", "A1:A4", "Sheet1!C2");
+                Assert.Equal(new object[] { "A", "B", "C", null }, host.Values("Sheet1!C2:C5"));
             }
         }
     }

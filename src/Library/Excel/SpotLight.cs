@@ -163,7 +163,7 @@ namespace Library.Excel
             // Until the subtraction at the end, Width and Height hold the right and bottom screen
             // coordinates, not sizes.
             ro.Width = ro.Left + (Int32)((float)e.Width / ratioX);
-            ro.Height = ro.Top + (Int32)((float)e.Height / ratioX);
+            ro.Height = ro.Top + (Int32)((float)e.Height / hei);
 
             // The column just past the selection marks its right border, and the row just past it
             // marks the bottom border.
