@@ -1,6 +1,8 @@
 // Does Office's part for the add-in: opens a document in the stand-in application, connects
 // Library.AddIn, selects and clicks ribbon buttons as the command line says, prints the document.
-// Usage: OfficeHost <file.csv|file.txt> [--select <range>] [--click <button id>] ...
+// Usage: OfficeHost <file.csv|file.txt|file.slides> [--select <range>] [--click <button id>] ...
+// A .slides file is PowerPoint's plain layout (see stubs/Office/PowerPoint.cs); there --select
+// names a shape of the first slide, or "slides:1,2" selects slides.
 using System;
 using System.Linq;
 using System.Text;
@@ -10,6 +12,7 @@ using Microsoft.Office;
 using Microsoft.Office.Core;
 using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 static class Program
 {
@@ -19,7 +22,7 @@ static class Program
         Console.OutputEncoding = new UTF8Encoding(false);
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: OfficeHost <file.csv|file.txt> [--select <range>] [--click <button id>] ...");
+            Console.Error.WriteLine("usage: OfficeHost <file.csv|file.txt|file.slides> [--select <range>] [--click <button id>] ...");
             return 2;
         }
         object app, document;
@@ -29,6 +32,12 @@ static class Program
             var excel = new Excel.ApplicationClass();
             document = excel.Workbooks.Open(args[0]);
             (app, ribbonId) = (excel, "Microsoft.Excel.Workbook");
+        }
+        else if (args[0].EndsWith(".slides", StringComparison.OrdinalIgnoreCase))
+        {
+            var ppt = new PowerPoint.ApplicationClass();
+            document = ppt.OpenFile(args[0], true);
+            (app, ribbonId) = (ppt, "Microsoft.PowerPoint.Presentation");
         }
         else
         {
@@ -47,7 +56,13 @@ static class Program
         for (int i = 1; i + 1 < args.Length; i += 2)
         {
             string value = args[i + 1];
-            if (args[i] == "--select")
+            if (args[i] == "--select" && app is PowerPoint.ApplicationClass ppt)
+            {
+                var slides = ((PowerPoint.PresentationClass)document).Slides;
+                if (value.StartsWith("slides:")) ppt.SelectedSlides.AddRange(value.Substring(7).Split(',').Select(n => (PowerPoint.SlideClass)slides[int.Parse(n)]));
+                else ppt.SelectedShapes.Add((PowerPoint.ShapeClass)ppt.CurrentSlide.Shapes[value]);
+            }
+            else if (args[i] == "--select")
             {
                 ((Excel.ApplicationClass)app).ResolveRange(value).Select();
             }

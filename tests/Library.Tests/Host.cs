@@ -9,6 +9,7 @@ using System.Xml.Linq;
 using Extensibility;
 using Microsoft.Office.Core;
 using XL = Microsoft.Office.Interop.Excel;
+using PP = Microsoft.Office.Interop.PowerPoint;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -17,18 +18,29 @@ namespace Library.Tests
     /// <summary>Office's part, as the example plays it: a document, the connected add-in, ribbon clicks.</summary>
     public sealed class Host : IDisposable
     {
-        public readonly XL.ApplicationClass Excel = new XL.ApplicationClass();
+        public readonly XL.ApplicationClass Excel;
+        public readonly PP.ApplicationClass PowerPoint;
         public readonly Microsoft.Office.UiThread Ui = Microsoft.Office.UiThread.Install();
         public readonly AddIn AddIn = new AddIn();
         public readonly XElement Ribbon;
         public XL.WorksheetClass Sheet => (XL.WorksheetClass)Excel.ActiveSheet;
 
-        public Host(string csv)
+        /// <summary>A workbook made from CSV text, or with slides, a presentation from its layout text.</summary>
+        public Host(string content, bool slides = false)
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
-            File.WriteAllText(path, csv);
-            Excel.Workbooks.Open(path);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + (slides ? ".slides" : ".csv"));
+            File.WriteAllText(path, content);
             Array custom = new object[0];
+            if (slides)
+            {
+                PowerPoint = new PP.ApplicationClass();
+                PowerPoint.OpenFile(path, true);
+                AddIn.OnConnection(PowerPoint, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+                Ribbon = XElement.Parse(AddIn.GetCustomUI("Microsoft.PowerPoint.Presentation"));
+                return;
+            }
+            Excel = new XL.ApplicationClass();
+            Excel.Workbooks.Open(path);
             AddIn.OnConnection(Excel, ext_ConnectMode.ext_cm_Startup, null, ref custom);
             Ribbon = XElement.Parse(AddIn.GetCustomUI("Microsoft.Excel.Workbook"));
         }
@@ -37,7 +49,7 @@ namespace Library.Tests
         public void Click(string id, string selection = null, params string[] answers)
         {
             if (selection != null) Excel.ResolveRange(selection).Select();
-            Excel.Input = new StringReader(string.Join("\n", answers) + "\n");
+            if (Excel != null) Excel.Input = new StringReader(string.Join("\n", answers) + "\n");
             XElement button = Ribbon.Descendants().Single(e => (string)e.Attribute("id") == id);
             AddIn.GetType().GetMethod((string)button.Attribute("onAction"))
                 .Invoke(AddIn, new object[] { new RibbonControl { Id = id, Tag = (string)button.Attribute("tag") } });
@@ -45,6 +57,21 @@ namespace Library.Tests
         }
 
         public object this[string address] => Excel.ResolveRange(address).Value;
+
+        /// <summary>Runs the action on the window of type T once it is shown, as a user would use it.</summary>
+        public static void OnWindow<T>(Action<T> use) where T : System.Windows.Forms.Form
+        {
+            new Thread(() =>
+            {
+                for (int i = 0; i < 200; i++, Thread.Sleep(50))
+                {
+                    T window = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (window == null || !window.IsHandleCreated) continue;
+                    window.BeginInvoke((Action)(() => use(window)));
+                    return;
+                }
+            }) { IsBackground = true }.Start();
+        }
 
         public object[] Values(string address) => ((Array)Excel.ResolveRange(address).Value).Cast<object>().ToArray();
 

@@ -85,9 +85,6 @@ internal class PPTImageClip : BKBaseWindow
             }
             float cellWidth = width / columns;
             float cellHeight = height / rows;
-            // The original is deleted before any tile is added. If a later step throws, the catch
-            // only logs, so the picture is gone and only the tiles added so far remain.
-            shape.Delete();
             int done = 1;
             for (int row = 0; row < rows; row++)
             {
@@ -116,12 +113,22 @@ internal class PPTImageClip : BKBaseWindow
                     }
                 }
             }
+            // The original is deleted once every tile is on the slide.
+            shape.Delete();
             isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.EndWork, StringLookup.cdw(-2064134547));
             image = null;
         }
         catch (Exception ex)
         {
             Log.Err(ex, true);
+        }
+        finally
+        {
+            // An early return or a failure gives the button back too.
+            if (isWorking)
+            {
+                isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.EndWork);
+            }
         }
     }
 
