@@ -84,7 +84,7 @@ namespace Library.Tests
         public void Downloaded_settings_and_the_cookie_read_back()
         {
             string ini = Path.Combine(Info.AppPath, "System.ini");
-            string before = File.ReadAllText(ini);
+            string before = File.Exists(ini) ? File.ReadAllText(ini) : string.Empty;
             try
             {
                 Ini.DownloadIni("[Logs]\r\nShowErr=1\r\n[下载]\r\n键=值\r\n");
