@@ -85,22 +85,9 @@ namespace Library.Tests
         }
 
         /// <summary>Presses OK (or another button) on the next modal dialog, as a user would.</summary>
-        internal static void AcceptNextDialog(string button = "OK")
-        {
-            new Thread(() =>
-            {
-                for (int i = 0; i < 200; i++, Thread.Sleep(50))
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                    if (dialog == null) continue;
-                    dialog.BeginInvoke((Action)(() => FindButton(dialog, button).PerformClick()));
-                    return;
-                }
-            }) { IsBackground = true }.Start();
-        }
+        internal static void AcceptNextDialog(string button = "OK") =>
+            Host.OnWindow<Form>(dialog => Host.Controls(dialog).OfType<Button>().First(b => b.Text == button).PerformClick(), f => f.Modal);
 
-        private static Button FindButton(Control parent, string text) =>
-            parent.Controls.Cast<Control>().Select(c => c is Button b && b.Text == text ? b : FindButton(c, text)).FirstOrDefault(b => b != null);
 
         [Fact]
         public void Pay_slips_repeat_the_header_and_a_cancel_says_so()

@@ -59,19 +59,23 @@ namespace Library.Tests
         public object this[string address] => Excel.ResolveRange(address).Value;
 
         /// <summary>Runs the action on the window of type T once it is shown, as a user would use it.</summary>
-        public static void OnWindow<T>(Action<T> use) where T : System.Windows.Forms.Form
+        public static void OnWindow<T>(Action<T> use, Func<T, bool> which = null) where T : System.Windows.Forms.Form
         {
             new Thread(() =>
             {
                 for (int i = 0; i < 200; i++, Thread.Sleep(50))
                 {
-                    T window = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault();
+                    T window = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault(w => which == null || which(w));
                     if (window == null || !window.IsHandleCreated) continue;
                     window.BeginInvoke((Action)(() => use(window)));
                     return;
                 }
             }) { IsBackground = true }.Start();
         }
+
+        /// <summary>The control and every control inside it.</summary>
+        public static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+            parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
         public object[] Values(string address) => ((Array)Excel.ResolveRange(address).Value).Cast<object>().ToArray();
 

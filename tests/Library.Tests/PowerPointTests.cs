@@ -19,10 +19,10 @@ namespace Library.Tests
                 Host.OnWindow<PPTImageClip>(window =>
                 {
                     // The upper box holds the rows, the lower one the columns.
-                    NumericUpDown[] inputs = Controls(window).OfType<AntdUI.InputNumber>().OrderBy(i => i.Top).ToArray();
+                    NumericUpDown[] inputs = Host.Controls(window).OfType<AntdUI.InputNumber>().OrderBy(i => i.Top).ToArray();
                     inputs[0].Value = 2;
                     inputs[1].Value = 3;
-                    Button clip = Controls(window).OfType<AntdUI.Button>().First(b => b.Text == "开始裁剪");
+                    Button clip = Host.Controls(window).OfType<AntdUI.Button>().First(b => b.Text == "开始裁剪");
                     clip.PerformClick();
                     // The window is closed once the cut has ended and the button is back.
                     new System.Threading.Thread(() =>
@@ -48,7 +48,7 @@ namespace Library.Tests
                 bool enabled = false;
                 Host.OnWindow<PPTImageClip>(window =>
                 {
-                    Button clip = Controls(window).OfType<AntdUI.Button>().First(b => b.Text == "开始裁剪");
+                    Button clip = Host.Controls(window).OfType<AntdUI.Button>().First(b => b.Text == "开始裁剪");
                     clip.PerformClick();
                     Host.OnWindow<PPTImageClip>(w => { enabled = clip.Enabled; w.Close(); });
                 });
@@ -69,8 +69,5 @@ namespace Library.Tests
                 Assert.Equal("Window", title);
             }
         }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
     }
 }

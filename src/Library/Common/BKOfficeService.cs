@@ -16,13 +16,10 @@ namespace Library.Common
 
         public static void SendCommand(string Command)
         {
-            if (!EnsureServiceRunning())
+            NamedPipeClientStream pipe = Connect(100) ?? (EnsureServiceRunning() ? Connect(1000) : null)
+                ?? throw new Exception("无法连接到Toast通知服务");
+            using (pipe)
             {
-                throw new Exception("无法连接到Toast通知服务");
-            }
-            using (NamedPipeClientStream pipe = new NamedPipeClientStream(".", PipeName, PipeDirection.Out))
-            {
-                pipe.Connect(1000);
                 byte[] bytes = Encoding.UTF8.GetBytes(Command);
                 pipe.Write(bytes, 0, bytes.Length);
                 pipe.Flush();
@@ -55,17 +52,25 @@ namespace Library.Common
 
         private static bool IsServing()
         {
+            using (NamedPipeClientStream pipe = Connect(100))
+            {
+                return pipe != null;
+            }
+        }
+
+        /// <summary>连接到通知服务的管道，超时未连上时为 null</summary>
+        private static NamedPipeClientStream Connect(int Timeout)
+        {
+            NamedPipeClientStream pipe = new NamedPipeClientStream(".", PipeName, PipeDirection.Out);
             try
             {
-                using (NamedPipeClientStream pipe = new NamedPipeClientStream(".", PipeName, PipeDirection.Out))
-                {
-                    pipe.Connect(100);
-                    return true;
-                }
+                pipe.Connect(Timeout);
+                return pipe;
             }
             catch (Exception)
             {
-                return false;
+                pipe.Dispose();
+                return null;
             }
         }
     }
