@@ -1,6 +1,7 @@
 // Does Office's part for the add-in: opens a document in the stand-in application, connects
 // Library.AddIn, selects and clicks ribbon buttons as the command line says, prints the document.
-// Usage: OfficeHost <file.csv|file.txt|file.slides> [--select <range>] [--click <button id>] ...
+// Usage: OfficeHost <file.csv|file.txt|file.slides> [--select <range>] [--click <button id>] [--key <hotkey>] ...
+// In Word, --select names the text to select and --key presses a hotkey ("Ctrl + E").
 // A .slides file is PowerPoint's plain layout (see stubs/Office/PowerPoint.cs); there --select
 // names a shape of the first slide, or "slides:1,2" selects slides.
 using System;
@@ -61,6 +62,16 @@ static class Program
                 var slides = ((PowerPoint.PresentationClass)document).Slides;
                 if (value.StartsWith("slides:")) ppt.SelectedSlides.AddRange(value.Substring(7).Split(',').Select(n => (PowerPoint.SlideClass)slides[int.Parse(n)]));
                 else ppt.SelectedShapes.Add((PowerPoint.ShapeClass)ppt.CurrentSlide.Shapes[value]);
+            }
+            else if (args[i] == "--select" && document is Word.DocumentClass doc)
+            {
+                doc.Selection.SetRange(doc.Text.IndexOf(value), doc.Text.IndexOf(value) + value.Length);
+            }
+            else if (args[i] == "--key")
+            {
+                Console.WriteLine("[key] " + value);
+                Library.Word.HotKeys.HotkeyListener.Press(value);
+                ui.RunUntilIdle();
             }
             else if (args[i] == "--select")
             {

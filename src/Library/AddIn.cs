@@ -21,6 +21,7 @@ namespace Library
             Globals.WordApp = Application as Microsoft.Office.Interop.Word.Application;
             Globals.PPTApp = Application as Microsoft.Office.Interop.PowerPoint.Application;
             Globals.Start();
+            if (Globals.WordApp != null) Word.HotKeys.Register();
         }
 
         public void OnDisconnection(ext_DisconnectMode RemoveMode, ref Array custom)

@@ -18,6 +18,11 @@ namespace Library
         public static Microsoft.Office.Interop.Word.Application WordApp = null;
 
         /// <summary>
+        /// 配置文件路径
+        /// </summary>
+        public static string Ps = Library.Common.Info.AppPath + @"\System.ini";
+
+        /// <summary>
         /// Excel应用程序对象
         /// </summary>
         public static Microsoft.Office.Interop.Excel.Application XlsApp = null;

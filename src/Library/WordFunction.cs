@@ -122,12 +122,12 @@ namespace Library
                     scaled.Save(temp_pdf_file_name, format);
 
 
-                    XImage img = XImage.FromFile(temp_pdf_file_name); // 载入图片
+                    XImage img = XImage.FromStream(new MemoryStream(File.ReadAllBytes(temp_pdf_file_name))); // 载入图片
                     PdfSharp.Pdf.PdfPage pdfpage = pdfDocument.AddPage();
 
                     // 设置 PDF 页面大小以匹配图片
-                    pdfpage.Width = (XUnit)(img.PixelWidth * 72 / image.HorizontalResolution);
-                    pdfpage.Height = (XUnit)(img.PixelHeight * 72 / image.VerticalResolution);
+                    pdfpage.Width = XUnit.FromPoint(img.PixelWidth * 72 / scaled.HorizontalResolution);
+                    pdfpage.Height = XUnit.FromPoint(img.PixelHeight * 72 / scaled.VerticalResolution);
 
                     XGraphics g = XGraphics.FromPdfPage(pdfpage);
                     g.DrawImage(img, 0, 0, pdfpage.Width, pdfpage.Height); // 绘制图片
@@ -228,7 +228,7 @@ namespace Library
         /// <summary>
         /// 批量替换图片
         /// </summary>
-        internal static async void ReplaceMarkdownImages()
+        internal static async System.Threading.Tasks.Task ReplaceMarkdownImages()
         {
             Range range = GetContent();
             Regex mdImageRegex = new Regex(@"!\[(.*?)\]\((https?://\S+|www\.\S+)\)");
@@ -242,7 +242,7 @@ namespace Library
                 {
                     if (match.Groups.Count > 1)
                     {
-                        string imageUrl = match.Groups[3].Value;
+                        string imageUrl = match.Groups[2].Value;
                         Range range1 = paragraph.Range.Duplicate;
                         range1.Find.Text = match.Value;
                         range1.Find.Execute();
@@ -296,14 +296,20 @@ namespace Library
         /// 清除markdown标记
         /// </summary>
         /// <returns></returns>
-        internal static void ClearMarkDown(bool msgbox = true)
+        internal static async System.Threading.Tasks.Task ClearMarkDown(bool msgbox = true)
         {
             string[] strings =
-            {"#","##","###","####","#####","######","`","```","---",">","-","+","*","[ ]","[x]"};
+            {"```","`","**"};
 
-            ReplaceMarkdownImages();
+            await ReplaceMarkdownImages();
             Range range = GetContent();
             #region 获取段落内容替换
+            // 行首的标题、引用、列表、任务标记和分隔线
+            foreach (Paragraph paragraph in range.Paragraphs)
+            {
+                Match mark = Regex.Match(paragraph.Range.Text, @"^(#{1,6}\s*|>\s*|[-+*]\s+(\[[ xX]\]\s*)?|\[[ xX]\]\s*|-{3,}(?=\r))");
+                if (mark.Success) Globals.WordApp.ActiveDocument.Range(paragraph.Range.Start, paragraph.Range.Start + mark.Length).Delete();
+            }
             foreach (var pattern in strings)
             {
                 Microsoft.Office.Interop.Word.Find find = range.Find;
@@ -363,8 +369,10 @@ namespace Library
         internal static void DeleteNothingParagraphs(bool msgbox = true)
         {
             int num = 0;
-            foreach (Paragraph paragraph in GetContent().Paragraphs)
+            Paragraphs paragraphs = GetContent().Paragraphs;
+            for (int j = paragraphs.Count; j >= 1; j--)
             {
+                Paragraph paragraph = paragraphs[j];
                 // 获取段落的长度
                 if (paragraph.Range.Text.Length == 1)
                 {
@@ -382,7 +390,7 @@ namespace Library
             int num = 0;
             foreach (Paragraph paragraph in GetContent().Paragraphs)
             {
-                for (int i = 1; i <= paragraph.Range.Characters.Count; i++)
+                while (paragraph.Range.Characters.Count > 1)
                 {
                     if (paragraph.Range.Characters[1].Text == "　" || paragraph.Range.Characters[1].Text == " ")
                     {
@@ -392,7 +400,7 @@ namespace Library
                     else { break; }
                 }
             }
-            if (msgbox == true) CToast.Success("共清除 " + num + "个空白行");
+            if (msgbox == true) CToast.Success("共清除 " + num + "个空白字符");
         }
         #endregion
         #region 提取图片
@@ -435,6 +443,88 @@ namespace Library
 
             CToast.Success("图片已提取");
         }
+        #endregion
+        #region 插入图片
+        /// <summary>
+        /// 在光标处插入图片（替换所选内容）
+        /// </summary>
+        internal static void InsertImage(string path)
+        {
+            Globals.WordApp.Selection.InlineShapes.AddPicture(path);
+        }
+        #endregion
+        #region 智能标点和书名号
+        /// <summary>
+        /// 智能标点：中文之间或紧跟中文的半角标点改为全角
+        /// </summary>
+        internal static void Jiouyema()
+        {
+            string[,] marks = { { ",", "，" }, { ";", "；" }, { ":", "：" }, { "\\?", "？" }, { "!", "！" }, { "\\(", "（" }, { "\\)", "）" } };
+            for (int i = 0; i < marks.GetLength(0); i++)
+            {
+                ReplaceWildcards("([一-龥])" + marks[i, 0], "\\1" + marks[i, 1]);
+                ReplaceWildcards(marks[i, 0] + "([一-龥])", marks[i, 1] + "\\1");
+            }
+            ReplaceWildcards("([一-龥])\\.", "\\1。");
+        }
+
+        /// <summary>
+        /// 智能书名号：&lt;&lt;书名&gt;&gt;、&lt;书名&gt; 和〈书名〉改为《书名》
+        /// </summary>
+        internal static void _2228()
+        {
+            ReplaceWildcards("\\<\\<([!\\<\\>^13]@)\\>\\>", "《\\1》");
+            ReplaceWildcards("[\\<〈]([!\\<\\>〈〉^13]@)[\\>〉]", "《\\1》");
+        }
+
+        /// <summary>
+        /// 在所选内容（无选择时全文）中按通配符全部替换
+        /// </summary>
+        private static void ReplaceWildcards(string find, string replacement)
+        {
+            GetContent().Find.Execute(find, false, false, true, false, false, true, WdFindWrap.wdFindStop, false, replacement, WdReplace.wdReplaceAll);
+        }
+        #endregion
+        #region 化学式匹配（Like 模式）
+        // 规范化学式（Chemistry.Specification）：半角分隔符改全角，全角等号/加号改半角，
+        // 字母先大写，再把两字母元素符号的第二个字母改回小写（前一字符 → 当前字符）。
+        internal static string regularAsciiChar = "[,]";
+        internal static string otherAsciiChar = "[;]";
+        internal static string regularBottom = "[:]";
+        internal static string surfaceChar = "＝";
+        internal static string changeHeight = "=";
+        internal static string positiveLmageNumber = "＋";
+        internal static string changeLower = "+";
+        internal static string baseChar = "[a-z]";
+        internal static string numberChar1 = "[LAURDE]";   // Cl Ca Cu Cr Cd Ce
+        internal static string beforeNumber = "C";
+        internal static string numberChar2 = "Q";          // 状态符号 aq 中的 q
+        internal static string afterChar = "[AEI]";        // Na Ne Ni
+        internal static string charA = "N";
+        internal static string charB = "[GN]";             // Mg Mn
+        internal static string afterC = "M";
+        internal static string afterCharB = "[LGRU]";      // Al Ag Ar Au
+        internal static string chrs2 = "A";
+        internal static string afterCharC = "E";           // Fe
+        internal static string afterD = "F";
+        internal static string afterCharE = "N";           // Zn
+        internal static string afterCharD = "[Zz]";
+        internal static string afterCharF = "[EG]";        // He Hg
+        internal static string numA = "H";
+        internal static string afterCharG = "[ARE]";       // Ba Br Be
+        internal static string afterE = "B";
+        internal static string afterH = "[INER]";          // Si Sn Se Sr
+        internal static string afterG = "S";
+        internal static string afterCharJ = "[BT]";        // Pb Pt
+        internal static string afterI = "P";
+        // 角标（Chemistry.Superscript）：1 = 元素或右括号后的数字为下标；2 = 电荷（数字后的 +/- 连同数字为上标）
+        internal static string labelChar = "[0-9]";
+        internal static string numberOne = "[A-Za-z)]";
+        internal static string eBreakPoint = "[+-]";
+        internal static string backChar = " ";
+        internal static string aBreakPoint = "[=+]";
+        // 更正特定字符（Chemistry.ReSymbol）：全大写写成的两字母元素符号，第二个字母改小写
+        internal static string lmageRegex = @"(?:C[LAU]|N[AI]|M[GN]|A[LG]|FE|ZN|HG|B[AR]|S[IN]|PB)";
         #endregion
         #region 语言转换
         /// <summary>

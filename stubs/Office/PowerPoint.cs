@@ -92,8 +92,20 @@ namespace Microsoft.Office.Interop.PowerPoint
         float Height { get; set; }
         GroupShapes GroupItems { get; }
         FillFormat Fill { get; }
+        MsoTriState HasTextFrame { get; }
+        TextFrame TextFrame { get; }
         void Delete();
         void Export(string PathName, PpShapeFormat Filter, int ScaleWidth = 0, int ScaleHeight = 0, PpExportMode ExportMode = PpExportMode.ppRelativeToSlide);
+    }
+
+    public interface TextFrame
+    {
+        TextRange TextRange { get; }
+    }
+
+    public interface TextRange
+    {
+        string Text { get; set; }
     }
 
     public interface GroupShapes : IEnumerable
@@ -310,7 +322,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
-    public class ShapeClass : ComObject, Shape, FillFormat
+    public class ShapeClass : ComObject, Shape, FillFormat, TextFrame, TextRange
     {
         internal SlideClass Slide;
         internal ShapeClass(SlideClass slide) { Slide = slide; }
@@ -323,6 +335,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         /// <summary>The picture (as an image file's bytes) shown in the shape, or null.</summary>
         public byte[] Picture { get; set; }
         public string Text { get; set; }
+        public MsoTriState HasTextFrame => Text != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+        public TextFrame TextFrame => this;
+        public TextRange TextRange => this;
         internal List<ShapeClass> Members;
 
         public MsoShapeType Type => Members != null ? MsoShapeType.msoGroup : Picture != null && Text == null ? MsoShapeType.msoPicture : MsoShapeType.msoAutoShape;

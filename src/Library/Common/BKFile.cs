@@ -51,6 +51,48 @@ namespace Library.Common
             File.WriteAllText(Path.Combine(CreateChildDir("Json"), Name + ".json"), JsonConvert.SerializeObject(Value, Formatting.Indented));
         }
 
+        /// <summary>把 data:image/...;base64, 图片存为临时 png 文件，返回路径</summary>
+        public static string Base642Image(string DataUrl)
+        {
+            string file = CreateSystemTempFile("img", ".png");
+            using (Image image = Image.FromStream(new MemoryStream(Convert.FromBase64String(DataUrl.Substring(DataUrl.IndexOf(',') + 1)))))
+            {
+                image.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return file;
+        }
+
+        /// <summary>把 svg 文本存为临时 svg 文件，返回路径</summary>
+        public static string SvgSave(string Svg)
+        {
+            string file = CreateSystemTempFile("img", ".svg");
+            File.WriteAllText(file, Svg);
+            return file;
+        }
+
+        /// <summary>解压 zip 包的全部文件到目录</summary>
+        public static void ZipExeAllDeComp(string ZipPath, string Folder)
+        {
+            System.IO.Compression.ZipFile.ExtractToDirectory(ZipPath, Folder);
+        }
+
+        /// <summary>把目录中的全部文件移到另一个目录（没有源目录时不做什么）</summary>
+        public static void MoveAllFiles(string From, string To)
+        {
+            if (!Directory.Exists(From)) return;
+            Directory.CreateDirectory(To);
+            foreach (string file in Directory.GetFiles(From))
+            {
+                File.Move(file, Path.Combine(To, Path.GetFileName(file)));
+            }
+        }
+
+        /// <summary>删除目录及其中全部内容</summary>
+        public static void DeleteFolder(string Folder)
+        {
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+
         /// <summary>读入图片文件为位图（不占用文件）</summary>
         public static Bitmap SaveFromPath(string Path)
         {

@@ -14,7 +14,6 @@ using System.Web;
 using Library.Common;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using vbAccelerator.Components.ShellLibrary;
 using Thread = System.Threading.Thread;
 using Timer = System.Timers.Timer;
 
@@ -208,7 +207,7 @@ namespace Library.WebScript
             string TempFileType;
             try
             {
-                if (url.Substring(0, 10) == "data:image")
+                if (url.StartsWith("data:image"))
                 {
                     return new DownloadResult()
                     {
@@ -217,7 +216,7 @@ namespace Library.WebScript
                     };
                 }
 
-                if (url.Substring(0, 4) == "<svg")
+                if (url.StartsWith("<svg"))
                 {
                     return new DownloadResult()
                     {
@@ -421,6 +420,17 @@ namespace Library.WebScript
         {
             public string TempFileName { get; set; }
             public string TempFileType { get; set; }
+            /// <summary>下载到了文件</summary>
+            public bool Success => !string.IsNullOrEmpty(TempFileName) && File.Exists(TempFileName);
+            /// <summary>下载的图片，不是图片时为 null</summary>
+            public Image Image
+            {
+                get
+                {
+                    try { return Image.FromStream(new MemoryStream(File.ReadAllBytes(TempFileName))); }
+                    catch (Exception) { return null; }
+                }
+            }
         }
 
         [ComVisible(true)]
@@ -441,7 +451,7 @@ namespace Library.WebScript
             {
                 var TempFileName = string.Empty;
                 var TempFileType = string.Empty;
-                if (url.Substring(0, 10) == "data:image")
+                if (url.StartsWith("data:image"))
                 {
                     return new DownloadResult()
                     {
@@ -450,7 +460,7 @@ namespace Library.WebScript
                     };
                 }
 
-                if (url.Substring(0, 4) == "<svg")
+                if (url.StartsWith("<svg"))
                 {
                     return new DownloadResult()
                     {

@@ -60,7 +60,9 @@ namespace Library.WebScript
             url1 = url1.Replace("https://bkimg.cdn.bcebos.com/pic/", "https://bkimg.cdn.bcebos.com/pic/");
             if (url1.StartsWith("http"))
             {
-                Library.WebScript.Base.DownloadResult result = await Library.WebScript.Base.DownLoadFile(url1, tempFile, ref_, cookie);
+                Library.WebScript.Base.DownloadResult result = await DownLoad(url1, ref_, cookie);
+                if (!result.Success) return;
+                tempFile = result.TempFileName;
                 if (result.Success)
                 {
                     if (result.Image != null && result.Image.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Wmf))
@@ -106,7 +108,7 @@ namespace Library.WebScript
                 h = h * 28.35;
                 string[] lines = text.Split('\n');
 
-                if (Globals.WordApp.Selection[Microsoft.Office.Interop.Word.WdInformation.wdWithInTable])
+                if (Globals.WordApp.Selection.Information[Microsoft.Office.Interop.Word.WdInformation.wdWithInTable])
                 {
                     alert("请在表格外粘贴");
                     return;
@@ -170,7 +172,7 @@ namespace Library.WebScript
                 h = h * 28.35;
                 string[] lines = text.Split('\n');
 
-                if (Globals.WordApp.Selection[Microsoft.Office.Interop.Word.WdInformation.wdWithInTable])
+                if (Globals.WordApp.Selection.Information[Microsoft.Office.Interop.Word.WdInformation.wdWithInTable])
                 {
                     alert("请在表格外粘贴");
                     return;

@@ -14,7 +14,7 @@ namespace Library.Word
     /// </summary>
     internal static partial class Auto2Real
     {
-        private static string introjson = "data\\常规设置.ini";
+        private static string introjson = BKFile.AddPath("data\\常规设置.ini");
 
         /// <summary>
         /// 实现
@@ -26,7 +26,7 @@ namespace Library.Word
         {
             try
             {
-                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", introjson, string.Empty, string.Empty));
+                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", string.Empty, string.Empty, introjson));
                 var value = ((JObject)alljson)["自定义格式2"];
                 var Range = value[r];
                 var Content = WordFunction.GetContent();
@@ -34,7 +34,7 @@ namespace Library.Word
                 var Paragraphs = Content.Paragraphs;
                 var count = Paragraphs.Count;
 
-                Parallel.For(1, count, (i) =>
+                Parallel.For(1, count + 1, (i) =>
                 {
                     var p = Paragraphs[i];//当前段落
                     if (i == 1 && Globals.WordApp.Selection.Type == WdSelectionType.wdNoSelection)
@@ -81,13 +81,13 @@ namespace Library.Word
             {
                 TimeTracker.StartTime();  // 计时 开始
                 Globals.WordApp.ScreenUpdating = false;
-                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", introjson, string.Empty, string.Empty));
+                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", string.Empty, string.Empty, introjson));
                 var value = ((JObject)alljson)["自定义格式2"][r];
                 int i = 1;
                 Range Content = WordFunction.GetContent();
                 foreach (Paragraph item in Content.Paragraphs)
                 {
-                    Loading.Show(string.Format("当前执行第 {0}%，剩余时间：{1}秒", (int)((double)i / (double)Content.Paragraphs.Count * 95), TimeTracker.EndTime(false)));
+                    Loading.Show(string.Format("当前执行第 {0}%，剩余时间：{1}秒", (int)((double)i / (double)Content.Paragraphs.Count * 95), Math.Round(TimeTracker.EndTime(false) / i * (Content.Paragraphs.Count - i), 1)));
                     if (i == 1 && (Globals.WordApp.Selection.Type == WdSelectionType.wdSelectionIP ||
                                    Globals.WordApp.Selection.Type == WdSelectionType.wdNoSelection))
                     {
@@ -190,7 +190,6 @@ namespace Library.Word
             r.ParagraphFormat.CharacterUnitFirstLineIndent = Convert.ToInt32(value["首行缩进"]);
             r.ParagraphFormat.CharacterUnitRightIndent = 0;
             r.ParagraphFormat.CharacterUnitLeftIndent = 0;
-            r.ParagraphFormat.FirstLineIndent = Convert.ToInt32(value["首行缩进"]);
 
             r.ParagraphFormat.SpaceBefore = 0;
             r.ParagraphFormat.SpaceBeforeAuto = 0;
@@ -204,7 +203,7 @@ namespace Library.Word
         /// <param name="r"></param>
         /// <param name="value"></param>
         /// <param name="n"></param>
-        private static void SetShortcut(Selection r, JToken value, int n)
+        private static void SetShortcut(Range r, JToken value, int n)
         {
             r.Font.Name = (value["格式"][n]["中文字体"]).ToString();
             r.Font.NameFarEast = (value["格式"][n]["中文字体"]).ToString();
@@ -217,7 +216,6 @@ namespace Library.Word
             r.ParagraphFormat.CharacterUnitFirstLineIndent = Convert.ToInt32(value["格式"][n]["首行缩进"]);
             r.ParagraphFormat.CharacterUnitLeftIndent = 0;
             r.ParagraphFormat.CharacterUnitRightIndent = 0;
-            r.ParagraphFormat.FirstLineIndent = BKMath.Str2Float((value["格式"][n]["首行缩进"]).ToString());
             r.ParagraphFormat.LineSpacingRule = (WdLineSpacing)BKMath.Str2Int(value["格式"][n]["行距规则"].ToString());   //指定行中最大的文本或图形。
             if (Convert.ToInt32(value["格式"][n]["行距规则"]) == 4)
             {
@@ -262,7 +260,7 @@ namespace Library.Word
         {
             try
             {
-                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", introjson, string.Empty, string.Empty));
+                var alljson = JsonConvert.DeserializeObject(Ini.Gets("设置", "格式参数", string.Empty, string.Empty, introjson));
                 var value = ((JObject)alljson)["自定义格式2"][r];
                 Globals.WordApp.ActiveDocument.PageSetup.TopMargin = Globals.WordApp.CentimetersToPoints(BKMath.Str2Float(value["页边距"]["上"].ToString()) / 10);
                 Globals.WordApp.ActiveDocument.PageSetup.BottomMargin = Globals.WordApp.CentimetersToPoints(BKMath.Str2Float(value["页边距"]["下"].ToString()) / 10);

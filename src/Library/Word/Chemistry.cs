@@ -151,7 +151,7 @@ namespace Library.Word
                             characters[i].Font.Superscript = 0;
                             characters[i].Font.Subscript = 0;
                         }
-                        if (Operators.LikeString(characters[i + 1].Text, WordFunction.aBreakPoint, CompareMethod.Binary))
+                        if (i < length && Operators.LikeString(characters[i + 1].Text, WordFunction.aBreakPoint, CompareMethod.Binary))
                         {
                             characters[i].Font.Superscript = 0;
                             characters[i].Font.Subscript = 0;

@@ -29,6 +29,15 @@ namespace Library.Word
             "Ctrl + Alt + E",
         };
 
+        /// <summary>
+        /// 注册全部快捷键及其处理
+        /// </summary>
+        internal static void Register()
+        {
+            Keys.ForEach(key => HotkeyListener.Add(new Hotkey(key)));
+            HotkeyListener.HotkeyPressed += HotkeyListener_Pressed;
+        }
+
         private static void HotkeyListener_Pressed(object sender, HotkeyEventArgs e)
         {
             var key = e.Hotkey.ToString();

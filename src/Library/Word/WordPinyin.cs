@@ -1,5 +1,4 @@
 using Library.Common;
-using Library.Models;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Interop.Word;
@@ -9,7 +8,6 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Linq;
 using System.Text.RegularExpressions;
-using WindowsInput;
 namespace Library.Word
 {
     /// <summary>
@@ -48,35 +46,35 @@ namespace Library.Word
         /// Loaded once when the type is first used, so the grid font is always the tianzige file
         /// until this field is reassigned.
         /// </summary>
-        internal static string GeFont = FontManager.LoadFont("tianzige.ttf");
+        internal static string GeFont = FontManager.LoadFont("tianzige");
         /// <summary>
         /// The pinyin font name comes from the saved toolbar setting and is read only once per
         /// process.
         /// </summary>
-        internal static string PinyinFont = FontManager.LoadFont(Ini.Gets(Globals.Ps, "文字汉语拼音工具栏", "下拉框_待用拼音"));
+        internal static string PinyinFont = FontManager.LoadFont(Ini.Gets("文字汉语拼音工具栏", "下拉框_待用拼音", string.Empty, string.Empty, Globals.Ps));
         internal static void WordAddPinyinGezi(string geName = "Tian")
         {
-            Globals.WordApplication.Run("WordAddPinyinGezi", geName);
+            Globals.WordApp.Run("WordAddPinyinGezi", geName);
         }
         internal static void WordAddPinyinKuo()
         {
-            Globals.WordApplication.Run("WordAddPinyinKuo");
+            Globals.WordApp.Run("WordAddPinyinKuo");
         }
         internal static void WordGetPinyinKuo()
         {
-            Globals.WordApplication.Run("WordGetPinyinKuo");
+            Globals.WordApp.Run("WordGetPinyinKuo");
         }
         internal static void WordGetPinyin()
         {
-            Globals.WordApplication.Run("WordGetPinyin");
+            Globals.WordApp.Run("WordGetPinyin");
         }
         internal static void DePinyin()
         {
-            Globals.WordApplication.Run("DePinyin");
+            Globals.WordApp.Run("DePinyin");
         }
         internal static void WordAddDuoyinzi(int rowcount = 1)
         {
-            Globals.WordApplication.Run("WordAddDuoyinzi", rowcount);
+            Globals.WordApp.Run("WordAddDuoyinzi", rowcount);
         }
         /// <summary>
         /// 获取选中的文本

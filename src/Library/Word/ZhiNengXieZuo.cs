@@ -1,13 +1,7 @@
 using Library.Common;
-using Library.Models;
 using Microsoft.Office.Interop.Word;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;
@@ -70,7 +64,7 @@ namespace Library.Word
         }
         internal static void GetChat()
         {
-            Globals.WordApplication.Run("GetChat");
+            Globals.WordApp.Run("GetChat", text);
         }
         /// <summary>
         /// AI按照提示词写作
@@ -122,11 +116,13 @@ namespace Library.Word
                         // Cleanup is marshalled back through RunOnSAT because the Word objects are
                         // touched again. It only runs on the document captured by Init, even if
                         // another document is now active.
-                        Globals.RunOnSAT(() =>
+                        Globals.RunOnSAT(async () =>
                         {
+                            aiStart = Globals.WordApp.Selection.Start;
+                            if (aiStart <= writeStart) return;
                             Doc1.Range(writeStart, aiStart).Select();
                             Doc1.Activate();
-                            WordFunction.ClearMarkDown(false);
+                            await WordFunction.ClearMarkDown(false);
                             WordFunction.DeleteNothingParagraphs(false);
                             WordFunction.DeleteSpaceBeforeParagraphs(false);
                         });
@@ -135,6 +131,7 @@ namespace Library.Word
                     {
                         Log.Err(ex, true);
                     }
+                    Writing = false;
                 }
                 else
                 {
