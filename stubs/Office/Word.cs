@@ -835,10 +835,11 @@ namespace Microsoft.Office.Interop.Word
         public InlineShape AddPicture(string FileName, object LinkToFile = null, object SaveWithDocument = null, object Range = null)
         {
             var at = Absent(Range) ? this : (RangeClass)Range;
+            int position = at.start;
             if (!File.Exists(FileName)) throw new COMException("文件未找到: " + FileName);
             Doc.Replace(at.start, at.end, new[] { new Glyph { C = '\u0001', Font = DocumentClass.DefaultFont, Para = at.start < Doc.Glyphs.Count ? Doc.Glyphs[at.start].Para : DocumentClass.DefaultPara, Picture = System.IO.Path.GetFullPath(FileName) } });
-            if (this is SelectionClass) SetRange(at.start + 1, at.start + 1);
-            return new InlineShapeClass { Range = new RangeClass(Doc, at.start, at.start + 1) };
+            if (this is SelectionClass) SetRange(position + 1, position + 1);
+            return new InlineShapeClass { Range = new RangeClass(Doc, position, position + 1) };
         }
 
         // Table cells

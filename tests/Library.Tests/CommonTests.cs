@@ -75,7 +75,10 @@ namespace Library.Tests
         {
             Toasts.Clear();
             ToastManager.ShowToast("他说\"好\"", true).Wait();
-            JObject toast = JObject.Parse(Toasts.Next());
+            // Loading commands of earlier jobs may still arrive; the toast is the JSON object.
+            string message;
+            while ((message = Toasts.Next()) != null && !message.StartsWith("{")) { }
+            JObject toast = JObject.Parse(message);
             Assert.Equal("他说\"好\"", (string)toast["Be"]);
             Assert.Equal("True", (string)toast["Err"]);
         }

@@ -10,6 +10,7 @@ using Extensibility;
 using Microsoft.Office.Core;
 using XL = Microsoft.Office.Interop.Excel;
 using PP = Microsoft.Office.Interop.PowerPoint;
+using WD = Microsoft.Office.Interop.Word;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -20,17 +21,28 @@ namespace Library.Tests
     {
         public readonly XL.ApplicationClass Excel;
         public readonly PP.ApplicationClass PowerPoint;
+        public readonly WD.ApplicationClass Word;
+        public WD.DocumentClass Doc => Word.ActiveDocument;
         public readonly Microsoft.Office.UiThread Ui = Microsoft.Office.UiThread.Install();
         public readonly AddIn AddIn = new AddIn();
         public readonly XElement Ribbon;
         public XL.WorksheetClass Sheet => (XL.WorksheetClass)Excel.ActiveSheet;
 
-        /// <summary>A workbook made from CSV text, or with slides, a presentation from its layout text.</summary>
-        public Host(string content, bool slides = false)
+        /// <summary>A workbook made from CSV text, or with slides, a presentation from its layout text,
+        /// or with word, a Word document of the text's lines.</summary>
+        public Host(string content, bool slides = false, bool word = false)
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + (slides ? ".slides" : ".csv"));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + (slides ? ".slides" : word ? ".txt" : ".csv"));
             File.WriteAllText(path, content);
             Array custom = new object[0];
+            if (word)
+            {
+                Word = new WD.ApplicationClass();
+                Word.Open(path);
+                AddIn.OnConnection(Word, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+                Ribbon = XElement.Parse(AddIn.GetCustomUI("Microsoft.Word.Document"));
+                return;
+            }
             if (slides)
             {
                 PowerPoint = new PP.ApplicationClass();
@@ -48,7 +60,8 @@ namespace Library.Tests
         /// <summary>Selects, answers the InputBoxes in turn, and clicks the button with this id as Office would.</summary>
         public void Click(string id, string selection = null, params string[] answers)
         {
-            if (selection != null) Excel.ResolveRange(selection).Select();
+            if (selection != null && Word != null) Select(selection);
+            else if (selection != null) Excel.ResolveRange(selection).Select();
             if (Excel != null) Excel.Input = new StringReader(string.Join("\n", answers) + "\n");
             XElement button = Ribbon.Descendants().Single(e => (string)e.Attribute("id") == id);
             AddIn.GetType().GetMethod((string)button.Attribute("onAction"))
@@ -57,6 +70,16 @@ namespace Library.Tests
         }
 
         public object this[string address] => Excel.ResolveRange(address).Value;
+
+        /// <summary>Runs the UI thread's work until the task has ended, as Office's message loop would.</summary>
+        public void Await(System.Threading.Tasks.Task task)
+        {
+            while (!task.IsCompleted) { Ui.RunUntilIdle(); Thread.Sleep(10); }
+            task.GetAwaiter().GetResult();
+        }
+
+        /// <summary>Selects the first place this text stands in the Word document.</summary>
+        public void Select(string text) => Doc.Selection.SetRange(Doc.Text.IndexOf(text), Doc.Text.IndexOf(text) + text.Length);
 
         /// <summary>Runs the action on the window of type T once it is shown, as a user would use it.</summary>
         public static void OnWindow<T>(Action<T> use, Func<T, bool> which = null) where T : System.Windows.Forms.Form

@@ -35,6 +35,7 @@ namespace Library.Word
         internal static void Register()
         {
             Keys.ForEach(key => HotkeyListener.Add(new Hotkey(key)));
+            HotkeyListener.HotkeyPressed -= HotkeyListener_Pressed;
             HotkeyListener.HotkeyPressed += HotkeyListener_Pressed;
         }
 
