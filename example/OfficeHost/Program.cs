@@ -63,8 +63,9 @@ static class Program
                 if (value.StartsWith("slides:")) ppt.SelectedSlides.AddRange(value.Substring(7).Split(',').Select(n => (PowerPoint.SlideClass)slides[int.Parse(n)]));
                 else ppt.SelectedShapes.Add((PowerPoint.ShapeClass)ppt.CurrentSlide.Shapes[value]);
             }
-            else if (args[i] == "--select" && document is Word.DocumentClass doc)
+            else if (args[i] == "--select" && app is Word.ApplicationClass word)
             {
+                Word.DocumentClass doc = word.ActiveDocument;
                 doc.Selection.SetRange(doc.Text.IndexOf(value), doc.Text.IndexOf(value) + value.Length);
             }
             else if (args[i] == "--key")
@@ -87,7 +88,7 @@ static class Program
             }
         }
 
-        Console.WriteLine(document);
+        Console.WriteLine(app is Word.ApplicationClass open ? open.ActiveDocument : document);
         addIn.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
         return 0;
     }

@@ -39,7 +39,7 @@ namespace Library.Word
             HotkeyListener.HotkeyPressed += HotkeyListener_Pressed;
         }
 
-        private static void HotkeyListener_Pressed(object sender, HotkeyEventArgs e)
+        private static async void HotkeyListener_Pressed(object sender, HotkeyEventArgs e)
         {
             var key = e.Hotkey.ToString();
             switch (key)
@@ -96,7 +96,7 @@ namespace Library.Word
                     }
                 case "Ctrl + Alt + E":
                     {
-                        ZhiNengXieZuo.XieZuo(string.Empty);
+                        await ZhiNengXieZuo.XieZuo(string.Empty);
                         break;
                     }
             }
