@@ -19,6 +19,61 @@ namespace AntdUI
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
 
+    public class IntEventArgs : EventArgs
+    {
+        public IntEventArgs(int value) { Value = value; }
+        public int Value { get; }
+    }
+
+    public delegate void IntEventHandler(object sender, IntEventArgs e);
+
+    public class ObjectNEventArgs : EventArgs
+    {
+        public ObjectNEventArgs(object value) { Value = value; }
+        public object Value { get; }
+    }
+
+    public delegate void ObjectNEventHandler(object sender, ObjectNEventArgs e);
+
+    /// <summary>A drop-down list; its text is the chosen item.</summary>
+    public class Select : ComboBox
+    {
+        public Select() { DropDownStyle = ComboBoxStyle.DropDownList; }
+        public int Radius { get; set; }
+        public new event ObjectNEventHandler SelectedValueChanged;
+        /// <summary>The chosen item's text; a text that is no item chooses nothing.</summary>
+        public override string Text { get => SelectedItem?.ToString() ?? ""; set => SelectedIndex = Items.IndexOf(value ?? ""); }
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            SelectedValueChanged?.Invoke(this, new ObjectNEventArgs(SelectedItem));
+        }
+    }
+
+    public class SliderMarkItem
+    {
+        public int Value { get; set; }
+        public string Text { get; set; }
+    }
+
+    /// <summary>A track bar between MinValue and MaxValue.</summary>
+    public class Slider : TrackBar
+    {
+        public bool Dots { get; set; }
+        public bool ShowValue { get; set; }
+        public int LineSize { get; set; }
+        public Color? FillHover { get; set; }
+        public System.Collections.Generic.List<SliderMarkItem> Marks { get; } = new System.Collections.Generic.List<SliderMarkItem>();
+        public int MinValue { get => Minimum; set => Minimum = value; }
+        public int MaxValue { get => Maximum; set => Maximum = value; }
+        public new event IntEventHandler ValueChanged;
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            ValueChanged?.Invoke(this, new IntEventArgs(Value));
+        }
+    }
+
     public class Window : Form
     {
         public bool Resizable { get => FormBorderStyle == FormBorderStyle.Sizable; set => FormBorderStyle = value ? FormBorderStyle.Sizable : FormBorderStyle.FixedSingle; }

@@ -80,6 +80,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         int Count { get; }
         Shape this[object Index] { get; }
         Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
+        Shape AddMediaObject2(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
     }
 
     public interface Shape
@@ -293,6 +294,15 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
             var shape = new ShapeClass(this) { Name = "图片 " + (Items.Count + 1), Picture = File.ReadAllBytes(FileName), Left = Left, Top = Top, Width = Width, Height = Height };
+            Items.Add(shape);
+            return shape;
+        }
+
+        /// <summary>A sound or video: a shape that names its file (the file must be there).</summary>
+        public Shape AddMediaObject2(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
+        {
+            if (!File.Exists(FileName)) throw new FileNotFoundException("找不到媒体文件", FileName);
+            var shape = new ShapeClass(this) { Name = "媒体 " + (Items.Count + 1), Text = "[媒体 " + Path.GetFileName(FileName) + " " + new FileInfo(FileName).Length + " 字节]", Left = Left, Top = Top, Width = Width < 0 ? 48 : Width, Height = Height < 0 ? 48 : Height };
             Items.Add(shape);
             return shape;
         }

@@ -1,7 +1,9 @@
 /* Stand-in for the Windows kernel32 profile functions (Get/WritePrivateProfileString) that
    Library.Common.Ini calls. Mono loads it as libkernel32.so. Arguments arrive as UTF-16 strings;
    the file is UTF-8 text, or UTF-16LE after a byte-order mark, with [section] and key=value lines;
-   '\' in paths is read as '/'. */
+   '\' in paths is read as '/'. LoadLibrary loads what dlopen can load and gives NULL for a
+   Windows DLL, as Windows does for a missing one. */
+#include <dlfcn.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -177,3 +179,13 @@ int GetPrivateProfileString(const wchar16 *a, const wchar16 *b, const wchar16 *c
 { return GetPrivateProfileStringW(a, b, c, d, e, f); }
 int WritePrivateProfileString(const wchar16 *a, const wchar16 *b, const wchar16 *c, const wchar16 *d)
 { return WritePrivateProfileStringW(a, b, c, d); }
+
+void *LoadLibrary(const char *path)
+{
+    if (!path) return NULL;
+    char *copy = strdup(path);
+    for (char *p = copy; *p; p++) if (*p == '\\') *p = '/';
+    void *module = dlopen(copy, RTLD_LAZY);
+    free(copy);
+    return module;
+}
