@@ -41,11 +41,15 @@ namespace AntdUI
         public Select() { DropDownStyle = ComboBoxStyle.DropDownList; }
         public int Radius { get; set; }
         public new event ObjectNEventHandler SelectedValueChanged;
+        public new event IntEventHandler SelectedIndexChanged;
+        /// <summary>The chosen item.</summary>
+        public new object SelectedValue => SelectedItem;
         /// <summary>The chosen item's text; a text that is no item chooses nothing.</summary>
         public override string Text { get => SelectedItem?.ToString() ?? ""; set => SelectedIndex = Items.IndexOf(value ?? ""); }
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
+            SelectedIndexChanged?.Invoke(this, new IntEventArgs(SelectedIndex));
             SelectedValueChanged?.Invoke(this, new ObjectNEventArgs(SelectedItem));
         }
     }
@@ -160,6 +164,16 @@ namespace AntdUI
             base.OnClick(e);
             using (var dialog = new ColorDialog { Color = Value })
                 if (dialog.ShowDialog() == DialogResult.OK) Value = dialog.Color;
+        }
+    }
+
+    public class Checkbox : CheckBox
+    {
+        public new event BoolEventHandler CheckedChanged;
+        protected override void OnCheckedChanged(EventArgs e)
+        {
+            base.OnCheckedChanged(e);
+            CheckedChanged?.Invoke(this, new BoolEventArgs(Checked));
         }
     }
 

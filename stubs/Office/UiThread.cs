@@ -2,6 +2,7 @@
 // run and to which the add-in's async callbacks return.
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -34,10 +35,11 @@ namespace Microsoft.Office
 
         public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
 
-        /// <summary>Runs posted work and window messages until no async callback is running and no window is open.</summary>
+        /// <summary>Runs posted work and window messages until no async callback is running and no window is shown
+        /// (a window closed while it loads stays open, unseen, under Mono).</summary>
         public void RunUntilIdle()
         {
-            while (Volatile.Read(ref pending) > 0 || queue.Count > 0 || Application.OpenForms.Count > 0)
+            while (Volatile.Read(ref pending) > 0 || queue.Count > 0 || Application.OpenForms.Cast<Form>().Any(f => f.Visible))
             {
                 if (queue.TryTake(out var work, 20)) work.Item1(work.Item2);
                 Application.DoEvents();

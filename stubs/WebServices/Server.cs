@@ -4,6 +4,10 @@
 //   POST /Api/JuheAi              the AI chat service: not a language model, a plain stand-in that
 //                                 answers the quoted text of the question as a JSON array of its
 //                                 pieces between "，".
+//   POST /Api/Translate           the translation service: no translation engine, a plain stand-in
+//                                 that answers the text marked with the target language, "[en] 文本";
+//   POST /upload.do               the document site's upload: stores the multipart form's files and
+//                                 fields in a new folder below the uploads folder, answers {code, msg}.
 // Usage: WebServices [port] [folder for uploads]; the add-in reaches it through System.ini ([Api]).
 using System;
 using System.Globalization;
@@ -65,9 +69,45 @@ public static class Server
                     Match quoted = Regex.Match(reader.ReadToEnd(), "\"([^\"]*)\"");
                     return new JArray(quoted.Groups[1].Value.Split(new[] { '，' }, StringSplitOptions.RemoveEmptyEntries)).ToString();
                 }
+            case "/Api/Translate":
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    JObject query = JObject.Parse(reader.ReadToEnd());
+                    return new JObject { ["from"] = query["from"], ["to"] = query["to"], ["result"] = "[" + query["to"] + "] " + query["q"] }.ToString();
+                }
+            case "/upload.do":
+                return Upload(request, Path.Combine(folder, "upload-" + DateTime.Now.Ticks));
             default:
                 throw new ArgumentException("没有此接口: " + request.Url.AbsolutePath);
         }
+    }
+
+    /// <summary>Stores a multipart form: each file under its name, the fields in fields.txt.</summary>
+    static string Upload(HttpListenerRequest request, string folder)
+    {
+        string boundary = "--" + Regex.Match(request.ContentType ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
+        var body = new MemoryStream();
+        request.InputStream.CopyTo(body);
+        string raw = Encoding.GetEncoding(28591).GetString(body.ToArray());
+        Directory.CreateDirectory(folder);
+        var fields = new StringBuilder();
+        int files = 0;
+        foreach (string part in raw.Split(new[] { boundary }, StringSplitOptions.None).Skip(1).Where(p => !p.StartsWith("--")))
+        {
+            int split = part.IndexOf("\r\n\r\n");
+            string head = part.Substring(0, split), content = part.Substring(split + 4, part.Length - split - 6);
+            string name = Regex.Match(head, "name=\"?([^\";\r\n]+)").Groups[1].Value;
+            Match file = Regex.Match(head, "filename=\"?([^\";\r\n]+)");
+            if (file.Success)
+            {
+                string fileName = Encoding.UTF8.GetString(Encoding.GetEncoding(28591).GetBytes(file.Groups[1].Value));
+                File.WriteAllBytes(Path.Combine(folder, Path.GetFileName(fileName)), Encoding.GetEncoding(28591).GetBytes(content));
+                files++;
+            }
+            else fields.AppendLine(name + "=" + Encoding.UTF8.GetString(Encoding.GetEncoding(28591).GetBytes(content)));
+        }
+        File.WriteAllText(Path.Combine(folder, "fields.txt"), fields.ToString());
+        return files == 0 ? new JObject { ["code"] = 1, ["msg"] = "没有文件" }.ToString() : new JObject { ["code"] = 0, ["msg"] = "已上传" }.ToString();
     }
 
     /// <summary>What an 18-character ID number tells by itself, or why it is not one.</summary>

@@ -71,10 +71,16 @@ namespace Library.Tests
 
         public object this[string address] => Excel.ResolveRange(address).Value;
 
-        /// <summary>Runs the UI thread's work until the task has ended, as Office's message loop would.</summary>
+        /// <summary>Runs the UI thread's work and window messages until the job is done (ten seconds at most), as
+        /// Office's message loop would.</summary>
+        public void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); i++) { Ui.RunUntilIdle(); System.Windows.Forms.Application.DoEvents(); Thread.Sleep(10); }
+        }
+
         public void Await(System.Threading.Tasks.Task task)
         {
-            while (!task.IsCompleted) { Ui.RunUntilIdle(); Thread.Sleep(10); }
+            RunUntil(() => task.IsCompleted);
             task.GetAwaiter().GetResult();
         }
 

@@ -186,7 +186,7 @@ namespace Library.Tests
                 host.Click("Button_WordAddPinyinGezi");
                 host.Select("写一首诗");
                 HotKeys.HotkeyListener.Press("Ctrl + Alt + E");
-                for (int i = 0; i < 500 && ZhiNengXieZuo.Writing; i++) { host.Ui.RunUntilIdle(); Thread.Sleep(10); }
+                host.RunUntil(() => !ZhiNengXieZuo.Writing);
                 Assert.Equal(new[] { "WordAddPinyinGezi(Tian)", "GetChat(写一首诗)" }, host.Word.MacrosRun);
                 Assert.False(ZhiNengXieZuo.Writing);
                 host.Click("Button_InsertFont2Word");

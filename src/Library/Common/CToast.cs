@@ -32,6 +32,13 @@ namespace Library.Common
             }
         }
 
+        /// <summary>按类型提示：成功为提示，其余为警告</summary>
+        public static void Alert(string Str, AntdUI.TType Type)
+        {
+            if (Type == AntdUI.TType.Success) Success(Str);
+            else Err(Str);
+        }
+
         public static void Alert(string Str, string Title = "温馨提示")
         {
             new Alert(Str, Title).ShowDialog();

@@ -244,7 +244,7 @@ namespace Library.Forms
                 {
                     // The returned state is kept in work. A click while a run is in progress then
                     // falls through the outer check and does nothing.
-                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.Working, This.Themes._Language["Translation"][28]);
+                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.Working, "翻译中…");
 
                     BKTranslate BKTranslate = new BKTranslate(API_KEY, SECRET_KEY);
 
@@ -278,10 +278,11 @@ namespace Library.Forms
 
                         if (radio == 0)
                         {
-                            doc.Paragraphs[i].Range.Collapse(WdCollapseDirection.wdCollapseEnd);
-                            // In mode 0 each translation is inserted right after its own
-                            // paragraph's text.
-                            doc.Paragraphs[i].Range.InsertAfter(response);
+                            // In mode 0 each translation replaces its own paragraph's text (the
+                            // paragraph mark stays).
+                            Range paragraphText = doc.Paragraphs[i].Range;
+                            paragraphText.MoveEnd(WdUnits.wdCharacter, -1);
+                            paragraphText.Text = response;
                         }
                         else
                         {
@@ -303,10 +304,10 @@ namespace Library.Forms
 
                         // The translations were collected last-paragraph-first, so reading the
                         // list backwards restores document order. For paragraphs 1..3 the list
-                        // holds [t3, t2, t1], and the output is t1t2t3.
+                        // holds [t3, t2, t1], and the output is t1, t2, t3 as paragraphs.
                         for (int i = splite.Count - 1; i >= 0; i--)
                         {
-                            temp += splite[i];
+                            temp += "\r" + splite[i];
                         }
 
                         // Collapse to the end of the content so the joined translations are
@@ -319,7 +320,7 @@ namespace Library.Forms
                     // two calls.
                     WordFunction.EndRecord();
 
-                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.EndWork, This.Themes._Language["Translation"][31]);
+                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.EndWork, "翻   译");
                 }
             }
         }

@@ -158,6 +158,7 @@ namespace Library.Forms
             // Auth.Cookie is read as "name=value; name=value". Pairs without exactly one '=' are
             // dropped, so values that themselves contain '=' are not sent.
             var cookies = Auth.Cookie.Split(';');
+            string uploadUrl = Ini.Gets("Api", "Upload", "https://docs.example/upload.do");
 
             foreach (var cookie in cookies)
             {
@@ -166,7 +167,7 @@ namespace Library.Forms
                 {
                     // The literal text "undefined" is stripped from every cookie value before it
                     // is added.
-                    cookieContainer.Add(new Uri("https://docs.example/upload.do"), new Cookie(parts[0].Trim(), parts[1].Trim().Replace("undefined", String.Empty)));
+                    cookieContainer.Add(new Uri(uploadUrl), new Cookie(parts[0].Trim(), parts[1].Trim().Replace("undefined", String.Empty)));
                 }
             }
 
@@ -203,7 +204,7 @@ namespace Library.Forms
                             content.Add(new StringContent(System.IO.Path.GetFileName(Path)), "name");
                             content.Add(fileContent, "file", System.IO.Path.GetFileName(Path));
                         }
-                        HttpResponseMessage response = await client.PostAsync("https://docs.example/upload.do", content);
+                        HttpResponseMessage response = await client.PostAsync(uploadUrl, content);
 
                         string responseBody = await response.Content.ReadAsStringAsync();
                         JObject jsonResponse = JObject.Parse(responseBody);
@@ -350,7 +351,7 @@ namespace Library.Forms
                     return;
                 }
                 fileName = Globals.WordApp.ActiveDocument.Name;
-                newFileName = BKFile.CreateTempDir() + fileName;
+                newFileName = System.IO.Path.Combine(BKFile.CreateTempDir(), fileName);
                 // The copy overwrites any earlier file of the same name in the temp folder.
                 System.IO.File.Copy(Globals.WordApp.ActiveDocument.FullName, newFileName, true);
             }
@@ -362,7 +363,7 @@ namespace Library.Forms
                     return;
                 }
                 fileName = Globals.XlsApp.ActiveWorkbook.Name;
-                newFileName = BKFile.CreateTempDir() + fileName;
+                newFileName = System.IO.Path.Combine(BKFile.CreateTempDir(), fileName);
                 System.IO.File.Copy(Globals.XlsApp.ActiveWorkbook.FullName, newFileName, true);
             }
             else if (Globals.PPTApp != null)
@@ -373,7 +374,7 @@ namespace Library.Forms
                     return;
                 }
                 fileName = Globals.PPTApp.ActivePresentation.Name;
-                newFileName = BKFile.CreateTempDir() + fileName;
+                newFileName = System.IO.Path.Combine(BKFile.CreateTempDir(), fileName);
                 System.IO.File.Copy(Globals.PPTApp.ActivePresentation.FullName, newFileName, true);
             }
             // If no Office application is present, newFileName is still empty and the upload file
