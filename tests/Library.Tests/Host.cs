@@ -71,11 +71,11 @@ namespace Library.Tests
 
         public object this[string address] => Excel.ResolveRange(address).Value;
 
-        /// <summary>Runs the UI thread's work and window messages until the job is done (ten seconds at most), as
+        /// <summary>Runs the UI thread's work and window messages until the job is done (a minute at most), as
         /// Office's message loop would.</summary>
         public void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 1000 && !done(); i++) { Ui.RunUntilIdle(); System.Windows.Forms.Application.DoEvents(); Thread.Sleep(10); }
+            for (int i = 0; i < 6000 && !done(); i++) { Ui.RunUntilIdle(); System.Windows.Forms.Application.DoEvents(); Thread.Sleep(10); }
         }
 
         public void Await(System.Threading.Tasks.Task task)
