@@ -173,6 +173,14 @@ namespace Library
         }
 
         /// <summary>
+        /// 让网页浏览器控件打开URL
+        /// </summary>
+        public static void NavigateUrl(System.Windows.Forms.Control Control, string Url)
+        {
+            ((dynamic)Control).Navigate(Url);
+        }
+
+        /// <summary>
         /// 在默认浏览器中打开URL
         /// </summary>
         public static void WebOpen(string OldUrl)

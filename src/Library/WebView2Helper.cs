@@ -288,13 +288,15 @@ namespace Library
         /// <returns></returns>
         internal static string GetScript(string url, string key = "")
         {
-            string response = Common.Ini.Gets("main", Common.Path.DATA_FOLDER + url, String.Empty, Path.GetFileName(url), string.Empty, key);
+            // 下载过的脚本存在缓存目录中，按地址（去掉协议）存放
+            string cache = Common.Info.CACHE_FOLDER + url.Substring(url.IndexOf("://") + 3);
+            string response = File.Exists(cache) ? File.ReadAllText(cache) : string.Empty;
 
             if (string.IsNullOrEmpty(response))
             {
                 try
                 {
-                    string folder = Path.GetDirectoryName(Common.Path.CACHE_FOLDER + url.Substring(8));
+                    string folder = Path.GetDirectoryName(cache);
                     if (!Directory.Exists(folder))
                         Directory.CreateDirectory(folder);
 
@@ -306,6 +308,7 @@ namespace Library
                         response = response.Replace("books.vendor-a.example", "www.vendor-b.example");
                         response = response.Replace("【甲方-AI智能】", "【乙方】");
                         response = response.Replace("【甲方】", "【乙方】");
+                        File.WriteAllText(cache, response);
                     }
                 }
                 catch (Exception ex)

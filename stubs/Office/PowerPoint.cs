@@ -18,13 +18,15 @@ using Microsoft.Office.Core;
 namespace Microsoft.Office.Core
 {
     public enum MsoTriState { msoFalse = 0, msoTrue = -1, msoCTrue = 1 }
-    public enum MsoShapeType { msoAutoShape = 1, msoGroup = 6, msoPicture = 13, msoTextBox = 17, msoTextEffect = 15 }
+    public enum MsoShapeType { msoAutoShape = 1, msoGroup = 6, msoPicture = 13, msoPlaceholder = 14, msoTextBox = 17, msoTextEffect = 15 }
+    public enum MsoTextOrientation { msoTextOrientationHorizontal = 1 }
 }
 
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public enum PpSelectionType { ppSelectionNone = 0, ppSelectionSlides = 1, ppSelectionShapes = 2, ppSelectionText = 3 }
     public enum PpShapeFormat { ppShapeFormatGIF = 0, ppShapeFormatJPG = 1, ppShapeFormatPNG = 2, ppShapeFormatBMP = 3 }
+    public enum PpAutoSize { ppAutoSizeNone = 0, ppAutoSizeShapeToFitText = 1 }
     public enum PpExportMode { ppRelativeToSlide = 1, ppClipRelativeToSlide = 2, ppScaleToFit = 3, ppScaleXY = 4 }
 
     public interface Application
@@ -33,6 +35,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         DocumentWindow ActiveWindow { get; }
         Presentations Presentations { get; }
         string Version { get; }
+        Microsoft.Vbe.Interop.VBE VBE { get; }
+        object Run(string MacroName, params object[] SafeArrayOfParams);
     }
 
     public interface Presentations : IEnumerable
@@ -45,7 +49,14 @@ namespace Microsoft.Office.Interop.PowerPoint
         string Name { get; }
         string FullName { get; }
         Slides Slides { get; }
+        PageSetup PageSetup { get; }
         void Close();
+    }
+
+    public interface PageSetup
+    {
+        float SlideWidth { get; set; }
+        float SlideHeight { get; set; }
     }
 
     public interface Slides : IEnumerable
@@ -81,6 +92,23 @@ namespace Microsoft.Office.Interop.PowerPoint
         Shape this[object Index] { get; }
         Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
         Shape AddMediaObject2(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
+        Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height);
+        Shape AddOLEObject(float Left, float Top, float Width, float Height, string ClassName);
+    }
+
+    public interface OLEFormat
+    {
+        object Object { get; }
+    }
+
+    /// <summary>An ActiveX control on a slide. No ActiveX host is here: it is a plain WinForms control
+    /// that keeps the control's class and the address it is sent to (a web browser's Navigate).</summary>
+    public class OleControl : System.Windows.Forms.Control, OLEFormat
+    {
+        public string ClassName { get; internal set; }
+        public string Url { get; private set; }
+        public object Object => this;
+        public void Navigate(string Url) => Text = this.Url = Url;
     }
 
     public interface Shape
@@ -95,6 +123,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         FillFormat Fill { get; }
         MsoTriState HasTextFrame { get; }
         TextFrame TextFrame { get; }
+        OLEFormat OLEFormat { get; }
+        void Copy();
         void Delete();
         void Export(string PathName, PpShapeFormat Filter, int ScaleWidth = 0, int ScaleHeight = 0, PpExportMode ExportMode = PpExportMode.ppRelativeToSlide);
     }
@@ -102,11 +132,13 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface TextFrame
     {
         TextRange TextRange { get; }
+        PpAutoSize AutoSize { get; set; }
     }
 
     public interface TextRange
     {
         string Text { get; set; }
+        void Copy();
     }
 
     public interface GroupShapes : IEnumerable
@@ -136,6 +168,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         PpSelectionType Type { get; }
         ShapeRange ShapeRange { get; }
         SlideRange SlideRange { get; }
+        TextRange TextRange { get; }
     }
 
     public interface ShapeRange : IEnumerable
@@ -157,6 +190,21 @@ namespace Microsoft.Office.Interop.PowerPoint
         Selection DocumentWindow.Selection => this;
         /// <summary>Copied slides, for Slides.Paste.</summary>
         internal SlideClass Clipboard;
+        /// <summary>The shape or text copied last.</summary>
+        public object Copied;
+        public Microsoft.Vbe.Interop.VBE VBE { get; } = new Microsoft.Vbe.Interop.VBEClass();
+        public TextRange TextRange => SelectedShapes.FirstOrDefault();
+        /// <summary>The macros run, with their arguments.</summary>
+        public List<string> MacrosRun = new List<string>();
+
+        /// <summary>Runs a macro of the VBA project: finds its Sub and records the call; there is no VBA engine.</summary>
+        public object Run(string MacroName, params object[] SafeArrayOfParams)
+        {
+            if (!((Microsoft.Vbe.Interop.VBEClass)VBE).Components.Any(c => System.Text.RegularExpressions.Regex.IsMatch(c.Code.ToString(), @"\bSub\s+" + System.Text.RegularExpressions.Regex.Escape(MacroName) + @"\b")))
+                throw new System.Runtime.InteropServices.COMException("无法运行指定的宏: " + MacroName);
+            MacrosRun.Add(MacroName + "(" + string.Join(",", SafeArrayOfParams) + ")");
+            return null;
+        }
 
         /// <summary>The slide shown in the window.</summary>
         public SlideClass CurrentSlide { get; set; }
@@ -205,7 +253,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             : Items[Convert.ToInt32(Index) - 1]);
     }
 
-    public class PresentationClass : ComObject, Presentation, Slides
+    public class PresentationClass : ComObject, Presentation, Slides, PageSetup
     {
         internal readonly ApplicationClass App;
         internal readonly List<SlideClass> Items = new List<SlideClass>();
@@ -213,6 +261,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public string Name => Path.GetFileName(FullName);
         public float SlideWidth { get; set; } = 960;
         public float SlideHeight { get; set; } = 540;
+        public PageSetup PageSetup => this;
 
         internal PresentationClass(ApplicationClass app) { App = app; }
 
@@ -298,6 +347,20 @@ namespace Microsoft.Office.Interop.PowerPoint
             return shape;
         }
 
+        public Shape AddOLEObject(float Left, float Top, float Width, float Height, string ClassName)
+        {
+            var shape = new ShapeClass(this) { Name = ClassName + " " + (Items.Count + 1), Left = Left, Top = Top, Width = Width, Height = Height, OLEFormat = new OleControl { ClassName = ClassName } };
+            Items.Add(shape);
+            return shape;
+        }
+
+        public Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height)
+        {
+            var shape = new ShapeClass(this) { Name = "文本框 " + (Items.Count + 1), Text = "", Left = Left, Top = Top, Width = Width, Height = Height };
+            Items.Add(shape);
+            return shape;
+        }
+
         /// <summary>A sound or video: a shape that names its file (the file must be there).</summary>
         public Shape AddMediaObject2(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
@@ -348,6 +411,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         public MsoTriState HasTextFrame => Text != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
         public TextFrame TextFrame => this;
         public TextRange TextRange => this;
+        public PpAutoSize AutoSize { get; set; }
+        public OLEFormat OLEFormat { get; internal set; }
+        public void Copy() => Slide.Presentation.App.Copied = this;
+        void TextRange.Copy() => Slide.Presentation.App.Copied = Text;
         internal List<ShapeClass> Members;
 
         public MsoShapeType Type => Members != null ? MsoShapeType.msoGroup : Picture != null && Text == null ? MsoShapeType.msoPicture : MsoShapeType.msoAutoShape;

@@ -222,6 +222,7 @@ namespace Microsoft.Office.Interop.Word
     {
         int Count { get; }
         InlineShape AddPicture(string FileName, object LinkToFile = null, object SaveWithDocument = null, object Range = null);
+        InlineShape AddPicture(string FileName, ref object LinkToFile, ref object SaveWithDocument, ref object Range);
     }
 
     public interface InlineShape
@@ -718,7 +719,7 @@ namespace Microsoft.Office.Interop.Word
         {
             int at = start;
             Doc.Replace(start, end, Doc.App.Clipboard);
-            (start, end) = (at, at + Doc.App.Clipboard.Count);
+            (start, end) = (this is SelectionClass ? at + Doc.App.Clipboard.Count : at, at + Doc.App.Clipboard.Count);
         }
 
         // Characters (live: counted and indexed when asked)
@@ -832,6 +833,7 @@ namespace Microsoft.Office.Interop.Word
 
         // Inline pictures
         int InlineShapes.Count => Doc.Glyphs.Skip(start).Take(end - start).Count(g => g.Picture != null);
+        public InlineShape AddPicture(string FileName, ref object LinkToFile, ref object SaveWithDocument, ref object Range) => AddPicture(FileName, LinkToFile, SaveWithDocument, Range);
         public InlineShape AddPicture(string FileName, object LinkToFile = null, object SaveWithDocument = null, object Range = null)
         {
             var at = Absent(Range) ? this : (RangeClass)Range;

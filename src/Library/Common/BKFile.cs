@@ -70,6 +70,33 @@ namespace Library.Common
             return file;
         }
 
+        /// <summary>把 webp 图片转为同名的 png 文件，返回其路径</summary>
+        public static string Webp2Png(string WebpPath)
+        {
+            string png = Path.ChangeExtension(WebpPath, ".png");
+            using (var image = SixLabors.ImageSharp.Image.Load(WebpPath))
+            {
+                SixLabors.ImageSharp.ImageExtensions.SaveAsPng(image, png);
+            }
+            return png;
+        }
+
+        /// <summary>运行插件目录下的程序（可用“\”分隔的相对路径），找不到或无法运行时为 null</summary>
+        public static System.Diagnostics.Process CallSoft(string RelativePath, string Arguments)
+        {
+            string file = AddPath(RelativePath);
+            if (!File.Exists(file)) return null;
+            try
+            {
+                return System.Diagnostics.Process.Start(file, Arguments);
+            }
+            catch (System.ComponentModel.Win32Exception Ex)
+            {
+                Log.Err(Ex, false);
+                return null;
+            }
+        }
+
         /// <summary>解压 zip 包的全部文件到目录</summary>
         public static void ZipExeAllDeComp(string ZipPath, string Folder)
         {

@@ -17,6 +17,9 @@ namespace Library.Common
 
         public static string PwaHost = BKStrings.域名 + "app/";
 
+        /// <summary>下载的网页脚本的缓存目录</summary>
+        public static string CACHE_FOLDER = AppPath + @"Cache\";
+
         public static bool IsSys64bit()
         {
             return Environment.Is64BitOperatingSystem;

@@ -6,35 +6,24 @@ using System.Threading;
 using System.Windows.Forms;
 using Library.Common;
 using Library.WebScript;
-using Newtonsoft.Json;
-using Microsoft.VisualBasic;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Interop.PowerPoint;
 using System.Collections.Generic;
-using WebViewScriptAutoLoad;
-using Library.XF;
 using Library.WPF;
 using System.Diagnostics;
-using Library.XF.Helper;
 using Microsoft.Office.Core;
-using Library.XF.Class;
-using Microsoft.CognitiveServices.Speech.Transcription;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.Wpf;
 using AntdUI;
 using Button = AntdUI.Button;
 using static Library.Common.Stylesheet;
 using Application = Microsoft.Office.Interop.Excel.Application;
 using Microsoft.Web.WebView2.WinForms;
-using Microsoft.Web.WebView2.Core;
 using Color = System.Drawing.Color;
 using Size = System.Drawing.Size;
 using Point = System.Drawing.Point;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
-using AntdUI.Svg;
-using System.Security.Policy;
 
 namespace Library.Forms
 {
@@ -72,11 +61,11 @@ namespace Library.Forms
             Trace.WriteLine($"Form.TopLevel:{TopLevel}");
             if (TopLevel)
             {
-                Location = new System.Drawing.Point(Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, "StartPosX", Properties.Resources.PATH_INI, string.Empty, string.Empty)),
-                                         Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, "StartPosY", Properties.Resources.PATH_INI, string.Empty, string.Empty)));
+                Location = new System.Drawing.Point(Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, "StartPosX", Location.X.ToString())),
+                                         Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, "StartPosY", Location.Y.ToString())));
 
-                Size = new System.Drawing.Size(Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Stylesheet.WindowWidth, Properties.Resources.PATH_INI, string.Empty, string.Empty)),
-Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Stylesheet.WindowHeight, Properties.Resources.PATH_INI, string.Empty, string.Empty)));
+                Size = new System.Drawing.Size(Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Stylesheet.WindowWidth, Width.ToString())),
+Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Stylesheet.WindowHeight, Height.ToString())));
             }
             SetControlPosition();
 

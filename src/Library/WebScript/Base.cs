@@ -396,7 +396,7 @@ namespace Library.WebScript
             var randomNum = random.Next(10000, 999999); // 生成一个大于等于10000且小于999999的随机整数
 
             // 设置保存路径
-            var savePath = BKFile.CreateTempDir() + $@"\{randomNum}.jpg"; // 使用随机数命名保存的文件
+            var savePath = Path.Combine(BKFile.CreateTempDir(), $"{randomNum}.jpg"); // 使用随机数命名保存的文件
 
             // 将base64编码的图片解码成字节数组
             byte[] imageBytes = Convert.FromBase64String(base64Image);

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using WindowsInput;
 using static Library.Common.Win32;
 namespace Library.WebScript
 {
@@ -63,16 +62,10 @@ namespace Library.WebScript
 
 		public string NumToChar(int colNum)
 		{
-			long num = (colNum - 1) / 26;
-			long num2 = (long)colNum - num * (long)26;
 			string result = string.Empty;
-			if (num > 0L)
+			for (int num = colNum; num > 0; num = (num - 1) / 26)
 			{
-				result = ((char)(num + (long)64)).ToString();
-			}
-			if (num2 > 0L)
-			{
-				result += ((char)(num2 + (long)64)).ToString();
+				result = ((char)('A' + (num - 1) % 26)).ToString() + result;
 			}
 			return result;
 		}

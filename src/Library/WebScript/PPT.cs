@@ -1,7 +1,6 @@
 using AntdUI;
 using Library;
 using Library.Common;
-using Library.Rec;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using System;
@@ -229,25 +228,53 @@ namespace Library.WebScript
 
         public void ExecuteVBAText(string vbaText, string excIndex)
         {
-            Globals.RunOnUiThread(o =>
+            Globals.RunOnSAT(() =>
             {
-                PPT ppt = (PPT)o[0];
-                var myvba = ppt.DynamicCode((string)o[1]);
-                myvba.ExecMethod("Run", (string)o[2]);
-            }, this, vbaText, excIndex);
+                var myvba = DynamicCode(vbaText);
+                myvba.ExecMethod("Run", excIndex);
+            });
 
         }
 
         public void InsertWebBrowser(int width, int height,string url) {
-            Globals.RunOnUiThread(o =>
+            Globals.RunOnSAT(() =>
             {
-                PPT ppt = (PPT)o[0];
-                Control con = ppt.AddWebOCX((int)o[1], (int)o[2]);
+                Control con = AddWebOCX(width, height);
                 if (con != null)
                 {
-                    Globals.NavigateUrl(con, (string)o[3]);
+                    Globals.NavigateUrl(con, url);
                 }
-            }, this, width,height,url);
+            });
+        }
+
+        /// <summary>
+        /// 把 VBA 代码装入演示文稿的工程，返回能调用 PowerPoint 方法（Run 宏名）的对象
+        /// </summary>
+        internal VbaCode DynamicCode(string code)
+        {
+            Microsoft.Vbe.Interop.VBComponent module = Globals.PPTApp.VBE.ActiveVBProject.VBComponents.Add(Microsoft.Vbe.Interop.vbext_ComponentType.vbext_ct_StdModule);
+            module.CodeModule.AddFromString(code);
+            return new VbaCode();
+        }
+
+        internal class VbaCode
+        {
+            public object ExecMethod(string method, string argument)
+            {
+                if (method != "Run") throw new MissingMethodException("PowerPoint", method);
+                return Globals.PPTApp.Run(argument);
+            }
+        }
+
+        /// <summary>
+        /// 在当前幻灯片中央放一个网页浏览器控件（w×h 磅），返回控件
+        /// </summary>
+        internal Control AddWebOCX(int width, int height)
+        {
+            Slide slide = Globals.PPTApp.ActiveWindow.View.Slide;
+            float left = (Globals.PPTApp.ActivePresentation.PageSetup.SlideWidth - width) / 2, top = (Globals.PPTApp.ActivePresentation.PageSetup.SlideHeight - height) / 2;
+            Microsoft.Office.Interop.PowerPoint.Shape shape = slide.Shapes.AddOLEObject(left, top, width, height, "Shell.Explorer.2");
+            return shape.OLEFormat.Object as Control;
         }
     }
 }

@@ -86,6 +86,13 @@ namespace Library.WebScript
             Library.WordScript.Auto.TryAddTitleNumber(Globals.WordApp);
         }
         //===============================================
+        //输入文字
+        //===============================================
+        public void TypeText(string text)
+        {
+            Globals.WordApp.Selection.TypeText(text);
+        }
+        //===============================================
         //插入视频
         //===============================================
         public void InsertVideo(string url, string ref_, string cookie)

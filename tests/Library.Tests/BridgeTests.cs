@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using Library.Common;
+using Xunit;
+using PP = Microsoft.Office.Interop.PowerPoint;
+
+namespace Library.Tests
+{
+    /// <summary>The calls a web page makes through the bridge objects the web window hands it.</summary>
+    public class BridgeTests
+    {
+        [Fact]
+        public void Base_answers_settings_files_images_and_permissions()
+        {
+            using (var host = new Host("1\n"))
+            {
+                var page = new WebScript.Base();
+                Assert.Equal(("OK", Info.AppV), (page.GetMessageInfo(), page.GetV()));
+                Assert.Contains("DejaVu Sans", page.GetFonts().Split(','));
+                page.SaveIni("网页", "键", "值");
+                Assert.Equal("值", page.GetIni("网页", "键"));
+                // The test runner's application folder has no closing separator, which a page's name supplies here.
+                page.WriteFile(Path.DirectorySeparatorChar + "bridge.txt", "内容");
+                Assert.Equal("内容", File.ReadAllText(Path.Combine(Info.AppPath, "bridge.txt")).Trim());
+                Assert.Throws<UnauthorizedAccessException>(() => page.WriteFile("../outside.txt", "x"));
+                var bitmap = new System.Drawing.Bitmap(3, 2);
+                var png = new MemoryStream();
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                using (var saved = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(page.SaveBase64Image(Convert.ToBase64String(png.ToArray()))))))
+                    Assert.Equal((3, 2), (saved.Width, saved.Height));
+                Assert.False(page.GetAuth("任何功能"));
+                Toasts.Clear();
+                page.toast("完成");
+                Assert.Equal("[提示] 完成", Toasts.Next());
+            }
+        }
+
+        [Fact]
+        public void Excel_bridge_fills_keys_names_columns_and_types()
+        {
+            using (var host = new Host("姓名,城市\n张三,北京\n"))
+            {
+                var page = new WebScript.Excel();
+                Assert.Equal("张三 住在 北京", page.ReplaceKey("@A 住在 @B", 2));
+                Assert.Equal(new[] { "A", "Z", "AA", "ZZ", "AAA" }, new[] { 1, 26, 27, 702, 703 }.Select(page.NumToChar));
+                host.Excel.ResolveRange("C1").Select();
+                page.TypeText("备注");
+                page.TypeText("甲", "D2");
+                Assert.Equal(("备注", "甲"), ((string)host["C1"], (string)host["D2"]));
+                page.MoveDown();
+                Assert.Equal("$C$2", (string)host.Excel.ActiveCell.Address);
+                host.Excel.Input = new StringReader("A1:B2\n");
+                Assert.Equal(host.Sheet.Name + "!$A$1:$B$2", page.GetRange());
+                Assert.Contains(host.Sheet.Name, page.GetSheets());
+            }
+        }
+
+        [Fact]
+        public void Word_bridge_types_replaces_and_runs_vba_behind_its_checks()
+        {
+            using (var host = new Host("甲乙甲\n第二段\n", word: true))
+            {
+                var page = new WebScript.Word();
+                host.Select("甲乙");
+                Assert.Equal("甲乙", page.GetText());
+                page.CopySelect();
+                host.Doc.Selection.SetRange(0, 0);
+                page.Paste();
+                page.TypeText("丙");
+                page.SuperReplace("[{\"Old\":\"甲\",\"_New\":\"丁\",\"Rex\":false},{\"Old\":\"第.段\",\"_New\":\"末段\",\"Rex\":true}]");
+                Assert.Equal("丁乙丙丁乙丁\r末段\r", host.Doc.Text);
+                Toasts.Clear();
+                page.HandWrite("宋体", "12", 1);
+                Assert.Equal("[警告] 当前账号没有此功能的权限，请登录后使用", Toasts.Next());
+                page.ExecuteVBAText("Sub 排版()\nEnd Sub", "排版");
+                Assert.Equal(new[] { "排版" }, host.Word.MacrosRun);
+                Assert.Empty(((Microsoft.Vbe.Interop.VBEClass)host.Word.VBE).Components);
+            }
+        }
+
+        [Fact]
+        public void PowerPoint_bridge_types_runs_vba_and_opens_a_browser_on_the_slide()
+        {
+            using (var host = new Host("[slide]\n标题|10|10|200|50|旧\n", true))
+            {
+                var page = new WebScript.PPT();
+                page.TypeText("新文本框");
+                host.PowerPoint.SelectedShapes.Add((PP.ShapeClass)host.PowerPoint.CurrentSlide.Shapes["标题"]);
+                page.TypeText("新");
+                page.CopySelect();
+                PP.ShapeClass[] shapes = host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().ToArray();
+                Assert.Equal(new[] { "新", "新文本框" }, shapes.Select(s => s.Text));
+                Assert.Equal("新", host.PowerPoint.Copied);
+                page.ExecuteVBAText("Sub 动画()\nEnd Sub", "动画");
+                Assert.Equal(new[] { "动画()" }, host.PowerPoint.MacrosRun);
+                page.InsertWebBrowser(400, 300, "https://example.org/");
+                var browser = (PP.OleControl)host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last().OLEFormat.Object;
+                Assert.Equal(("Shell.Explorer.2", "https://example.org/"), (browser.ClassName, browser.Url));
+            }
+        }
+    }
+}
