@@ -397,7 +397,7 @@ namespace Library
 
                 foreach (var pattern in scriptEntry.Matches)
                 {
-                    if (MatchesPattern(currentUrl, pattern) && (scriptEntry.RequestStart == Start || scriptEntry.RequestComplate == Completed))
+                    if (MatchesPattern(currentUrl, pattern) && (Start && scriptEntry.RequestStart || Completed && scriptEntry.RequestComplate))
                     {
                         matchedScripts.Add(scriptEntry);
                         break;

@@ -10,6 +10,13 @@ namespace Library.Tests
     /// <summary>The calls a web page makes through the bridge objects the web window hands it.</summary>
     public class BridgeTests
     {
+        static BridgeTests()
+        {
+            // Office's application folder ends with a separator, which the code's paths rely on; the
+            // test runner's does not.
+            if (!Info.AppPath.EndsWith(Path.DirectorySeparatorChar.ToString())) Info.AppPath += Path.DirectorySeparatorChar;
+        }
+
         [Fact]
         public void Base_answers_settings_files_images_and_permissions()
         {
@@ -20,8 +27,7 @@ namespace Library.Tests
                 Assert.Contains("DejaVu Sans", page.GetFonts().Split(','));
                 page.SaveIni("网页", "键", "值");
                 Assert.Equal("值", page.GetIni("网页", "键"));
-                // The test runner's application folder has no closing separator, which a page's name supplies here.
-                page.WriteFile(Path.DirectorySeparatorChar + "bridge.txt", "内容");
+                page.WriteFile("bridge.txt", "内容");
                 Assert.Equal("内容", File.ReadAllText(Path.Combine(Info.AppPath, "bridge.txt")).Trim());
                 Assert.Throws<UnauthorizedAccessException>(() => page.WriteFile("../outside.txt", "x"));
                 var bitmap = new System.Drawing.Bitmap(3, 2);
@@ -33,6 +39,44 @@ namespace Library.Tests
                 Toasts.Clear();
                 page.toast("完成");
                 Assert.Equal("[提示] 完成", Toasts.Next());
+            }
+        }
+
+        [Fact]
+        public void Web_helper_matches_domains_fills_addresses_caches_scripts_and_picks_autoload_scripts()
+        {
+            Assert.True(WebView2Helper.ContainsDomain("example.org"));
+            Assert.False(WebView2Helper.ContainsDomain("https://example.org/a"));
+            Assert.Equal("v" + Info.AppV, WebView2Helper.ReplaceUrl("v{Version}"));
+
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:18767/");
+            listener.Start();
+            listener.BeginGetContext(result =>
+            {
+                var context = listener.EndGetContext(result);
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("alert('甲方科技')");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }, null);
+            string url = "http://127.0.0.1:18767/js/a" + Guid.NewGuid().ToString("N") + ".js";
+            Assert.Equal("alert('乙方软件')", WebView2Helper.GetScript(url));
+            listener.Stop();
+            Assert.Equal("alert('乙方软件')", WebView2Helper.GetScript(url));
+
+            string autoLoad = Path.Combine(Info.AppPath, "bin", "WebView2", "js", "AutoLoad.json");
+            string shipped = File.ReadAllText(autoLoad);
+            File.WriteAllText(autoLoad, "[{\"Name\":\"start\",\"Matches\":[\"https://a.org/*\"],\"App\":\"Word\",\"RequestStart\":true,\"RequestComplate\":false}," +
+                "{\"Name\":\"done\",\"Matches\":[\"https://a.org/*\"],\"App\":\"Word,Excel\",\"RequestStart\":false,\"RequestComplate\":true}]");
+            try
+            {
+                Assert.Equal(new[] { "done" }, WebViewScriptAutoLoad.GetScriptsForUrl("https://a.org/p", "Word").Select(s => s.Name));
+                Assert.Equal(new[] { "start" }, WebViewScriptAutoLoad.GetScriptsForUrl("https://a.org/p", "Word", true, false).Select(s => s.Name));
+                Assert.Empty(WebViewScriptAutoLoad.GetScriptsForUrl("https://b.org/p", "Word"));
+            }
+            finally
+            {
+                File.WriteAllText(autoLoad, shipped);
             }
         }
 

@@ -125,17 +125,27 @@ namespace Library.Tests
         {
             var thread = new Thread(() =>
             {
-                var server = Listen();
+                NamedPipeServerStream server = null;
                 while (true)
                 {
-                    server.WaitForConnection();
-                    var next = Listen();
-                    using (server)
+                    try
                     {
-                        string message = new StreamReader(server, Encoding.UTF8).ReadToEnd();
-                        if (message.Length > 0) Received.Add(message);
+                        server = server ?? Listen();
+                        server.WaitForConnection();
+                        var next = Listen();
+                        using (server)
+                        {
+                            string message = new StreamReader(server, Encoding.UTF8).ReadToEnd();
+                            if (message.Length > 0) Received.Add(message);
+                        }
+                        server = next;
                     }
-                    server = next;
+                    catch (IOException)
+                    {
+                        // A broken connection or a busy pipe: listen again.
+                        server?.Dispose();
+                        server = null;
+                    }
                 }
             }) { IsBackground = true };
             thread.Start();
