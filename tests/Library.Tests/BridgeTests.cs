@@ -97,6 +97,16 @@ namespace Library.Tests
                 host.Excel.Input = new StringReader("A1:B2\n");
                 Assert.Equal(host.Sheet.Name + "!$A$1:$B$2", page.GetRange());
                 Assert.Contains(host.Sheet.Name, page.GetSheets());
+                host.Excel.ResolveRange("A1:B2").Select();
+                Assert.Equal("姓名,城市\n张三,北京", page.GetData2String());
+                page.CopySelect();
+                host.Excel.ResolveRange("E1").Select();
+                page.Pasate();
+                Assert.Equal("北京", (string)host["F2"]);
+                string picture = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                new System.Drawing.Bitmap(5, 5).Save(picture);
+                host.Await(page.InsertImage("data:image/png;base64," + Convert.ToBase64String(File.ReadAllBytes(picture)), "", ""));
+                Assert.Single(host.Sheet.Shapes.Cast<object>());
             }
         }
 
