@@ -343,6 +343,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
             var shape = new ShapeClass(this) { Name = "图片 " + (Items.Count + 1), Picture = File.ReadAllBytes(FileName), Left = Left, Top = Top, Width = Width, Height = Height };
+            if (Width < 0 || Height < 0)
+                using (var image = Image.FromStream(new MemoryStream(shape.Picture)))
+                    (shape.Width, shape.Height) = (image.Width * 72f / 96, image.Height * 72f / 96);
             Items.Add(shape);
             return shape;
         }

@@ -36,6 +36,9 @@ namespace Library.Tests
                 using (var saved = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(page.SaveBase64Image(Convert.ToBase64String(png.ToArray()))))))
                     Assert.Equal((3, 2), (saved.Width, saved.Height));
                 Assert.False(page.GetAuth("任何功能"));
+                Assert.Equal("{\"token\":\"nihao\",\"user_id\":\"nihao\"}", page.GetUserInfo());
+                // An address that answers nothing downloads nothing.
+                Assert.False(page.OpenNetFile("http://127.0.0.1:1/a.png").Success);
                 Toasts.Clear();
                 page.toast("完成");
                 Assert.Equal("[提示] 完成", Toasts.Next());
@@ -127,6 +130,7 @@ namespace Library.Tests
                 Toasts.Clear();
                 page.HandWrite("宋体", "12", 1);
                 Assert.Equal("[警告] 当前账号没有此功能的权限，请登录后使用", Toasts.Next());
+                page.ExecuteVBAText("Sub 缺()\nEnd Sub", "不在");
                 page.ExecuteVBAText("Sub 排版()\nEnd Sub", "排版");
                 Assert.Equal(new[] { "排版" }, host.Word.MacrosRun);
                 Assert.Empty(((Microsoft.Vbe.Interop.VBEClass)host.Word.VBE).Components);
@@ -148,6 +152,12 @@ namespace Library.Tests
                 Assert.Equal("新", host.PowerPoint.Copied);
                 page.ExecuteVBAText("Sub 动画()\nEnd Sub", "动画");
                 Assert.Equal(new[] { "动画()" }, host.PowerPoint.MacrosRun);
+                var bitmap = new System.Drawing.Bitmap(96, 48);
+                var png = new MemoryStream();
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                host.Await(page.InsertImage("data:image/png;base64," + Convert.ToBase64String(png.ToArray()), "", ""));
+                PP.ShapeClass picture = host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last();
+                Assert.Equal((72f, 36f, 444f, 252f), (picture.Width, picture.Height, picture.Left, picture.Top));
                 page.InsertWebBrowser(400, 300, "https://example.org/");
                 var browser = (PP.OleControl)host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last().OLEFormat.Object;
                 Assert.Equal(("Shell.Explorer.2", "https://example.org/"), (browser.ClassName, browser.Url));

@@ -400,7 +400,7 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
                 }
                 else if (Globals.PPTApp != null)
                 {
-                    Globals.PPTApp.ActiveWindow.View.Slide.Shapes.AddPicture(file, MsoTriState.msoTrue, MsoTriState.msoFalse, 0, 0, -2134, -2134);
+                    Globals.PPTApp.ActiveWindow.View.Slide.Shapes.AddPicture(file, MsoTriState.msoTrue, MsoTriState.msoFalse, 0, 0, -1, -1);
                 }
                 CToast.Success("截图成功");
                 bitmap = null;

@@ -249,7 +249,8 @@ namespace Library.WebScript
                     {
                         var result = new DownloadResult()
                         {
-                            TempFileName = TempFileName,
+                            // 下载出错时没有文件
+                            TempFileName = args.Error == null ? TempFileName : string.Empty,
                             TempFileType = TempFileType
                         };
                         tcs.SetResult(result);
@@ -442,7 +443,8 @@ namespace Library.WebScript
         [ComVisible(false)]
         async Task<DownloadResult> ImitateAsyncCalls(string url)
         {
-            return await Task.Run(() => OpenNetFileGo(url));
+            // 页面在界面线程上同步等待结果，续体不能再回到界面线程
+            return await Task.Run(() => OpenNetFileGo(url)).ConfigureAwait(false);
         }
 
         async Task<DownloadResult> OpenNetFileGo(string url)
@@ -489,7 +491,8 @@ namespace Library.WebScript
                     {
                         var result = new DownloadResult()
                         {
-                            TempFileName = TempFileName,
+                            // 下载出错时没有文件
+                            TempFileName = args.Error == null ? TempFileName : string.Empty,
                             TempFileType = TempFileType
                         };
                         tcs.SetResult(result);

@@ -127,7 +127,7 @@ namespace Library.WebScript
                     shape = sheet.Shapes.AddPicture(
                            temp_img
                            , MsoTriState.msoFalse, MsoTriState.msoTrue,
-                           100, 100, -2134, -2134);
+                           100, 100, -1, -1);
 
                     if (shape.Width > window_width)
                     {
@@ -188,7 +188,7 @@ namespace Library.WebScript
                 shape = sheet.Shapes.AddMediaObject2(
                        temp_img
                        , MsoTriState.msoFalse, MsoTriState.msoTrue,
-                       100, 100, -2134, -2134);
+                       100, 100, -1, -1);
 
                 if (shape.Width > window_width)
                 {

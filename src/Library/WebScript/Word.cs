@@ -441,7 +441,7 @@ namespace Library.WebScript
             }
             try
             {
-                foreach (Microsoft.Vbe.Interop.VBComponent test in Globals.WordApp.VBE.ActiveVBProject.VBComponents)
+                foreach (Microsoft.Vbe.Interop.VBComponent test in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<Microsoft.Vbe.Interop.VBComponent>(Globals.WordApp.VBE.ActiveVBProject.VBComponents)))
                 {
                     if (test.Name == "BKTempModule")
                     {
