@@ -158,6 +158,22 @@ namespace Library.Tests
                 host.Await(page.InsertImage("data:image/png;base64," + Convert.ToBase64String(png.ToArray()), "", ""));
                 PP.ShapeClass picture = host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last();
                 Assert.Equal((72f, 36f, 444f, 252f), (picture.Width, picture.Height, picture.Left, picture.Top));
+                var listener = new System.Net.HttpListener();
+                listener.Prefixes.Add("http://127.0.0.1:18768/");
+                listener.Start();
+                new System.Threading.Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        var context = listener.GetContext();
+                        context.Response.ContentType = "video/mp4";
+                        if (context.Request.HttpMethod != "HEAD") context.Response.OutputStream.Write(new byte[64], 0, 64);
+                        context.Response.Close();
+                    }
+                }) { IsBackground = true }.Start();
+                host.Await(page.InsertVideo("http://127.0.0.1:18768/v.mp4", "", ""));
+                listener.Stop();
+                Assert.Matches(@"^\[媒体 \d+\.mp4 64 字节\]$", host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last().Text);
                 page.InsertWebBrowser(400, 300, "https://example.org/");
                 var browser = (PP.OleControl)host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last().OLEFormat.Object;
                 Assert.Equal(("Shell.Explorer.2", "https://example.org/"), (browser.ClassName, browser.Url));
