@@ -200,7 +200,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         /// <summary>Runs a macro of the VBA project: finds its Sub and records the call; there is no VBA engine.</summary>
         public object Run(string MacroName, params object[] SafeArrayOfParams)
         {
-            if (!((Microsoft.Vbe.Interop.VBEClass)VBE).Components.Any(c => System.Text.RegularExpressions.Regex.IsMatch(c.Code.ToString(), @"\bSub\s+" + System.Text.RegularExpressions.Regex.Escape(MacroName) + @"\b")))
+            if (!((Microsoft.Vbe.Interop.VBEClass)VBE).HasSub(MacroName))
                 throw new System.Runtime.InteropServices.COMException("无法运行指定的宏: " + MacroName);
             MacrosRun.Add(MacroName + "(" + string.Join(",", SafeArrayOfParams) + ")");
             return null;

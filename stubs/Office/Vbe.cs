@@ -3,7 +3,9 @@
 // modules with their code, no VBA engine.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Microsoft.Vbe.Interop
 {
@@ -44,6 +46,9 @@ namespace Microsoft.Vbe.Interop
             Components.Add(component);
             return component;
         }
+
+        /// <summary>Whether a module declares the Sub (VBA names ignore case).</summary>
+        public bool HasSub(string Name) => Components.Any(c => Regex.IsMatch(c.Code.ToString(), @"\bSub\s+" + Regex.Escape(Name) + @"\b", RegexOptions.IgnoreCase));
 
         public void Remove(VBComponent VBComponent) => Components.Remove((VBComponentClass)VBComponent);
         public IEnumerator GetEnumerator() => Components.GetEnumerator();

@@ -374,8 +374,7 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>Runs a macro of the VBA project: finds its Sub and records the call.</summary>
         public object Run(string MacroName, object varg1 = null)
         {
-            bool found = ((Microsoft.Vbe.Interop.VBEClass)VBE).Components.Any(c => Regex.IsMatch(c.Code.ToString(), @"\bSub\s+" + Regex.Escape(MacroName) + @"\b", RegexOptions.IgnoreCase));
-            if (!found) throw new COMException("无法运行指定的宏: " + MacroName, unchecked((int)0x80020009));
+            if (!((Microsoft.Vbe.Interop.VBEClass)VBE).HasSub(MacroName)) throw new COMException("无法运行指定的宏: " + MacroName, unchecked((int)0x80020009));
             MacrosRun.Add(varg1 == null ? MacroName : MacroName + "(" + varg1 + ")");
             Console.WriteLine("[Word] 运行宏 " + MacrosRun.Last());
             return null;
@@ -696,6 +695,14 @@ namespace Microsoft.Office.Interop.Word
             Doc.Replace(start, to, new Glyph[0]);
             return 1;
         }
+        /// <summary>The paragraphs the range overlaps or holds its start (the last one past the end).</summary>
+        internal List<(int start, int end)> TouchedParagraphs()
+        {
+            var spans = Doc.ParagraphSpans();
+            var hit = spans.Where(s => s.end > start && s.start < end || s.start <= start && start < s.end).ToList();
+            return hit.Count > 0 ? hit : spans.Skip(spans.Count - 1).ToList();
+        }
+
         public void SetRange(int Start, int End) => (start, end) = (Math.Max(0, Start), Math.Min(Math.Max(Start, End), Doc.Glyphs.Count));
         public void Collapse(object Direction = null)
         {
@@ -950,12 +957,7 @@ namespace Microsoft.Office.Interop.Word
         public Range Range => range;
         public ParagraphFormat Format => this;
 
-        private IEnumerable<(int start, int end)> Spans()
-        {
-            var spans = range.Doc.ParagraphSpans();
-            var hit = spans.Where(s => s.end > range.start && s.start < range.end || s.start <= range.start && range.start < s.end).ToList();
-            return hit.Count > 0 ? hit : spans.Skip(spans.Count - 1);
-        }
+        private List<(int start, int end)> Spans() => range.TouchedParagraphs();
 
         internal object Get(string key)
         {
@@ -967,7 +969,7 @@ namespace Microsoft.Office.Interop.Word
         {
             range.Doc.Checkpoint();
             var glyphs = range.Doc.Glyphs;
-            foreach (var (start, end) in Spans().ToList())
+            foreach (var (start, end) in Spans())
             {
                 var para = new Dictionary<string, object>(glyphs[end - 1].Para) { [key] = value };
                 if (cleared != null) para[cleared] = 0f;
@@ -1000,12 +1002,7 @@ namespace Microsoft.Office.Interop.Word
         private readonly RangeClass range;
         internal ParagraphsClass(RangeClass range) { this.range = range; }
 
-        private List<(int start, int end)> Spans()
-        {
-            var spans = range.Doc.ParagraphSpans();
-            var hit = spans.Where(s => s.end > range.start && s.start < range.end || s.start <= range.start && range.start < s.end).ToList();
-            return hit.Count > 0 ? hit : spans.Skip(spans.Count - 1).ToList();
-        }
+        private List<(int start, int end)> Spans() => range.TouchedParagraphs();
 
         public int Count => Spans().Count;
         public Paragraph this[int Index] => Index >= 1 && Index <= Count ? new ParagraphClass(new RangeClass(range.Doc, Spans()[Index - 1].start, Spans()[Index - 1].end)) : throw new COMException("集合中所需的成员不存在。");
