@@ -52,16 +52,7 @@ namespace Library.Tests
             Assert.False(WebView2Helper.ContainsDomain("https://example.org/a"));
             Assert.Equal("v" + Info.AppV, WebView2Helper.ReplaceUrl("v{Version}"));
 
-            var listener = new System.Net.HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:18767/");
-            listener.Start();
-            listener.BeginGetContext(result =>
-            {
-                var context = listener.EndGetContext(result);
-                byte[] body = System.Text.Encoding.UTF8.GetBytes("alert('甲方科技')");
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }, null);
+            var listener = Host.Serve(18767, "text/javascript", System.Text.Encoding.UTF8.GetBytes("alert('甲方科技')"));
             string url = "http://127.0.0.1:18767/js/a" + Guid.NewGuid().ToString("N") + ".js";
             Assert.Equal("alert('乙方软件')", WebView2Helper.GetScript(url));
             listener.Stop();
@@ -158,19 +149,7 @@ namespace Library.Tests
                 host.Await(page.InsertImage("data:image/png;base64," + Convert.ToBase64String(png.ToArray()), "", ""));
                 PP.ShapeClass picture = host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last();
                 Assert.Equal((72f, 36f, 444f, 252f), (picture.Width, picture.Height, picture.Left, picture.Top));
-                var listener = new System.Net.HttpListener();
-                listener.Prefixes.Add("http://127.0.0.1:18768/");
-                listener.Start();
-                new System.Threading.Thread(() =>
-                {
-                    while (listener.IsListening)
-                    {
-                        var context = listener.GetContext();
-                        context.Response.ContentType = "video/mp4";
-                        if (context.Request.HttpMethod != "HEAD") context.Response.OutputStream.Write(new byte[64], 0, 64);
-                        context.Response.Close();
-                    }
-                }) { IsBackground = true }.Start();
+                var listener = Host.Serve(18768, "video/mp4", new byte[64]);
                 host.Await(page.InsertVideo("http://127.0.0.1:18768/v.mp4", "", ""));
                 listener.Stop();
                 Assert.Matches(@"^\[媒体 \d+\.mp4 64 字节\]$", host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().Last().Text);

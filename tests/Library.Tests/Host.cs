@@ -84,6 +84,30 @@ namespace Library.Tests
             task.GetAwaiter().GetResult();
         }
 
+        /// <summary>A web server on 127.0.0.1:port answering every address with the body (headers alone
+        /// for HEAD), until it is stopped.</summary>
+        public static System.Net.HttpListener Serve(int port, string contentType, byte[] body)
+        {
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        System.Net.HttpListenerContext context = listener.GetContext();
+                        context.Response.ContentType = contentType;
+                        if (context.Request.HttpMethod != "HEAD") context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception) when (!listener.IsListening) { }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
         /// <summary>Selects the first place this text stands in the Word document.</summary>
         public void Select(string text) => Doc.Selection.SetRange(Doc.Text.IndexOf(text), Doc.Text.IndexOf(text) + text.Length);
 

@@ -116,23 +116,10 @@ namespace Library.Tests
         [Fact]
         public void Markdown_images_are_downloaded_in_place_and_numbered()
         {
-            var listener = new HttpListener();
             int port = new Random().Next(20000, 30000);
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    context.Response.ContentType = "image/png";
-                    var bitmap = new System.Drawing.Bitmap(4, 4);
-                    var bytes = new MemoryStream();
-                    bitmap.Save(bytes, System.Drawing.Imaging.ImageFormat.Png);
-                    if (context.Request.HttpMethod != "HEAD") context.Response.OutputStream.Write(bytes.ToArray(), 0, (int)bytes.Length);
-                    context.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(4, 4).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            HttpListener listener = Host.Serve(port, "image/png", png.ToArray());
             using (var host = new Host($"图 1\n见 ![示意](http://127.0.0.1:{port}/a-b.png) 下\n", word: true))
             {
                 host.Await(WordFunction.ReplaceMarkdownImages());
