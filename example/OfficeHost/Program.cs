@@ -77,6 +77,8 @@ static class Program
             else if (args[i] == "--select")
             {
                 ((Excel.ApplicationClass)app).ResolveRange(value).Select();
+                // Office's loop runs on while the user selects: a shown window's timer sees the selection.
+                ui.RunUntilIdle(200);
             }
             else if (args[i] == "--click")
             {

@@ -67,7 +67,7 @@ namespace Microsoft.Office.Interop.Excel
         private readonly ApplicationClass app;
         internal WindowClass(ApplicationClass app) { this.app = app; }
 
-        public dynamic Zoom { get; set; } = 100;
+        public dynamic Zoom { get; set; } = 100d;
         public XlWindowState WindowState { get; set; } = XlWindowState.xlMaximized;
         public double UsableWidth => 1000;
         public double UsableHeight => 600;

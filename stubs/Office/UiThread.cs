@@ -2,7 +2,9 @@
 // run and to which the add-in's async callbacks return.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -35,11 +37,21 @@ namespace Microsoft.Office
 
         public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
 
-        /// <summary>Runs posted work and window messages until no async callback is running and no window is shown
-        /// (a window closed while it loads stays open, unseen, under Mono).</summary>
-        public void RunUntilIdle()
+        [DllImport("libuser32.so")]
+        private static extern uint GetWindowLong(IntPtr window, int index);
+
+        /// <summary>Whether a user can close the window: a click-through overlay (extended style
+        /// WS_EX_TRANSPARENT, kept by the user32 stand-in) takes no input, so nothing waits for it.</summary>
+        private static bool TakesInput(Form form) => (GetWindowLong(form.Handle, -20) & 32) == 0;
+
+        /// <summary>Runs posted work and window messages for at least the given milliseconds and then until no
+        /// async callback is running and no window a user can close is shown (a window closed while it loads
+        /// stays open, unseen, under Mono).</summary>
+        public void RunUntilIdle(int milliseconds = 0)
         {
-            while (Volatile.Read(ref pending) > 0 || queue.Count > 0 || Application.OpenForms.Cast<Form>().Any(f => f.Visible))
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds || Volatile.Read(ref pending) > 0 || queue.Count > 0
+                || Application.OpenForms.Cast<Form>().Any(f => f.Visible && TakesInput(f)))
             {
                 if (queue.TryTake(out var work, 20)) work.Item1(work.Item2);
                 Application.DoEvents();

@@ -1,6 +1,7 @@
-/* Stand-in for the Windows gdi32 function AddFontResource that Library.Common.FontManager calls
-   (Library.dll.config maps gdi32 here). It counts the fonts a font file adds: one for a readable
-   .ttf file, none otherwise; the font itself is read by .NET's PrivateFontCollection. */
+/* Stand-in for the Windows gdi32 functions AddFontResource that Library.Common.FontManager calls
+   and GetDeviceCaps that SpotLight calls (Library.dll.config maps gdi32 here). AddFontResource
+   counts the fonts a font file adds: one for a readable .ttf file, none otherwise; the font itself
+   is read by .NET's PrivateFontCollection. GetDeviceCaps answers a 96 DPI screen. */
 #include <stdio.h>
 #include <stdint.h>
 #include <stdlib.h>
@@ -26,4 +27,10 @@ int AddFontResourceW(const uint16_t *path)
     fclose(f);
     /* TrueType files start with 00 01 00 00 or "true"; OpenType with "OTTO". */
     return got == 4 && ((head[0] == 0 && head[1] == 1) || (head[0] == 't' && head[1] == 'r') || (head[0] == 'O' && head[1] == 'T'));
+}
+
+/* LOGPIXELSX (88) and LOGPIXELSY (90): 96 logical pixels per inch. */
+int GetDeviceCaps(void *dc, int index)
+{
+    return index == 88 || index == 90 ? 96 : 0;
 }

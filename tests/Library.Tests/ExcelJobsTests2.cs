@@ -103,6 +103,26 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void The_spotlight_lights_the_selected_row_and_column_until_clicked_again()
+        {
+            using (var host = new Host("a,b,c,d\n1,2,3,4\n5,6,7,8\n9,10,11,12\n"))
+            {
+                host.Click("Button_spotlight", "B3");
+                Forms.frmMask mask = System.Windows.Forms.Application.OpenForms.OfType<Forms.frmMask>().Single();
+                // 96 DPI: column A is 48 pt = 64 px, rows 15 pt = 20 px; the usable window is 1000 × 600 pt.
+                host.RunUntil(() => mask.CalcRec.Width > 0);
+                Assert.Equal(new System.Drawing.Rectangle(64, 40, 64, 20), mask.CalcRec);
+                Assert.Equal(new System.Drawing.Rectangle(0, 0, 1333, 800), mask.MaxRec);
+                host.Excel.ResolveRange("D5").Select();
+                host.RunUntil(() => mask.CalcRec.X != 64);
+                Assert.Equal(new System.Drawing.Rectangle(192, 80, 64, 20), mask.CalcRec);
+                host.Click("Button_spotlight");
+                Assert.True(mask.IsDisposed);
+                Assert.Equal("关闭", Common.Ini.Gets("LocalConfiguration", "SpotLightState", ""));
+            }
+        }
+
+        [Fact]
         public void The_selection_is_transposed_to_the_picked_cell()
         {
             using (var host = new Host("1,2,3\n4,5,6\n"))
