@@ -21,6 +21,8 @@ static class Program
     static int Main(string[] args)
     {
         Console.OutputEncoding = new UTF8Encoding(false);
+        // Windows has Explorer on its path; the Explorer stand-in stands beside the host.
+        Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + System.IO.Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         if (args.Length == 0)
         {
             Console.Error.WriteLine("usage: OfficeHost <file.csv|file.txt|file.slides> [--select <range>] [--click <button id>] ...");

@@ -30,6 +30,9 @@ namespace Library.Tests
                 page.WriteFile("bridge.txt", "内容");
                 Assert.Equal("内容", File.ReadAllText(Path.Combine(Info.AppPath, "bridge.txt")).Trim());
                 Assert.Throws<UnauthorizedAccessException>(() => page.WriteFile("../outside.txt", "x"));
+                // Explorer (its stand-in) shows the file and the add-in's folder.
+                page.OpenFile("bridge.txt");
+                page.ShowPath();
                 var bitmap = new System.Drawing.Bitmap(3, 2);
                 var png = new MemoryStream();
                 bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);

@@ -94,7 +94,9 @@ namespace Library.Tests
                 host.Sheet.Workbook.Sheets.Add(After: host.Sheet).Range["A1"].Value = "第二表";
                 // The folder dialog is answered with OK and no folder chosen: the files go below the working folder.
                 ExcelJobsTests.AcceptNextDialog();
+                Toasts.Clear();
                 host.Click("Button_ExportSheets");
+                Assert.Equal("[提示] 保存成功", Toasts.Last());
                 string folder = System.IO.Path.Combine(System.Environment.CurrentDirectory, System.IO.Path.GetFileNameWithoutExtension(host.Sheet.Workbook.Name));
                 Assert.Contains("\"第二表\"", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Sheet1.xlsx")));
                 Assert.Equal(1, host.Excel.Workbooks.Count);

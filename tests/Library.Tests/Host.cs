@@ -28,6 +28,9 @@ namespace Library.Tests
         public readonly XElement Ribbon;
         public XL.WorksheetClass Sheet => (XL.WorksheetClass)Excel.ActiveSheet;
 
+        // Windows has Explorer on its path; the Explorer stand-in stands beside the tests.
+        static Host() => Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+
         /// <summary>A workbook made from CSV text, or with slides, a presentation from its layout text,
         /// or with word, a Word document of the text's lines.</summary>
         public Host(string content, bool slides = false, bool word = false)
@@ -186,5 +189,13 @@ namespace Library.Tests
 
         /// <summary>The next message, or null if none comes within two seconds.</summary>
         public static string Next() => Received.TryTake(out string message, 2000) ? message : null;
+
+        /// <summary>The last toast, loading texts left aside, once none comes for two seconds.</summary>
+        public static string Last()
+        {
+            string last = null;
+            for (string message; (message = Next()) != null;) if (!message.StartsWith("[加载")) last = message;
+            return last;
+        }
     }
 }

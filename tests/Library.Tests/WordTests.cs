@@ -135,7 +135,9 @@ namespace Library.Tests
             using (var host = new Host(string.Concat(Enumerable.Repeat("一段文字。\n", 60)), word: true))
             {
                 ExcelJobsTests.AcceptNextDialog();
+                Toasts.Clear();
                 host.Click("Button_Word2ImagePdf");
+                Assert.Equal("[提示] PDF文档已保存！", Toasts.Last());
                 string pdf = Path.Combine(Environment.CurrentDirectory, Path.GetFileNameWithoutExtension(host.Doc.Name) + "_images.pdf");
                 string text = File.ReadAllText(pdf, System.Text.Encoding.ASCII);
                 Assert.Equal(host.Doc.Pages.Count, System.Text.RegularExpressions.Regex.Matches(text, @"/Type\s*/Page\b").Count);
@@ -153,7 +155,9 @@ namespace Library.Tests
             using (var host = new Host("", word: true))
             {
                 host.Word.Open(Path.Combine(folder, "doc.txt"));
+                Toasts.Clear();
                 host.Click("Button_ExtractPicture");
+                Assert.Equal("[提示] 图片已提取", Toasts.Last());
                 string images = Directory.GetDirectories(folder).Single();
                 Assert.Equal(new[] { "image1.png" }, Directory.GetFiles(images).Select(Path.GetFileName));
                 Assert.Equal("图：\u0001\r", host.Doc.Text);
