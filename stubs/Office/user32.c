@@ -17,24 +17,34 @@ int ReleaseDC(void *window, void *dc) { return 1; }
 /* No window is found, so the rectangle is left as it was given. */
 int GetWindowRect(void *window, void *rect) { return 0; }
 
-uint32_t GetWindowLong(void *window, int32_t index)
+/* The slot that holds this window's value at this index, or -1. */
+static int find(void *window, int32_t index)
 {
     for (int i = 0; i < count; i++)
-        if (longs[i].window == window && longs[i].index == index) return longs[i].value;
-    return 0;
+        if (longs[i].window == window && longs[i].index == index) return i;
+    return -1;
+}
+
+uint32_t GetWindowLong(void *window, int32_t index)
+{
+    int i = find(window, index);
+    return i < 0 ? 0 : longs[i].value;
 }
 
 /* Keeps the value and answers the one before. */
 uint32_t SetWindowLong(void *window, int32_t index, uint32_t value)
 {
-    for (int i = 0; i < count; i++)
-        if (longs[i].window == window && longs[i].index == index) {
-            uint32_t old = longs[i].value;
-            longs[i].value = value;
-            return old;
-        }
-    if (count < 256) { longs[count].window = window; longs[count].index = index; longs[count++].value = value; }
-    return 0;
+    int i = find(window, index);
+    if (i < 0) {
+        if (count == 256) return 0;
+        i = count++;
+        longs[i].window = window;
+        longs[i].index = index;
+        longs[i].value = 0;
+    }
+    uint32_t old = longs[i].value;
+    longs[i].value = value;
+    return old;
 }
 
 /* The window stays top-level; no earlier parent. */
