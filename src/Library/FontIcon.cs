@@ -247,11 +247,12 @@ namespace Library
         {
             #region 添加字体图标
             //1、需要声明一个变量 System.Drawing.Text.PrivateFontCollection；并且不可以释放，或则加载
-            if (privateFonts == null)
+            // A collection that got no font is loaded again, so a later call can succeed.
+            if (privateFonts == null || privateFonts.Families.Length == 0)
             {
                 //2、为私有字体集合添加字体
                 privateFonts = new System.Drawing.Text.PrivateFontCollection();
-                // The font file is loaded once per process. Later calls reuse this collection.
+                // Once the font file is loaded, later calls reuse this collection.
                 privateFonts.AddFontFile(BKFile.AddPath(@"fonts\unicons.ttf"));
 
                 if (privateFonts.Families.Length == 0)
@@ -306,7 +307,8 @@ namespace Library
         static Image genimg(string id, string type, Font font, String text, int pwidth, int pheight, Color foreground, Color background)
         {
             // The canvas is the largest glyph box, so each icon is centred in the same-sized cell.
-            using (Graphics g = Graphics.FromImage(new Bitmap(pwidth, pheight)))
+            using (Bitmap canvas = new Bitmap(pwidth, pheight))
+            using (Graphics g = Graphics.FromImage(canvas))
             {
                 //绘制文字时对文字进行消除锯齿处理（这对图片的细节处理有一定帮助）
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
@@ -372,8 +374,10 @@ namespace Library
 
                     //绘制Image方式，把图片写出到磁盘
                     string path = Library.Common.BKFile.CreateChildDir($"{type}Image") + $"{id}.png";
-                    // The returned bitmap comes from the path the PNG is written to, so the next
-                    // Image call finds the cache file.
+                    // The drawn canvas is written to that path and the returned bitmap read back
+                    // from it, so the next Image call finds the cache file.
+                    g.Flush();
+                    canvas.Save(path, System.Drawing.Imaging.ImageFormat.Png);
                     Bitmap bitmap = Library.Common.BKFile.SaveFromPath(path);
                     return bitmap;
                 }

@@ -86,6 +86,8 @@ namespace Library
                 return;
             }
 
+            // Marked before the first await, so a call made meanwhile waits for this one.
+            _isInitialized = true;
             try
             {
                 var options = new CoreWebView2EnvironmentOptions();
@@ -97,12 +99,14 @@ namespace Library
 
                 _environment = await CoreWebView2Environment.CreateAsync(null, userDataFolder, options);
 
-                _isInitialized = true;
                 _initializationCompletionSource.SetResult(true);
             }
             catch (Exception ex)
             {
+                // Waiting calls get this error; a later call starts over with a new source.
+                _isInitialized = false;
                 _initializationCompletionSource.SetException(ex);
+                _initializationCompletionSource = new TaskCompletionSource<bool>();
                 throw;
             }
         }

@@ -41,6 +41,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public interface Presentations : IEnumerable
     {
+        int Count { get; }
         Presentation Open(string FileName, MsoTriState ReadOnly = MsoTriState.msoFalse, MsoTriState Untitled = MsoTriState.msoFalse, MsoTriState WithWindow = MsoTriState.msoTrue);
     }
 
@@ -236,6 +237,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             private readonly ApplicationClass app;
             internal PresentationList(ApplicationClass app) { this.app = app; }
             public IEnumerator GetEnumerator() => app.Open.GetEnumerator();
+            public int Count => app.Open.Count;
             public Presentation Open(string FileName, MsoTriState ReadOnly, MsoTriState Untitled, MsoTriState WithWindow) =>
                 app.OpenFile(FileName, WithWindow != MsoTriState.msoFalse);
         }

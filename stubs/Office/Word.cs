@@ -58,6 +58,7 @@ namespace Microsoft.Office.Interop.Word
 
     public interface Documents : IEnumerable
     {
+        int Count { get; }
         Document Open(object FileName);
     }
 
@@ -361,6 +362,7 @@ namespace Microsoft.Office.Interop.Word
             return doc;
         }
         Document Documents.Open(object FileName) => Open(FileName);
+        int Documents.Count => OpenDocuments.Count;
         IEnumerator IEnumerable.GetEnumerator() => OpenDocuments.GetEnumerator();
 
         public void StartCustomRecord(string Name = "")

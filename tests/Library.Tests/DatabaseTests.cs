@@ -28,11 +28,12 @@ namespace Library.Tests
         }
 
         [Fact]
-        public void City_is_the_second_newest_match()
+        public void City_is_the_newest_match()
         {
             Rows("zz_city", "INSERT INTO zz_city (id, city) VALUES (1, @p0), (2, @p1), (3, @p2)", "北京市", "上海市", "北京市海淀区");
-            Assert.Equal("北京市", NetWork.GetCity("北京"));
-            Assert.Null(NetWork.GetCity("上海"));
+            Assert.Equal("北京市海淀区", NetWork.GetCity("北京"));
+            Assert.Equal("上海市", NetWork.GetCity("上海"));
+            Assert.Null(NetWork.GetCity("广州"));
         }
 
         [Fact]

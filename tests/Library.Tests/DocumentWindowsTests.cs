@@ -52,6 +52,53 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void Icon_colours_give_the_button_back_when_drawing_fails()
+        {
+            using (var host = new Host("x\n"))
+            {
+                Globals.UI = new Microsoft.Office.Core.RibbonUI();
+                var window = new BKIconFonts();
+                FieldInfo generating = typeof(BKIconFonts).GetField("isGenerating", BindingFlags.NonPublic | BindingFlags.Instance);
+                // No icon font beside the add-in, so the drawing fails.
+                Toasts.Clear();
+                typeof(BKIconFonts).GetMethod("btn_Save_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                host.RunUntil(() => !(bool)generating.GetValue(window));
+                Assert.False((bool)generating.GetValue(window));
+                Assert.True(Host.Controls(window).Single(c => c.Name == "btn_Save").Enabled);
+                Assert.Equal("[警告] Unable to find the specified file.", Toasts.Last());
+            }
+        }
+
+        [Fact]
+        public void A_cookie_that_cannot_be_sent_fails_the_upload_and_gives_the_controls_back()
+        {
+            using (var host = new Host("要上传的文档\n", word: true))
+            {
+                var window = new UploadDoc();
+                var inputs = Host.Controls(window).ToDictionary(c => c.Name);
+                inputs["textBox1"].Text = "标题";
+                inputs["textBox2"].Text = "简介";
+                string cover = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                new System.Drawing.Bitmap(2, 2).Save(cover);
+                typeof(UploadDoc).GetField("File", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window, cover);
+                inputs["textBox4"].Text = host.Doc.FullName;
+                Auth.Cookie = "token=a,b";
+                try
+                {
+                    Toasts.Clear();
+                    typeof(UploadDoc).GetMethod("button3_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                    host.RunUntil(() => inputs["button3"].Enabled);
+                    Assert.True(inputs["button3"].Enabled);
+                    Assert.StartsWith("[警告] ", Toasts.Last());
+                }
+                finally
+                {
+                    Auth.Cookie = string.Empty;
+                }
+            }
+        }
+
+        [Fact]
         public void A_copy_of_the_open_document_is_uploaded_with_its_fields_and_cover()
         {
             using (var host = new Host("要上传的文档\n", word: true))

@@ -48,12 +48,13 @@ namespace Library.Tests
         }
 
         [Fact]
-        public void Without_keys_the_code_asks_for_them()
+        public void Without_keys_the_code_asks_for_them_and_recognises_nothing()
         {
             SetKeys("", "");
             Toasts.Clear();
-            Assert.ThrowsAny<System.Exception>(() => OCR.General(Picture("X")));
+            Assert.Equal(string.Empty, OCR.General(Picture("X")));
             Assert.Equal("[警告] 没有设置腾讯Key,文件在zimode目录下的：tencent.ini", Toasts.Next());
+            Assert.Empty(OCR.VatInvoice(Picture("Total: 100")));
         }
 
         [Fact]

@@ -17,10 +17,13 @@ namespace Library.Common
                 WebRequest req = WebRequest.Create(new Uri(BKStrings.身份证API前缀 + id + StringLookup.cdw(-2064172329)));
                 req.Credentials = CredentialCache.DefaultCredentials;
                 req.Timeout = 30000;
-                WebResponse rsp = req.GetResponse();
-                Stream data = rsp.GetResponseStream();
-                StreamReader sr = new StreamReader(data);
-                JObject Rjson = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(sr.ReadToEnd());
+                JObject Rjson;
+                // The response is closed once read, so its connection is free for the next lookup.
+                using (WebResponse rsp = req.GetResponse())
+                using (StreamReader sr = new StreamReader(rsp.GetResponseStream()))
+                {
+                    Rjson = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(sr.ReadToEnd());
+                }
                 if (Rjson[BKStrings.返回.Data][BKStrings.返回.状态].ToString() == "200")
                 {
                     string Name = Rjson[BKStrings.返回.Data][BKStrings.身份证接口.姓名].ToString(),

@@ -26,7 +26,7 @@ namespace Library.Common
 
         public static string GetCity(string Name)
         {
-            return Db.RunF<string>("SELECT city FROM zz_city WHERE city LIKE '%{0}%' ORDER BY id DESC LIMIT 1,1", SqlText(Name));
+            return Db.RunF<string>("SELECT city FROM zz_city WHERE city LIKE '%{0}%' ORDER BY id DESC LIMIT 1", SqlText(Name));
         }
 
         public static string GetFontCopyRight(string FontName)

@@ -55,6 +55,8 @@ namespace Library.Common
         public static Dictionary<string, string> VatInvoice(string ImageFile, bool IsPDF = false)
         {
             Init();
+            // 没有设置 Key 时 Init 已提示，识别不到任何项
+            if (Client == null) return new Dictionary<string, string>();
 
             VatInvoiceOCRRequest req = new VatInvoiceOCRRequest();
             string ImageBase64 = Convert.ToBase64String(File.ReadAllBytes(ImageFile));
@@ -85,6 +87,8 @@ namespace Library.Common
         public static string General(string ImageFile)
         {
             Init();
+            // 没有设置 Key 时 Init 已提示，识别不到文字
+            if (Client == null) return string.Empty;
             GeneralAccurateOCRRequest req = new GeneralAccurateOCRRequest();
             string ImageBase64 = Convert.ToBase64String(File.ReadAllBytes(ImageFile));
             req.ImageBase64 = (ImageBase64);

@@ -89,21 +89,30 @@ namespace Library.Forms
             int done = 1;
             // Drawing runs on a pool thread; the progress helper is called from there on every
             // icon, not from the UI thread.
-            await Task.Run(() =>
+            try
             {
-                foreach (string str in categories)
+                await Task.Run(() =>
                 {
-                    foreach (var item in FontIcon.uicons)
+                    foreach (string str in categories)
                     {
-                        FontIcon.DrawImage(item.Key, str);
-                        NewFormFunctions.UpdateProgress(progress1, (double)done / (double)total);
-                        done++;
+                        foreach (var item in FontIcon.uicons)
+                        {
+                            FontIcon.DrawImage(item.Key, str);
+                            NewFormFunctions.UpdateProgress(progress1, (double)done / (double)total);
+                            done++;
+                        }
                     }
-                }
-            });
-            // Only runs after every icon in all three categories has been drawn; an exception
-            // inside the task skips this reset.
-            isGenerating = NewFormFunctions.ChangeButtonStaute(btn_Save, NewFormFunctions.ButtonStaute.EndWork, "保存");
+                });
+            }
+            catch (Exception ex)
+            {
+                // A failed drawing is logged; the button is given back below either way.
+                Log.Err(ex, true);
+            }
+            finally
+            {
+                isGenerating = NewFormFunctions.ChangeButtonStaute(btn_Save, NewFormFunctions.ButtonStaute.EndWork, "保存");
+            }
             // Redraws the shared UI so it picks up the newly drawn images.
             Globals.UI.Invalidate();
         }

@@ -437,9 +437,9 @@ namespace Library.Forms
             }
             // Split always returns at least one element, so Items[0] exists even for an empty
             // list. In that case it is an empty string, which leaves _styleName empty and omits
-            // the style tag.
+            // the style tag. The list shows the display name; the markup takes the service value.
             selectStyle.Text = selectStyle.Items[0].ToString();
-            _styleName = selectStyle.Items[0].ToString();
+            _styleName = styleSplit[0];
         }
         // 更新意境
         private void UpdateVoiceMood(string mood)
@@ -470,7 +470,7 @@ namespace Library.Forms
             // As with style, an empty mood string produces a single empty item and an empty
             // _moodName.
             selectMood.Text = selectMood.Items[0].ToString();
-            _moodName = selectMood.Items[0].ToString();
+            _moodName = medoSplit[0];
         }
         // 滑块-值变化
         private void SliderSpeed_ValueChanged(object sender, IntEventArgs e)

@@ -92,7 +92,8 @@ namespace Library.Forms
                     {
                         isPDF = true;
                         File = string.Empty;
-                        if (ext != "pdf")
+                        // Only a picture is shown as the cover; PDF and Office documents are not images.
+                        if (ext == "bmp" || ext == "jpg" || ext == "png")
                         {
                             using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
                             {
@@ -150,29 +151,29 @@ namespace Library.Forms
                 return;
             }
             // From here the controls stay disabled until the finally block calls UIEnd, including
-            // on the early return inside the try.
+            // on the early return inside the try and on a cookie that cannot be read.
             UI();
-            var cookieContainer = new CookieContainer();
-            HttpClientHandler handler = new HttpClientHandler();
-            handler.CookieContainer = cookieContainer;
-            // Auth.Cookie is read as "name=value; name=value". Pairs without exactly one '=' are
-            // dropped, so values that themselves contain '=' are not sent.
-            var cookies = Auth.Cookie.Split(';');
-            string uploadUrl = Ini.Gets("Api", "Upload", "https://docs.example/upload.do");
-
-            foreach (var cookie in cookies)
-            {
-                string[] parts = cookie.Trim().Split('=');
-                if (parts.Length == 2)
-                {
-                    // The literal text "undefined" is stripped from every cookie value before it
-                    // is added.
-                    cookieContainer.Add(new Uri(uploadUrl), new Cookie(parts[0].Trim(), parts[1].Trim().Replace("undefined", String.Empty)));
-                }
-            }
-
             try
             {
+                var cookieContainer = new CookieContainer();
+                HttpClientHandler handler = new HttpClientHandler();
+                handler.CookieContainer = cookieContainer;
+                // Auth.Cookie is read as "name=value; name=value". Pairs without exactly one '=' are
+                // dropped, so values that themselves contain '=' are not sent.
+                var cookies = Auth.Cookie.Split(';');
+                string uploadUrl = Ini.Gets("Api", "Upload", "https://docs.example/upload.do");
+
+                foreach (var cookie in cookies)
+                {
+                    string[] parts = cookie.Trim().Split('=');
+                    if (parts.Length == 2)
+                    {
+                        // The literal text "undefined" is stripped from every cookie value before it
+                        // is added.
+                        cookieContainer.Add(new Uri(uploadUrl), new Cookie(parts[0].Trim(), parts[1].Trim().Replace("undefined", String.Empty)));
+                    }
+                }
+
                 using (HttpClient client = new HttpClient(handler))
                 {
                     using (MultipartFormDataContent content = new MultipartFormDataContent())
@@ -344,8 +345,8 @@ namespace Library.Forms
             string fileName = string.Empty;
             if (Globals.WordApp != null)
             {
-                // An empty FullName is taken as no open document and stops here with a toast.
-                if (string.IsNullOrEmpty(Globals.WordApp.ActiveDocument.FullName))
+                // No document, or one never saved (its FullName is a bare name), stops here with a toast.
+                if (Globals.WordApp.Documents.Count == 0 || !System.IO.File.Exists(Globals.WordApp.ActiveDocument.FullName))
                 {
                     CToast.Alert("文档没有打开", "Error");
                     return;
@@ -357,7 +358,7 @@ namespace Library.Forms
             }
             else if (Globals.XlsApp != null)
             {
-                if (string.IsNullOrEmpty(Globals.XlsApp.ActiveWorkbook.FullName))
+                if (!System.IO.File.Exists(Globals.XlsApp.ActiveWorkbook?.FullName))
                 {
                     CToast.Alert("文档没有打开", "Error");
                     return;
@@ -368,7 +369,7 @@ namespace Library.Forms
             }
             else if (Globals.PPTApp != null)
             {
-                if (string.IsNullOrEmpty(Globals.PPTApp.ActivePresentation.FullName))
+                if (Globals.PPTApp.Presentations.Count == 0 || !System.IO.File.Exists(Globals.PPTApp.ActivePresentation.FullName))
                 {
                     CToast.Alert("文档没有打开", "Error");
                     return;
@@ -392,24 +393,32 @@ namespace Library.Forms
         private void button1_Click(object sender, EventArgs e)
         {
             // An empty result means the user cancelled. Any other text goes through int.Parse,
-            // which throws if it is not a whole number.
+            // which throws if it is not a whole number; the catch below reports it.
             string result = WPF.Input.ShowInput("请输入导出的文档页码", "导出页数据异常", "1");
             if (string.IsNullOrEmpty(result)) 
             {
                 return;
             }
-            if (Globals.WordApp != null)
+            try
             {
-                Export_Word(int.Parse(result));
+                if (Globals.WordApp != null)
+                {
+                    Export_Word(int.Parse(result));
+                }
+                else if (Globals.XlsApp != null)
+                {
+                    // Excel has no page export; only a tip is shown and the cover is left unchanged.
+                    Tip_ExportWordNoData(int.Parse(result));
+                }
+                else if(Globals.PPTApp != null)
+                {
+                    PPT_Export_Slide(int.Parse(result));
+                }
             }
-            else if (Globals.XlsApp != null)
+            catch (Exception ex)
             {
-                // Excel has no page export; only a tip is shown and the cover is left unchanged.
-                Tip_ExportWordNoData(int.Parse(result));
-            }
-            else if(Globals.PPTApp != null)
-            {
-                PPT_Export_Slide(int.Parse(result));
+                // A page number that is not a number or not in the document is reported, not thrown.
+                Library.Common.Log.Err(ex, true);
             }
         }
 

@@ -281,6 +281,8 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
 
                 cms.Items.Add(tcaptureToDocumentAsPicture);
 
+                // The menu is made anew on each click, so it is disposed once it has closed.
+                cms.Closed += delegate { context.Post(_ => cms.Dispose(), null); };
                 cms.Show(btnMenu, new Point(0, btnMenu.Height));
 
             }
@@ -338,6 +340,7 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
 
         private async System.Threading.Tasks.Task<Bitmap> web2pic()
         {
+            Bitmap bitmap = null;
             try
             {
                 Library.Common.Loading.Show("正在计算页面高度");
@@ -351,9 +354,11 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
                 }
 
                 // 创建一个 Bitmap 对象，宽度与 WebView2 相同，高度是预期的总高度
-                Bitmap bitmap = new Bitmap(webView21.Width, Library.Common.BKScreen.GetDpiSize(totalHeight));
+                bitmap = new Bitmap(webView21.Width, Library.Common.BKScreen.GetDpiSize(totalHeight));
                 Library.Common.Loading.Show("开始处理Web页面滚动");
-                for (int scrollY = 0; scrollY < totalHeight; scrollY += webView21.Height / Library.Common.BKScreen.GetDpiSize(1))
+                // One step is the control's height in page pixels: its screen height over the
+                // display scale (GetDpiSize(100) is the scale in percent, e.g. 125).
+                for (int scrollY = 0; scrollY < totalHeight; scrollY += webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100))
                 {
                     // 滚动 WebView2 控件的内容
                     string script = $"window.scrollTo(0, {scrollY})";
@@ -364,9 +369,9 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
                         // 截取 WebView2 控件的当前视图
                         await webView21.CoreWebView2.CapturePreviewAsync(CoreWebView2CapturePreviewImageFormat.Png, memoryStream);
 
-                        if(totalHeight - scrollY < webView21.Height / Library.Common.BKScreen.GetDpiSize(1))
+                        if(totalHeight - scrollY < webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100))
                         {
-                            scrollY = scrollY - webView21.Height / Library.Common.BKScreen.GetDpiSize(1) + (totalHeight - scrollY);
+                            scrollY = scrollY - webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100) + (totalHeight - scrollY);
                         }
 
                         using (Bitmap tempBitmap = new Bitmap(memoryStream))
@@ -386,23 +391,25 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
               
                 bitmap.Save(file, ImageFormat.Png);
 
+                // The picture is embedded, not linked, so it stays when the temp file is gone.
                 if (Globals.WordApp != null)
                 {
-                    object linkToFile = MsoTriState.msoTrue;
-                    object saveWithDocument = MsoTriState.msoFalse;
+                    object linkToFile = MsoTriState.msoFalse;
+                    object saveWithDocument = MsoTriState.msoTrue;
                     object range = Globals.WordApp.Selection.Range;
                     Globals.WordApp.Selection.InlineShapes.AddPicture(file, ref linkToFile, ref saveWithDocument, ref range);
                 }
                 else if (Globals.XlsApp != null)
                 {
-                    var objectshape = Globals.XlsApp.ActiveSheet.Shapes.AddPicture(file, MsoTriState.msoTrue, MsoTriState.msoFalse, 0, 0, -1, -1);
+                    var objectshape = Globals.XlsApp.ActiveSheet.Shapes.AddPicture(file, MsoTriState.msoFalse, MsoTriState.msoTrue, 0, 0, -1, -1);
                     objectshape.Visible = MsoTriState.msoTrue;
                 }
                 else if (Globals.PPTApp != null)
                 {
-                    Globals.PPTApp.ActiveWindow.View.Slide.Shapes.AddPicture(file, MsoTriState.msoTrue, MsoTriState.msoFalse, 0, 0, -1, -1);
+                    Globals.PPTApp.ActiveWindow.View.Slide.Shapes.AddPicture(file, MsoTriState.msoFalse, MsoTriState.msoTrue, 0, 0, -1, -1);
                 }
                 CToast.Success("截图成功");
+                bitmap.Dispose();
                 bitmap = null;
             }
             catch (Exception ex)
@@ -412,6 +419,8 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
             finally
             {
                 Library.Common.Loading.Hide();
+                // A failure after the page bitmap was made releases it too.
+                bitmap?.Dispose();
             }
             return null;
         }

@@ -249,8 +249,8 @@ namespace Library.WebScript
                     {
                         var result = new DownloadResult()
                         {
-                            // 下载出错时没有文件
-                            TempFileName = args.Error == null ? TempFileName : string.Empty,
+                            // 下载出错或取消时没有文件
+                            TempFileName = args.Error == null && !args.Cancelled ? TempFileName : string.Empty,
                             TempFileType = TempFileType
                         };
                         tcs.SetResult(result);
@@ -360,7 +360,8 @@ namespace Library.WebScript
 
         protected string ConvertWebPtoPNG(string FileName)
         {
-            using (var image = new Bitmap(FileName))
+            // Read from memory, so the webp file is not held open and can be deleted below.
+            using (var image = new Bitmap(new MemoryStream(File.ReadAllBytes(FileName))))
             {
                 var imageFilePath = FileName.Replace(".webp", ".png");
 
@@ -491,8 +492,8 @@ namespace Library.WebScript
                     {
                         var result = new DownloadResult()
                         {
-                            // 下载出错时没有文件
-                            TempFileName = args.Error == null ? TempFileName : string.Empty,
+                            // 下载出错或取消时没有文件
+                            TempFileName = args.Error == null && !args.Cancelled ? TempFileName : string.Empty,
                             TempFileType = TempFileType
                         };
                         tcs.SetResult(result);
