@@ -31,8 +31,8 @@ namespace Library
                 for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + Math.Max(lm, 2).ToString()]).GetEnumerator(); enumerator.MoveNext();)
                 {
                     global::Microsoft.Office.Interop.Excel.Range range7 = (Range)enumerator.Current;
-                    // Blank cells give null, so the first blank row is kept and every later blank
-                    // row is deleted as a repeat.
+                    // A blank cell is no value to repeat, so rows with a blank cell are kept.
+                    if (string.IsNullOrEmpty(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString())) continue;
                     if (!quchuchongfu.Contains(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString())) quchuchongfu.Add(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString());
                     else hccf.Add(range7.Row);
                 }

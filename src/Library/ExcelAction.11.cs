@@ -52,7 +52,8 @@ namespace Library
                            //  一列一列的拼接，并清空当前行
                             for (int j = 2; j <= columnCount; j++)
                             {
-                                sel.Cells[dict[strValue], j].Value = sel.Cells[dict[strValue], j].Value + sel.Cells[i, j].Value;
+                                // Joined as text, so numbers are put side by side and not added up.
+                                sel.Cells[dict[strValue], j].Value = string.Concat(sel.Cells[dict[strValue], j].Value, sel.Cells[i, j].Value);
                                 sel.Cells[i, j].Value = string.Empty;
                             }
                             //  清空当前行第一列

@@ -46,10 +46,12 @@ namespace Library
                 Range range2 = activeSheet.Range[string.Format(StringLookup.cdw(-2064130003), end - num + 1, end)];
                 Loading.Show(StringLookup.cdw(-2064130013));
                 List<string> shtList = new List<string>();
-                // A blank key cell yields null, which is treated as one more distinct key.
+                // A blank key cell is one more distinct key, named 空行 as the merge names it, since
+                // a sheet cannot be named with nothing.
                 for (int j = i + 1; j <= end - num; j++)
                 {
                     string text3 = activeSheet.Range[sheetName + j].Value?.ToString();
+                    if (string.IsNullOrEmpty(text3)) text3 = "空行";
                     if (!shtList.Contains(text3))
                     {
                         shtList.Add(text3);

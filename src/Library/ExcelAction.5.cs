@@ -174,7 +174,7 @@ namespace Library
                     for (int c = 1; c <= ws.Columns.Count; ++c)
                     {
                         dynamic interior = ws.Cells[contentRow, c].Interior;
-                        interior.ColorIndex = Microsoft.Office.Core.XlConstants.xlNone;
+                        interior.ColorIndex = XlConstants.xlNone;
                         interior.Pattern = 0;
                         interior.PatternColorIndex = 0;
                     }

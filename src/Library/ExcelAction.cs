@@ -20,9 +20,10 @@ namespace Library
                     switch (Control.Id)
                     {
                         case "Button_wen_shu":
+                            // Text that does not read as a number is left as it is, and the loop
+                            // goes on to the next cell.
+                            if (!decimal.TryParse(cell.Value.ToString(), out decimal _)) break;
                             cell.NumberFormatLocal = @"0.00_);[Red](0.00)";
-                            // Convert.ToDecimal throws on text that does not parse as a number,
-                            // which ends the loop partway through.
                             cell.Value = System.Convert.ToDecimal(cell.Value);
                             break;
                         case "Button_shu_wen":

@@ -4,8 +4,6 @@ using System;
 
 namespace Microsoft.Office.Core
 {
-    public enum XlConstants { xlCenter = -4108, xlNone = -4142 }
-
     public interface IRibbonControl
     {
         string Id { get; }

@@ -11,6 +11,7 @@ using Microsoft.Office;
 
 namespace Microsoft.Office.Interop.Excel
 {
+    public enum XlConstants { xlCenter = -4108, xlNone = -4142 }
     public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
     public enum XlDirection { xlDown = -4121, xlToLeft = -4159, xlToRight = -4161, xlUp = -4162 }
     public enum XlCellType { xlCellTypeConstants = 2, xlCellTypeBlanks = 4, xlCellTypeLastCell = 11, xlCellTypeVisible = 12 }
@@ -79,7 +80,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             var sheet = (WorksheetClass)app.ActiveSheet;
             double px = x * 72.0 / 96, py = y * 72.0 / 96;
-            if (sheet == null || px < 0 || py < 0) return null;
+            // A point outside the window's usable area is over no cell, as in Excel.
+            if (sheet == null || px < 0 || py < 0 || px > UsableWidth || py > UsableHeight) return null;
             int c = 1, r = 1;
             for (double left = 0; left + sheet.ColumnPoints(c) <= px; left += sheet.ColumnPoints(c++)) { }
             for (double top = 0; top + sheet.RowPoints(r) <= py; top += sheet.RowPoints(r++)) { }

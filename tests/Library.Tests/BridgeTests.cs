@@ -84,6 +84,8 @@ namespace Library.Tests
             {
                 var page = new WebScript.Excel();
                 Assert.Equal("张三 住在 北京", page.ReplaceKey("@A 住在 @B", 2));
+                host.Excel.ResolveRange("AB2").Value = "海淀";
+                Assert.Equal("张三 海淀 北京", page.ReplaceKey("@A @AB @B", 2));
                 Assert.Equal(new[] { "A", "Z", "AA", "ZZ", "AAA" }, new[] { 1, 26, 27, 702, 703 }.Select(page.NumToChar));
                 host.Excel.ResolveRange("C1").Select();
                 page.TypeText("备注");

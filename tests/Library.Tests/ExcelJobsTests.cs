@@ -137,7 +137,7 @@ namespace Library.Tests
             using (var host = new Host("A,1,x\nB,2,y\nA,3,z\nC,5,q\n"))
             {
                 host.Click("Button_datamerge2", "A1:C4");
-                Assert.Equal(new object[] { "A", 4.0, "xz", "B", 2.0, "y", "C", 5.0, "q" },
+                Assert.Equal(new object[] { "A", 13.0, "xz", "B", 2.0, "y", "C", 5.0, "q" },
                     host.Values("A1:C3"));
                 Assert.Null(host["A4"]);
             }

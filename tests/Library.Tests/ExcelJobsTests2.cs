@@ -72,9 +72,9 @@ namespace Library.Tests
         public void Only_visible_rows_are_exported_and_a_cancelled_save_closes_the_copy()
         {
             Toasts.Clear();
-            using (var host = new Host("a,b,c\nd,e,f\ng,h,i\n"))
+            using (var host = new Host("a,b,c\nd,e,f\nx,y,z\ng,h,i\n"))
             {
-                host.Excel.ResolveRange("2:2").Hidden = true;
+                host.Excel.ResolveRange("2:3").Hidden = true;
                 XL.WorkbookClass book = null;
                 host.Excel.WorkbookActivate += wb => book = book ?? (XL.WorkbookClass)wb;
                 ExcelJobsTests.AcceptNextDialog("Cancel");
@@ -115,12 +115,38 @@ namespace Library.Tests
                 host.RunUntil(() => mask.CalcRec.Width > 0);
                 Assert.Equal(new System.Drawing.Rectangle(64, 40, 64, 20), mask.CalcRec);
                 Assert.Equal(new System.Drawing.Rectangle(0, 0, 1333, 800), mask.MaxRec);
+                // The cell's place in the window, as the mask lights it.
+                Assert.Equal(mask.CalcRec, Excel.SpotLight.CellLocation(host.Excel.ResolveRange("B3")));
                 host.Excel.ResolveRange("D5").Select();
                 host.RunUntil(() => mask.CalcRec.X != 64);
                 Assert.Equal(new System.Drawing.Rectangle(192, 80, 64, 20), mask.CalcRec);
                 host.Click("Button_spotlight");
                 Assert.True(mask.IsDisposed);
                 Assert.Equal("关闭", Common.Ini.Gets("LocalConfiguration", "SpotLightState", ""));
+            }
+        }
+
+        [Fact]
+        public void The_spotlight_follows_a_cell_at_the_window_edge_and_keeps_yellow_for_an_unreadable_colour()
+        {
+            string colour = Common.Ini.Gets("RUNTIME", "juguangdeng", "");
+            Common.Ini.Sets("RUNTIME", "juguangdeng", "黄色", string.Empty, false);
+            try
+            {
+                using (var host = new Host("a,b\n1,2\n"))
+                {
+                    // Column A is as wide as the usable window (1000 pt), so its right border lies past the grid.
+                    host.Excel.ResolveRange("A:A").ColumnWidth = 1000 * 8.43 / 48;
+                    host.Click("Button_spotlight", "A2");
+                    Forms.frmMask mask = System.Windows.Forms.Application.OpenForms.OfType<Forms.frmMask>().Single();
+                    host.RunUntil(() => mask.CalcRec.Width > 0);
+                    Assert.Equal(new System.Drawing.Rectangle(0, 20, 1333, 20), mask.CalcRec);
+                    host.Click("Button_spotlight");
+                }
+            }
+            finally
+            {
+                Common.Ini.Sets("RUNTIME", "juguangdeng", colour, string.Empty, false);
             }
         }
 

@@ -11,13 +11,15 @@ namespace Library.Tests
         public void Text_numbers_become_numbers_and_blanks_stay_blank()
         {
             Toasts.Clear();
-            using (var host = new Host("\"12\"\n\n\"7.5\"\n"))
+            using (var host = new Host("\"12\"\n\nabc\n\"7.5\"\n"))
             {
-                host.Click("Button_wen_shu", "A1:A3");
+                host.Click("Button_wen_shu", "A1:A4");
                 Assert.Equal(12.0, host["A1"]);
                 Assert.Equal("12.00 ", host.Excel.ResolveRange("A1").Text);
                 Assert.Null(host["A2"]);
-                Assert.Equal(7.5, host["A3"]);
+                // Text that is no number stays as it is, and the cells after it are converted.
+                Assert.Equal("abc", host["A3"]);
+                Assert.Equal(7.5, host["A4"]);
                 Assert.Equal("[提示] 转换成功", Toasts.Next());
             }
         }
@@ -38,12 +40,20 @@ namespace Library.Tests
         public void A_failing_job_is_logged_and_shown()
         {
             Toasts.Clear();
-            using (var host = new Host("abc\n"))
+            string colour = Ini.Gets("RUNTIME", "gehangtianse", "");
+            Ini.Sets("RUNTIME", "gehangtianse", "浅蓝", string.Empty, false);
+            try
             {
-                host.Click("Button_wen_shu", "A1");
-                Assert.Equal("abc", host["A1"]);
-                Assert.StartsWith("[警告] ", Toasts.Next());
-                Assert.Contains("Input string was not in a correct format", File.ReadAllText(Info.AppPath + "System.log"));
+                using (var host = new Host("abc\n"))
+                {
+                    host.Click("Button_gehangtianse", "A1:A2");
+                    Assert.StartsWith("[警告] ", Toasts.Next());
+                    Assert.Contains("Input string was not in a correct format", File.ReadAllText(Info.AppPath + "System.log"));
+                }
+            }
+            finally
+            {
+                Ini.Sets("RUNTIME", "gehangtianse", colour, string.Empty, false);
             }
         }
 

@@ -200,6 +200,8 @@ namespace Library.Excel
                     // i is the 1-based position in the selection and is used for pairing and for
                     // the final count.
                     int i = 1;
+                    // The pictures actually placed; empty cells are not counted.
+                    int made = 0;
                     foreach (Microsoft.Office.Interop.Excel.Range range in CurrentSelection)
                     {
                         Microsoft.Office.Interop.Excel.Range localRange;
@@ -273,6 +275,7 @@ namespace Library.Excel
                             // the file can be deleted afterwards.
                             Globals.XlsApp.ActiveSheet.Shapes.AddPicture(makeResult, false,
                 true, rangeLeft, rangeTop, rangeWidth, rangeHeight);
+                            made++;
                             if (System.IO.File.Exists(makeResult))
                             {
                                 System.IO.File.Delete(makeResult);
@@ -280,8 +283,7 @@ namespace Library.Excel
                         }
                         i++;
                     }
-                    // The count includes skipped empty cells.
-                    CToast.Success(string.Format("成功生成了{0}个二维码", (i - 1)));
+                    CToast.Success(string.Format("成功生成了{0}个二维码", made));
                 }
             }
             catch (Exception ex)

@@ -209,7 +209,7 @@ namespace Library.Excel
                 hei = cra.Height;
             }
             sel.Height = hei;
-            return new Rectangle(sel.Left + sel.Width - (cra.Left * 2), sel.Top - cra.Top, sel.Width, sel.Height);
+            return new Rectangle(sel.Left - cra.Left, sel.Top - cra.Top, sel.Width, sel.Height);
         }
 
         /// <summary>
@@ -244,11 +244,12 @@ namespace Library.Excel
             }
             else
             {
+                // Past the grid's right edge RangeFromPoint gives null, and the walk stops there.
                 do
                 {
                     h++;
                     range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range.Column < e);
+                } while (range != null && range.Column < e);
                 h--;
             }
             return h;
@@ -285,7 +286,7 @@ namespace Library.Excel
                 {
                     n++;
                     range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range.Row < e);
+                } while (range != null && range.Row < e);
                 n--;
             }
             return n;
@@ -444,8 +445,10 @@ namespace Library.Excel
         {
             // The value is three comma-separated integers for red, green and blue, as
             // Button_juguangdeng_set saves it; yellow until one is chosen.
+            // A setting that does not read as three numbers keeps the yellow.
             String[] h = Ini.Gets("RUNTIME", "juguangdeng", "255,255,0", String.Empty, String.Empty).Split(',');
-            col = Color.FromArgb(int.Parse(h[0]), int.Parse(h[1]), int.Parse(h[2]));
+            int r, g, b;
+            col = h.Length == 3 && int.TryParse(h[0], out r) && int.TryParse(h[1], out g) && int.TryParse(h[2], out b) ? Color.FromArgb(r, g, b) : Color.FromArgb(255, 255, 0);
         }
     }
 }

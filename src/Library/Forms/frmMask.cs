@@ -63,27 +63,30 @@ namespace Library.Forms
         {
             if (this.MaxRec != System.Drawing.Rectangle.Empty)
             {
-                System.Drawing.Graphics graphics = this.CreateGraphics();
-                graphics.Clear(this.BackColor);
-                this.TransparencyKey = this.BackColor;
-
-                if (type == Library.Excel.SpotLight.SpotLightType.FillRow) // 填充行遮罩
+                // One graphics per update, released when the drawing is done.
+                using (System.Drawing.Graphics graphics = this.CreateGraphics())
                 {
-                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle(0, (this.CalcRec.Top - this.MaxRec.Top), this.MaxRec.Width + this.CalcRec.Right, this.CalcRec.Height));
-                    return;
-                }
+                    graphics.Clear(this.BackColor);
+                    this.TransparencyKey = this.BackColor;
 
-                if (type == Library.Excel.SpotLight.SpotLightType.FillColumn) // 填充列遮罩
-                {
-                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), -this.MaxRec.Top, this.CalcRec.Width, this.MaxRec.Height + this.CalcRec.Bottom));
-                    return;
-                }
+                    if (type == Library.Excel.SpotLight.SpotLightType.FillRow) // 填充行遮罩
+                    {
+                        graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle(0, (this.CalcRec.Top - this.MaxRec.Top), this.MaxRec.Width + this.CalcRec.Right, this.CalcRec.Height));
+                        return;
+                    }
 
-                // 默认遮罩效果：绘制四个矩形区域
-                graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), -this.MaxRec.Top, this.CalcRec.Width, this.CalcRec.Top));
-                graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Right - this.MaxRec.Left), (this.CalcRec.Top - this.MaxRec.Top), (this.MaxRec.Right - this.CalcRec.Left), this.CalcRec.Height));
-                graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), (this.CalcRec.Bottom - this.MaxRec.Top), this.CalcRec.Width, this.MaxRec.Bottom - this.CalcRec.Bottom));
-                graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle(0, (this.CalcRec.Top - this.MaxRec.Top), this.CalcRec.Left - this.MaxRec.Left, this.CalcRec.Height));
+                    if (type == Library.Excel.SpotLight.SpotLightType.FillColumn) // 填充列遮罩
+                    {
+                        graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), -this.MaxRec.Top, this.CalcRec.Width, this.MaxRec.Height + this.CalcRec.Bottom));
+                        return;
+                    }
+
+                    // 默认遮罩效果：绘制四个矩形区域
+                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), -this.MaxRec.Top, this.CalcRec.Width, this.CalcRec.Top));
+                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Right - this.MaxRec.Left), (this.CalcRec.Top - this.MaxRec.Top), (this.MaxRec.Right - this.CalcRec.Left), this.CalcRec.Height));
+                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle((this.CalcRec.Left - this.MaxRec.Left), (this.CalcRec.Bottom - this.MaxRec.Top), this.CalcRec.Width, this.MaxRec.Bottom - this.CalcRec.Bottom));
+                    graphics.FillRectangle(new System.Drawing.SolidBrush(color), new System.Drawing.Rectangle(0, (this.CalcRec.Top - this.MaxRec.Top), this.CalcRec.Left - this.MaxRec.Left, this.CalcRec.Height));
+                }
             }
         }
 

@@ -48,7 +48,8 @@ namespace Library.WebScript
 					{
 						replacement = Globals.XlsApp.ActiveSheet.Range[str].Value.ToString();
 					}
-					Str = Str.Replace(match.Value, replacement);
+					// Only the whole key is replaced, not the start of a longer one (@A in @AB).
+					Str = Regex.Replace(Str, Regex.Escape(match.Value) + @"(?!\w)", m => replacement);
 				}
 				result = Str;
 			}
