@@ -234,9 +234,10 @@ namespace Library
         /// </summary>
         public static object GetActiveDocument()
         {
-            if (Globals.WordApp != null) return Globals.WordApp.ActiveDocument;
+            // Word and PowerPoint throw for the active document when none is open.
+            if (Globals.WordApp != null) return Globals.WordApp.Documents.Count > 0 ? Globals.WordApp.ActiveDocument : null;
             if (Globals.XlsApp != null) return Globals.XlsApp.ActiveWorkbook;
-            if (Globals.PPTApp != null) return Globals.PPTApp.ActivePresentation;
+            if (Globals.PPTApp != null) return Globals.PPTApp.Presentations.Count > 0 ? Globals.PPTApp.ActivePresentation : null;
             return null;
         }
 

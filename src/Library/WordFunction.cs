@@ -133,6 +133,10 @@ namespace Library
                     g.DrawImage(img, 0, 0, pdfpage.Width, pdfpage.Height); // 绘制图片
 
                     System.IO.File.Delete(temp_pdf_file_name);
+                    // Each page's drawing and pictures are released before the next page.
+                    g.Dispose();
+                    scaled.Dispose();
+                    image.Dispose();
                 }
                 Loading.Show("正在保存文件……");
                 pdfDocument.Save(pdf_file_name);

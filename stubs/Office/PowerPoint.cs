@@ -176,6 +176,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         int Count { get; }
         Shape this[object Index] { get; }
+        void Copy();
     }
 
     /// <summary>PowerPoint itself: its open presentations, the slide shown and the selection.</summary>
@@ -253,6 +254,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape this[object Index] => (Shape)(object)(Index is string name
             ? Items.Cast<ShapeClass>().FirstOrDefault(s => s.Name == name) ?? throw new ArgumentException("没有名为 " + name + " 的形状")
             : Items[Convert.ToInt32(Index) - 1]);
+        /// <summary>Copies the shapes together: the clipboard holds them all.</summary>
+        public void Copy() => ((ShapeClass)(object)Items[0]).Slide.Presentation.App.Copied = Items.ToArray();
     }
 
     public class PresentationClass : ComObject, Presentation, Slides, PageSetup

@@ -328,7 +328,7 @@ namespace Microsoft.Office.Interop.Word
     {
         public List<DocumentClass> OpenDocuments = new List<DocumentClass>();
         public DocumentClass ActiveDocument { get; internal set; }
-        Document Application.ActiveDocument => ActiveDocument;
+        Document Application.ActiveDocument => ActiveDocument ?? throw new System.Runtime.InteropServices.COMException("此命令无效，因为没有打开的文档。");
         public Documents Documents => this;
         public Selection Selection => ActiveDocument?.Selection;
         public bool ScreenUpdating { get; set; } = true;

@@ -146,6 +146,10 @@ namespace Library.Tests
                 PP.ShapeClass[] shapes = host.PowerPoint.CurrentSlide.Shapes.Cast<PP.ShapeClass>().ToArray();
                 Assert.Equal(new[] { "新", "新文本框" }, shapes.Select(s => s.Text));
                 Assert.Equal("新", host.PowerPoint.Copied);
+                host.PowerPoint.SelectedShapes.Add(shapes[1]);
+                page.CopySelect();
+                Assert.Equal(shapes, host.PowerPoint.Copied);
+                host.PowerPoint.SelectedShapes.Remove(shapes[1]);
                 page.ExecuteVBAText("Sub 动画()\nEnd Sub", "动画");
                 Assert.Equal(new[] { "动画()" }, host.PowerPoint.MacrosRun);
                 var bitmap = new System.Drawing.Bitmap(96, 48);

@@ -126,6 +126,13 @@ namespace Library.Tests
                 Globals.RefreshRibbon();
                 Assert.Equal(1, ribbon.Invalidations);
             }
+            using (var host = new Host("x\n", word: true))
+            {
+                Assert.Same(host.Doc, Globals.GetActiveDocument());
+                // Word with no document open: no active document, and no error.
+                host.Doc.Close();
+                Assert.Null(Globals.GetActiveDocument());
+            }
         }
     }
 }

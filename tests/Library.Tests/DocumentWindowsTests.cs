@@ -48,6 +48,22 @@ namespace Library.Tests
                 translate.Invoke(translation, new object[] { null, EventArgs.Empty });
                 host.RunUntil(() => !(bool)work.GetValue(translation));
                 Assert.Equal("[en] 你好。\r\r[en] 再见。\r[en] [en] 再见。\r", host.Doc.Text);
+
+                // With no translation service, the run is reported, its record closed and the button given back.
+                Ini.Sets("Api", "Translate", "http://127.0.0.1:1/Api/Translate", string.Empty, false);
+                try
+                {
+                    Toasts.Clear();
+                    translate.Invoke(translation, new object[] { null, EventArgs.Empty });
+                    host.RunUntil(() => !(bool)work.GetValue(translation));
+                    Assert.False((bool)work.GetValue(translation));
+                    Assert.StartsWith("[警告] ", Toasts.Last());
+                    Assert.False(host.Word.IsRecordingCustomRecord);
+                }
+                finally
+                {
+                    Ini.Sets("Api", "Translate", "http://127.0.0.1:18766/Api/Translate", string.Empty, false);
+                }
             }
         }
 

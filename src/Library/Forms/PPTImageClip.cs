@@ -78,11 +78,8 @@ internal class PPTImageClip : BKBaseWindow
                 CToast.Alert(StringLookup.cdw(-2064134780), StringLookup.cdw(-2064156173));
                 return;
             }
-            Image image;
-            using (MemoryStream stream = new MemoryStream(data))
-            {
-                image = Image.FromStream(stream);
-            }
+            // The stream stays open with the image, which reads from it while it is cut.
+            Image image = Image.FromStream(new MemoryStream(data));
             float cellWidth = width / columns;
             float cellHeight = height / rows;
             int done = 1;

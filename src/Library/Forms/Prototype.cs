@@ -187,6 +187,9 @@ namespace Library.Forms
             else
             {
                 tag = -1;
+                // The template without slides is closed as it would be after the thumbnails.
+                myPPT.Close();
+                myPPT = null;
                 Library.Common.CToast.Alert("打开PPT失败，请检查文件是否存在异常");
                 return;
             }
@@ -332,6 +335,8 @@ namespace Library.Forms
             catch (Exception exe)
             {
                 Library.Common.Log.Err(exe);
+                // The template opened above is closed before giving up.
+                myPPT.Close();
                 Library.Common.CToast.Alert("复制失败，该页面存在异常无法复制");
                 return;
             }

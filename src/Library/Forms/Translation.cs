@@ -257,70 +257,81 @@ namespace Library.Forms
                     //开始录制
                     WordFunction.StartRecord("BasisC_ExpensesReimbursement");
 
-                    // Walk from the last paragraph to the first. Text inserted after a paragraph
-                    // then never shifts the indices of paragraphs still to be visited.
-                    for (int i = doc.Paragraphs.Count; i >= 1; i--)
+                    try
                     {
-                        if (string.IsNullOrWhiteSpace(doc.Paragraphs[i].Range.Text))
+                        // Walk from the last paragraph to the first. Text inserted after a paragraph
+                        // then never shifts the indices of paragraphs still to be visited.
+                        for (int i = doc.Paragraphs.Count; i >= 1; i--)
                         {
-                            if (radio == 1)
+                            if (string.IsNullOrWhiteSpace(doc.Paragraphs[i].Range.Text))
                             {
-                                // In append mode a blank paragraph still adds an empty entry, so
-                                // the collected list stays one entry per paragraph.
-                                splite.Add(string.Empty);
+                                if (radio == 1)
+                                {
+                                    // In append mode a blank paragraph still adds an empty entry, so
+                                    // the collected list stays one entry per paragraph.
+                                    splite.Add(string.Empty);
+                                }
+
+                                continue;
                             }
 
-                            continue;
+                            //当前的文字
+                            string response = BKTranslate.Translate(doc.Paragraphs[i].Range.Text, initLanguageA, initLanguageB);
+
+                            if (radio == 0)
+                            {
+                                // In mode 0 each translation replaces its own paragraph's text (the
+                                // paragraph mark stays).
+                                Range paragraphText = doc.Paragraphs[i].Range;
+                                paragraphText.MoveEnd(WdUnits.wdCharacter, -1);
+                                paragraphText.Text = response;
+                            }
+                            else
+                            {
+                                splite.Add(response);
+                            }
+
+                            // The ratio grows as i falls. With 10 paragraphs, i = 10 gives 1/10 and i
+                            // = 1 gives 10/10. Blank paragraphs skip this step, so the bar does not
+                            // advance for them.
+                            await System.Threading.Tasks.Task.Run(() => NewFormFunctions.UpdateProgress(progress, ((double)(allParagraphsCount - i + 1) / allParagraphsCount)));
+
+                            // Wait 200 ms after each translated paragraph before the next request.
+                            System.Threading.Thread.Sleep(200);
                         }
 
-                        //当前的文字
-                        string response = BKTranslate.Translate(doc.Paragraphs[i].Range.Text, initLanguageA, initLanguageB);
-
-                        if (radio == 0)
+                        if (radio == 1)
                         {
-                            // In mode 0 each translation replaces its own paragraph's text (the
-                            // paragraph mark stays).
-                            Range paragraphText = doc.Paragraphs[i].Range;
-                            paragraphText.MoveEnd(WdUnits.wdCharacter, -1);
-                            paragraphText.Text = response;
-                        }
-                        else
-                        {
-                            splite.Add(response);
-                        }
+                            string temp = string.Empty;
 
-                        // The ratio grows as i falls. With 10 paragraphs, i = 10 gives 1/10 and i
-                        // = 1 gives 10/10. Blank paragraphs skip this step, so the bar does not
-                        // advance for them.
-                        await System.Threading.Tasks.Task.Run(() => NewFormFunctions.UpdateProgress(progress, ((double)(allParagraphsCount - i + 1) / allParagraphsCount)));
+                            // The translations were collected last-paragraph-first, so reading the
+                            // list backwards restores document order. For paragraphs 1..3 the list
+                            // holds [t3, t2, t1], and the output is t1, t2, t3 as paragraphs.
+                            for (int i = splite.Count - 1; i >= 0; i--)
+                            {
+                                temp += "\r" + splite[i];
+                            }
 
-                        // Wait 200 ms after each translated paragraph before the next request.
-                        System.Threading.Thread.Sleep(200);
+                            // Collapse to the end of the content so the joined translations are
+                            // appended after everything else.
+                            doc.Collapse(WdCollapseDirection.wdCollapseEnd);
+                            doc.InsertAfter(temp);
+                        }
                     }
-
-                    if (radio == 1)
+                    catch (Exception ex)
                     {
-                        string temp = string.Empty;
-
-                        // The translations were collected last-paragraph-first, so reading the
-                        // list backwards restores document order. For paragraphs 1..3 the list
-                        // holds [t3, t2, t1], and the output is t1, t2, t3 as paragraphs.
-                        for (int i = splite.Count - 1; i >= 0; i--)
-                        {
-                            temp += "\r" + splite[i];
-                        }
-
-                        // Collapse to the end of the content so the joined translations are
-                        // appended after everything else.
-                        doc.Collapse(WdCollapseDirection.wdCollapseEnd);
-                        doc.InsertAfter(temp);
+                        // A failed request or Word call is reported; the recording is closed and
+                        // the button given back below either way.
+                        Log.Err(ex, true);
                     }
+                    finally
+                    {
+                        // Closes the recording opened before the loop, so all inserts fall between
+                        // the two calls.
+                        WordFunction.EndRecord();
 
-                    // Closes the recording opened before the loop, so all inserts fall between the
-                    // two calls.
-                    WordFunction.EndRecord();
-
-                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.EndWork, "翻   译");
+                        work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.EndWork, "翻   译");
+                    }
                 }
             }
         }

@@ -30,6 +30,11 @@ namespace Library.WebScript
                 {
                     selection.TextRange.Copy();
                 }
+                else if (selection.Type == PpSelectionType.ppSelectionShapes && selection.ShapeRange.Count > 1)
+                {
+                    // Several shapes are copied together; one copy each would leave only the last.
+                    selection.ShapeRange.Copy();
+                }
                 else if (selection.Type == PpSelectionType.ppSelectionShapes)
                 {
                     foreach (Microsoft.Office.Interop.PowerPoint.Shape item in selection.ShapeRange)
@@ -90,8 +95,9 @@ namespace Library.WebScript
                     textbox.TextFrame.TextRange.Text = text;
                 }
             }
-            catch
+            catch (Exception err)
             {
+                ShowMessage("输入文本失败：" + err.Message);
             }
 
         }

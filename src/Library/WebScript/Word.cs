@@ -265,10 +265,12 @@ namespace Library.WebScript
                 double levelG = 1;
                 double fontGap = 0;
                 double lineG = lineHeight;
+                // One generator for the whole run: new ones made in a tight loop share a seed
+                // and repeat the same values.
+                Random rnd = new Random();
 
                 foreach (Microsoft.Office.Interop.Word.Range range in WordFunction.GetContent().Characters)
                 {
-                    Random rnd = new Random();
                     int nameCount = names.Length;
                     int sizeCount = size.Length;
                     range.Font.Name = names[(int)(rnd.NextDouble() * nameCount)];
@@ -287,7 +289,6 @@ namespace Library.WebScript
                 foreach (Microsoft.Office.Interop.Word.Paragraph paragraph in Globals.WordApp.ActiveDocument.Paragraphs)
                 {
                     paragraph.LineSpacingRule = Microsoft.Office.Interop.Word.WdLineSpacing.wdLineSpaceExactly;
-                    Random rnd = new Random();
                     paragraph.LineSpacing = (float)(rnd.NextDouble() * 5 + 1 + lineG);
                 }
 

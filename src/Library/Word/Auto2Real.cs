@@ -34,7 +34,9 @@ namespace Library.Word
                 var Paragraphs = Content.Paragraphs;
                 var count = Paragraphs.Count;
 
-                Parallel.For(1, count + 1, (i) =>
+                // One paragraph after another on this thread: Word's objects are not driven from
+                // worker threads.
+                for (int i = 1; i <= count; i++)
                 {
                     var p = Paragraphs[i];//当前段落
                     if (i == 1 && Globals.WordApp.Selection.Type == WdSelectionType.wdNoSelection)
@@ -49,7 +51,7 @@ namespace Library.Word
                     {
                         SetShortcut(p, Range);
                     }
-                });
+                }
 
                 ApplyPageSettings(Range);
                 if (Convert.ToBoolean(Range["智能标点"]))

@@ -59,11 +59,12 @@ namespace Library.Word
 				}
 				else
 				{
-					// Pieces are not trimmed, so "1, 2" yields " 2" as a key and file name.
+					// Each piece is read as a page number (spaces around it allowed), since the
+					// Pages indexer takes an int.
 					string[] array = ((string)pagechar).Split(',');
 					Parallel.ForEach(array, (string e) =>
 					{
-						ToImage2.ExportPage(e);
+						ToImage2.ExportPage(int.Parse(e));
 					});
 				}
 
@@ -85,8 +86,7 @@ namespace Library.Word
             {
                 Microsoft.Office.Interop.Word.Application wordApp = Globals.WordApp;
                 wordApp.StatusBar = "程序处理中,页号:" + item + "...";
-                // The page key is an int for all pages and a string piece from the list otherwise;
-                // the dynamic cast lets the Pages indexer take either form.
+                // The page key is an int page number, for all pages and for a page list alike.
                 Microsoft.Office.Interop.Word.Page page = ToImage2.totalPageCount[(dynamic)item];
                 MemoryStream memoryStream = new MemoryStream((byte[])Convert.ChangeType((object)page.EnhMetaFileBits, typeof(byte[])));
                 try
