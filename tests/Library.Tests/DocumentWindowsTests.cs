@@ -86,6 +86,28 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void A_document_picked_for_upload_needs_no_cover_and_is_not_read_as_a_picture()
+        {
+            using (var host = new Host("要上传的文档\n", word: true))
+            {
+                string document = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".doc");
+                File.WriteAllText(document, "不是图片");
+                var window = new UploadDoc();
+                Host.OnWindow<System.Windows.Forms.Form>(dialog =>
+                {
+                    var controls = Host.Controls(dialog).ToList();
+                    controls.Single(c => c.GetType() == typeof(System.Windows.Forms.ComboBox) && c.Text == "").Text = document;
+                    controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Open").PerformClick();
+                }, f => f.Modal);
+                typeof(UploadDoc).GetMethod("textBox4_DoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                var inputs = Host.Controls(window).ToDictionary(c => c.Name);
+                Assert.Equal(document, inputs["textBox4"].Text);
+                Assert.Null(((System.Windows.Forms.PictureBox)inputs["pictureBox1"]).Image);
+                Assert.True((bool)typeof(UploadDoc).GetField("isPDF", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window));
+            }
+        }
+
+        [Fact]
         public void A_cookie_that_cannot_be_sent_fails_the_upload_and_gives_the_controls_back()
         {
             using (var host = new Host("要上传的文档\n", word: true))
