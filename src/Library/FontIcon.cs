@@ -227,9 +227,10 @@ namespace Library
                 }
                 else
                 {
-                    // On a cache hit the PNG is loaded as it is. The accent colour and button
-                    // colours are only written when the icon is drawn, not here.
-                    return new Bitmap(File.OpenRead(BKFile.CreateChildDir($"{type}Image") + $"{id}.png"));
+                    // On a cache hit the PNG is loaded as it is, read into memory so the file is
+                    // not held open and a later drawing can write it again. The accent colour and
+                    // button colours are only written when the icon is drawn, not here.
+                    return BKFile.SaveFromPath(BKFile.CreateChildDir($"{type}Image") + $"{id}.png");
                 }
             }
             catch (Exception ex)

@@ -171,8 +171,10 @@ namespace Library.Forms
                             // 将图片显示到窗体的下拉列表中
                             Invoke(new System.Action(() =>
                             {
+                                // The thumbnail keeps a stream of its own: the image reads from it
+                                // after this one is disposed.
                                 imageList1.Images.Add(@"ima" + slide.SlideNumber,
-                                    System.Drawing.Image.FromStream(imageStream));
+                                    System.Drawing.Image.FromStream(new MemoryStream(imageStream.ToArray())));
                                 listView1.Items.Add(new ListViewItem(@"" + slide.SlideNumber,
                                     @"ima" + slide.SlideNumber));
                             }));
