@@ -184,7 +184,8 @@ namespace Library
         /// <exception cref="InvalidOperationException">如果环境未初始化</exception>
         public CoreWebView2Environment GetEnvironment()
         {
-            if (!_isInitialized)
+            // While a start is still running there is no environment yet either.
+            if (!_isInitialized || _environment == null)
             {
                 throw new InvalidOperationException("WebView2 环境未初始化，请先调用 InitializeEnvironmentAsync。");
             }
