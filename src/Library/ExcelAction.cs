@@ -21,10 +21,11 @@ namespace Library
                     {
                         case "Button_wen_shu":
                             // Text that does not read as a number is left as it is, and the loop
-                            // goes on to the next cell.
-                            if (!decimal.TryParse(cell.Value.ToString(), out decimal _)) break;
+                            // goes on to the next cell. Exponents are read too, as a number cell
+                            // such as 1.5E+20 gives them.
+                            if (!decimal.TryParse(cell.Value.ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.CurrentCulture, out decimal number)) break;
                             cell.NumberFormatLocal = @"0.00_);[Red](0.00)";
-                            cell.Value = System.Convert.ToDecimal(cell.Value);
+                            cell.Value = number;
                             break;
                         case "Button_shu_wen":
                             cell.NumberFormatLocal = "@";

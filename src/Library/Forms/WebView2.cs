@@ -358,7 +358,8 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
                 Library.Common.Loading.Show("开始处理Web页面滚动");
                 // One step is the control's height in page pixels: its screen height over the
                 // display scale (GetDpiSize(100) is the scale in percent, e.g. 125).
-                for (int scrollY = 0; scrollY < totalHeight; scrollY += webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100))
+                int step = webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100);
+                for (int scrollY = 0; scrollY < totalHeight; scrollY += step)
                 {
                     // 滚动 WebView2 控件的内容
                     string script = $"window.scrollTo(0, {scrollY})";
@@ -369,9 +370,9 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
                         // 截取 WebView2 控件的当前视图
                         await webView21.CoreWebView2.CapturePreviewAsync(CoreWebView2CapturePreviewImageFormat.Png, memoryStream);
 
-                        if(totalHeight - scrollY < webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100))
+                        if(totalHeight - scrollY < step)
                         {
-                            scrollY = scrollY - webView21.Height * 100 / Library.Common.BKScreen.GetDpiSize(100) + (totalHeight - scrollY);
+                            scrollY = scrollY - step + (totalHeight - scrollY);
                         }
 
                         using (Bitmap tempBitmap = new Bitmap(memoryStream))
