@@ -259,6 +259,8 @@ namespace Library
                 if (privateFonts.Families.Length == 0)
                 {
                     MessageBox.Show("添加字体图标失败，缺少字体文件，请联系客服人员进行处理", "一键魔盒", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    // No icon can be drawn without the font.
+                    return null;
                 }
 
             }

@@ -97,7 +97,8 @@ namespace Library.Forms
                     {
                         foreach (var item in FontIcon.uicons)
                         {
-                            FontIcon.DrawImage(item.Key, str);
+                            // Without the icon font nothing is drawn; the warning is shown once.
+                            if (FontIcon.DrawImage(item.Key, str) == null) return;
                             NewFormFunctions.UpdateProgress(progress1, (double)done / (double)total);
                             done++;
                         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -52,6 +53,7 @@ internal class PPTImageClip : BKBaseWindow
             return;
         }
         isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.Working, StringLookup.cdw(-2064134749));
+        List<Shape> tiles = new List<Shape>();
         try
         {
             Slide slide = Globals.PPTApp.ActiveWindow.View.Slide;
@@ -98,7 +100,7 @@ internal class PPTImageClip : BKBaseWindow
                         // Tiles are placed by slide points, not pixels, so each tile gets exactly
                         // width / columns and the grid fills the original bounds even when pixel
                         // tiles were rounded down.
-                        slide.Shapes.AddPicture(path, MsoTriState.msoFalse, MsoTriState.msoCTrue, left + column * cellWidth, top + row * cellHeight, cellWidth, cellHeight);
+                        tiles.Add(slide.Shapes.AddPicture(path, MsoTriState.msoFalse, MsoTriState.msoCTrue, left + column * cellWidth, top + row * cellHeight, cellWidth, cellHeight));
                         // The await runs the progress update on a pool thread and then returns to
                         // the UI thread, so the dialog can repaint between tiles. done starts at
                         // 1, so the last tile reports 1.0.
@@ -117,6 +119,8 @@ internal class PPTImageClip : BKBaseWindow
         }
         catch (Exception ex)
         {
+            // The tiles added so far are taken off again; the original picture is still there.
+            tiles.ForEach(tile => tile.Delete());
             Log.Err(ex, true);
         }
         finally
