@@ -31,9 +31,10 @@ namespace Library
                 for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + Math.Max(lm, 2).ToString()]).GetEnumerator(); enumerator.MoveNext();)
                 {
                     global::Microsoft.Office.Interop.Excel.Range range7 = (Range)enumerator.Current;
+                    string text7 = range7.get_Value(global::System.Reflection.Missing.Value)?.ToString();
                     // A blank cell is no value to repeat, so rows with a blank cell are kept.
-                    if (string.IsNullOrEmpty(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString())) continue;
-                    if (!quchuchongfu.Contains(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString())) quchuchongfu.Add(range7.get_Value(global::System.Reflection.Missing.Value)?.ToString());
+                    if (string.IsNullOrEmpty(text7)) continue;
+                    if (!quchuchongfu.Contains(text7)) quchuchongfu.Add(text7);
                     else hccf.Add(range7.Row);
                 }
                 // Deletes bottom-up so earlier deletions do not shift the row numbers still
