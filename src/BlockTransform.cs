@@ -5,7 +5,7 @@ using System;
 /// overloads copy those arrays into a caller buffer.
 /// </summary>
 internal abstract class BlockTransform
-    : BlockTransform2
+    : IBlockTransform
 {
     protected static readonly byte[] EmptyBytes = new byte[0];
 
@@ -47,7 +47,7 @@ internal abstract class BlockTransform
         // thrown and nothing is copied.
         if (outputOffset + result.Length > output.Length)
             throw new ProcessingException(StringLookup.GetString(-2064158237));
-        result.CopyTo((Array)output, outputOffset);
+        result.CopyTo(output, outputOffset);
         return result.Length;
     }
 
@@ -61,7 +61,7 @@ internal abstract class BlockTransform
         byte[] result = this.FinishCore();
         if (outputOffset + result.Length > output.Length)
             throw new ProcessingException(StringLookup.GetString(-2064158237));
-        result.CopyTo((Array)output, outputOffset);
+        result.CopyTo(output, outputOffset);
         return result.Length;
     }
 

@@ -18,14 +18,12 @@ internal sealed class BooleanValue : ValueWrapper
 		value = flag;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override object GetValue5()
+	public override object GetBoxedValue()
 	{
 		return GetFlag();
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override void SetValue3(object obj)
+	public override void SetBoxedValue(object obj)
 	{
 		// Convert.ToBoolean treats nonzero numbers as true and parses strings "True"/"False"
 		// case-insensitively; other strings throw FormatException, and null yields false.
@@ -44,7 +42,7 @@ internal sealed class BooleanValue : ValueWrapper
 			SetFlag(Convert.ToBoolean((object)((IntPtrItem)other).GetNativeValue()));
 			break;
 		case 1:
-			SetFlag(Convert.ToBoolean(((IntValue)other).GetValue2()));
+			SetFlag(Convert.ToBoolean(((IntValue)other).GetInt32()));
 			break;
 		// These type codes leave the current flag unchanged instead of converting; only the value
 		// type is taken from the source.
@@ -59,7 +57,7 @@ internal sealed class BooleanValue : ValueWrapper
 		case 18:
 			break;
 		case 3:
-			SetFlag(Convert.ToBoolean(((UIntValue)other).GetValue3()));
+			SetFlag(Convert.ToBoolean(((UIntValue)other).GetUInt32()));
 			break;
 		case 7:
 			SetFlag(Convert.ToBoolean(((ObjectValue)other).GetObject()));
@@ -77,19 +75,19 @@ internal sealed class BooleanValue : ValueWrapper
 			SetFlag(((BooleanValue)other).GetFlag());
 			break;
 		case 16:
-			SetFlag(Convert.ToBoolean(((BoolValue)other).bjo()));
+			SetFlag(Convert.ToBoolean(((UInt16Value)other).GetValue()));
 			break;
 		case 17:
-			SetFlag(Convert.ToBoolean(((SByteValue)other).bor()));
+			SetFlag(Convert.ToBoolean(((SByteValue)other).GetValue()));
 			break;
 		case 19:
-			SetFlag(Convert.ToBoolean((object)((ConvertibleNode)other).bps()));
+			SetFlag(Convert.ToBoolean((object)((EnumValue)other).GetValue()));
 			break;
 		case 20:
 			SetFlag(Convert.ToBoolean((object)((UIntPtrValue)other).GetUIntPtr()));
 			break;
 		case 26:
-			SetFlag(Convert.ToBoolean(((CodeNode)other).bcq()));
+			SetFlag(Convert.ToBoolean(((Int16Value)other).GetValue()));
 			break;
 		// Any code not listed, such as 21 through 25, throws, so adding a new wrapper type needs a
 		// case here.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using System.Threading;
 
 /// <summary>
 /// Two caches: fixed slots replaced least recently used first, and weakly referenced buffers kept
@@ -14,7 +13,7 @@ sealed class BufferCache
 
 	private volatile bool initialized;
 
-	private CacheKey settings;
+	private CacheSettings settings;
 
 	private Dictionary<int, WeakReference> buffers;
 
@@ -28,9 +27,9 @@ sealed class BufferCache
 
 	private readonly object slotsLock = new object();
 
-	public BufferCache(CacheKey parent)
+	public BufferCache(CacheSettings settings)
 	{
-		settings = parent;
+		this.settings = settings;
 	}
 
 	/// <summary>
@@ -43,31 +42,21 @@ sealed class BufferCache
 		{
 			return;
 		}
-		object obj = slotsLock;
-		bool flag = false;
-		try
+		lock (slotsLock)
 		{
-			Monitor.Enter(obj, ref flag);
 			if (!initialized)
 			{
-				slots = new CacheEntry[settings.bkj()];
-				for (int i = 0; i < settings.bkj(); i++)
+				slots = new CacheEntry[settings.GetSlotCount()];
+				for (int i = 0; i < settings.GetSlotCount(); i++)
 				{
 					slots[i] = new CacheEntry();
 				}
 				slotsByKey = new Dictionary<int, CacheEntry>();
 				buffers = new Dictionary<int, WeakReference>();
 				buffersLock = new object();
-				pruneThreshold = settings.bkl();
-				recent = new object[settings.bkn()];
+				pruneThreshold = settings.GetPruneThreshold();
+				recent = new object[settings.GetRingLength()];
 				initialized = true;
-			}
-		}
-		finally
-		{
-			if (flag)
-			{
-				Monitor.Exit(obj);
 			}
 		}
 	}
@@ -76,11 +65,8 @@ sealed class BufferCache
 	{
 		EnsureInitialized();
 		CacheEntry slot;
-		object obj = slotsLock;
-		bool flag = false;
-		try
+		lock (slotsLock)
 		{
-			Monitor.Enter(obj, ref flag);
 			// A key already held only refreshes its timestamp; its data is not overwritten.
 			if (slotsByKey.TryGetValue(entry.Key, out slot) && slot != null)
 			{
@@ -88,21 +74,21 @@ sealed class BufferCache
 			}
 			else
 			{
-				int num2 = 0;
+				int oldestIndex = 0;
 				// Picks the slot with the oldest LastUsed; ties keep the lowest index.
 				DateTime oldest = slots[0].LastUsed;
-				for (int i = 1; i < settings.bkj(); i++)
+				for (int i = 1; i < settings.GetSlotCount(); i++)
 				{
 					if (slots[i].LastUsed < oldest)
 					{
-						num2 = i;
+						oldestIndex = i;
 						oldest = slots[i].LastUsed;
 					}
 				}
-				slot = slots[num2];
+				slot = slots[oldestIndex];
 				if (slot.Data == null)
 				{
-					slot.Data = new byte[settings.bkf()];
+					slot.Data = new byte[settings.GetSlotSize()];
 				}
 				else
 				{
@@ -112,18 +98,10 @@ sealed class BufferCache
 				}
 				this.CopyEntry(entry, slot);
 				slotsByKey[slot.Key] = slot;
-				bool flag2 = slotsByKey.Count > settings.bkj() * 2;
-				if (flag2)
+				if (slotsByKey.Count > settings.GetSlotCount() * 2)
 				{
 					this.PurgeEmptySlots();
 				}
-			}
-		}
-		finally
-		{
-			if (flag)
-			{
-				Monitor.Exit(obj);
 			}
 		}
 	}
@@ -134,8 +112,7 @@ sealed class BufferCache
 		List<int> list = new List<int>();
 		foreach (KeyValuePair<int, CacheEntry> kvp in dictionary)
 		{
-			bool flag = kvp.Value == null;
-			if (flag)
+			if (kvp.Value == null)
 			{
 				list.Add(kvp.Key);
 			}
@@ -147,37 +124,25 @@ sealed class BufferCache
 	}
 
 	/// <summary>
-	/// Returns false before any Store or Cache call; entry.Data must already be at least bkf bytes
-	/// long.
+	/// Returns false before any Store or Cache call; entry.Data must already be at least
+	/// GetSlotSize() bytes long.
 	/// </summary>
 	public bool TryLoadSlot(int id, ref CacheEntry entry)
 	{
-		bool flag = !initialized;
 		bool result;
-		if (flag)
+		if (!initialized)
 		{
 			result = false;
 		}
 		else
 		{
-			object obj = slotsLock;
-			bool flag2 = false;
-			try
+			lock (slotsLock)
 			{
-				Monitor.Enter(obj, ref flag2);
 				CacheEntry slot;
-				bool flag3 = slotsByKey.TryGetValue(id, out slot) && slot != null;
-				if (flag3)
+				if (slotsByKey.TryGetValue(id, out slot) && slot != null)
 				{
 					this.CopyEntry(slot, entry);
 					return true;
-				}
-			}
-			finally
-			{
-				if (flag2)
-				{
-					Monitor.Exit(obj);
 				}
 			}
 			result = false;
@@ -192,27 +157,25 @@ sealed class BufferCache
 		dest.Key = source.Key;
 		dest.Version = source.Version;
 		dest.LastUsed = source.LastUsed;
-		Buffer.BlockCopy(source.Data, 0, dest.Data, 0, settings.bkf());
+		Buffer.BlockCopy(source.Data, 0, dest.Data, 0, settings.GetSlotSize());
 	}
 
 	/// <summary>
 	/// Holds strong references to the last few buffers so the weak references do not die at once; a
 	/// buffer already held is not added twice.
 	/// </summary>
-	private void KeepAlive(object obj)
+	private void KeepAlive(object buffer)
 	{
 		for (int i = 0; i < recent.Length; i++)
 		{
-			bool flag = recent[i] == obj;
-			if (flag)
+			if (recent[i] == buffer)
 			{
 				return;
 			}
 		}
-		recent[recentIndex] = obj;
+		recent[recentIndex] = buffer;
 		recentIndex++;
-		bool flag2 = recentIndex == recent.Length;
-		if (flag2)
+		if (recentIndex == recent.Length)
 		{
 			recentIndex = 0;
 		}
@@ -220,14 +183,12 @@ sealed class BufferCache
 
 	private void PruneDeadReferences()
 	{
-		bool flag = buffers.Count >= pruneThreshold;
-		if (flag)
+		if (buffers.Count >= pruneThreshold)
 		{
 			Dictionary<int, WeakReference> dictionary = new Dictionary<int, WeakReference>();
 			foreach (KeyValuePair<int, WeakReference> kvp in buffers)
 			{
-				bool isAlive = kvp.Value.IsAlive;
-				if (isAlive)
+				if (kvp.Value.IsAlive)
 				{
 					dictionary.Add(kvp.Key, kvp.Value);
 				}
@@ -242,108 +203,80 @@ sealed class BufferCache
 	public void Cache(int id, byte[] chunkData, int offset, int length, bool complete)
 	{
 		this.EnsureInitialized();
-		object obj = buffersLock;
-		bool flag = false;
-		try
+		lock (buffersLock)
 		{
-			Monitor.Enter(obj, ref flag);
 			WeakReference weakReference;
-			bool flag2 = !buffers.TryGetValue(id, out weakReference);
-			BufferCache.CachedBuffer u;
-			if (flag2)
+			BufferCache.CachedBuffer cached;
+			if (!buffers.TryGetValue(id, out weakReference))
 			{
 				this.PruneDeadReferences();
-				u = new BufferCache.CachedBuffer(chunkData, offset, length, complete);
-				buffers[id] = new WeakReference(u);
+				cached = new BufferCache.CachedBuffer(chunkData, offset, length, complete);
+				buffers[id] = new WeakReference(cached);
 			}
 			else
 			{
-				u = (weakReference.Target as BufferCache.CachedBuffer);
-				bool flag3 = u == null;
-				if (flag3)
+				cached = (weakReference.Target as BufferCache.CachedBuffer);
+				if (cached == null)
 				{
 					this.PruneDeadReferences();
-					u = new BufferCache.CachedBuffer(chunkData, offset, length, complete);
-					buffers[id] = new WeakReference(u);
+					cached = new BufferCache.CachedBuffer(chunkData, offset, length, complete);
+					buffers[id] = new WeakReference(cached);
 				}
 				else
 				{
 					// An existing buffer is refilled only when the new length is longer.
-					bool flag4 = u.Bytes.Length >= length;
-					if (!flag4)
+					if (cached.Bytes.Length < length)
 					{
-						u.Fill(chunkData, offset, length, complete);
+						cached.Fill(chunkData, offset, length, complete);
 					}
 				}
 			}
-			this.KeepAlive(u);
-		}
-		finally
-		{
-			if (flag)
-			{
-				Monitor.Exit(obj);
-			}
+			this.KeepAlive(cached);
 		}
 	}
 
 	public bool TryRead(int id, byte[] destination, int destinationOffset, int destinationSize, out int writtenBytes)
 	{
 		writtenBytes = 0;
-		bool flag = !initialized;
 		bool result;
-		if (flag)
+		if (!initialized)
 		{
 			result = false;
 		}
 		else
 		{
-			object obj = buffersLock;
-			bool flag2 = false;
-			try
+			lock (buffersLock)
 			{
-				Monitor.Enter(obj, ref flag2);
 				WeakReference weakReference;
-				bool flag3 = !buffers.TryGetValue(id, out weakReference);
-				if (flag3)
+				if (!buffers.TryGetValue(id, out weakReference))
 				{
 					result = false;
 				}
 				else
 				{
-					BufferCache.CachedBuffer u = weakReference.Target as BufferCache.CachedBuffer;
-					bool flag4 = u == null;
-					if (flag4)
+					BufferCache.CachedBuffer cached = weakReference.Target as BufferCache.CachedBuffer;
+					if (cached == null)
 					{
 						result = false;
 					}
 					else
 					{
-						int num = u.Bytes.Length;
+						int available = cached.Bytes.Length;
 						// Reads return destinationSize bytes; a shorter buffer only succeeds if
 						// marked complete, returning its full length.
 						writtenBytes = destinationSize;
-						bool flag5 = num < destinationSize;
-						if (flag5)
+						if (available < destinationSize)
 						{
-							bool flag6 = !u.Complete;
-							if (flag6)
+							if (!cached.Complete)
 							{
 								return false;
 							}
-							writtenBytes = num;
+							writtenBytes = available;
 						}
-						Buffer.BlockCopy(u.Bytes, 0, destination, destinationOffset, writtenBytes);
-						this.KeepAlive(u);
+						Buffer.BlockCopy(cached.Bytes, 0, destination, destinationOffset, writtenBytes);
+						this.KeepAlive(cached);
 						result = true;
 					}
-				}
-			}
-			finally
-			{
-				if (flag2)
-				{
-					Monitor.Exit(obj);
 				}
 			}
 		}

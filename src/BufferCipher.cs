@@ -4,11 +4,11 @@ static class BufferCipher
 {
 	/// <summary>
 	/// Scrambles a buffer: whole 16-byte blocks are permuted with the first 16 generator bytes,
-	/// remaining 4-byte groups with bytes 16 to 19, and the last 1 to 3 bytes go through bsy only.
-	/// For 23 bytes: one 16-byte block, one 4-byte group, 3 tail bytes. Null input gives null,
-	/// empty input gives an empty array.
+	/// remaining 4-byte groups with bytes 16 to 19, and the last 1 to 3 bytes go through
+	/// TransformTail only. For 23 bytes: one 16-byte block, one 4-byte group, 3 tail bytes. Null
+	/// input gives null, empty input gives an empty array.
 	/// </summary>
-	public static byte[] ProtectBytes(Array array, PageMargins transformInitialBlock, Func<byte[]> ofbGenerator)
+	public static byte[] ProtectBytes(Array array, BlockKeys keys, Func<byte[]> ofbGenerator)
 	{
 		if (array == null)
 		{
@@ -18,253 +18,252 @@ static class BufferCipher
 		{
 			return new byte[0];
 		}
-		int num = Buffer.ByteLength(array);
-		byte[] array2 = new byte[num];
-		byte[] array3 = null;
+		int byteCount = Buffer.ByteLength(array);
+		byte[] result = new byte[byteCount];
+		byte[] scratch = null;
 		// Non-byte arrays are staged through a scratch buffer one block at a time, so the
 		// permutation indexes always address bytes.
-		byte[] array4 = array as byte[];
-		if (array4 == null)
+		byte[] source = array as byte[];
+		if (source == null)
 		{
-			array3 = new byte[Math.Min(num, 16)];
-			array4 = array3;
+			scratch = new byte[Math.Min(byteCount, 16)];
+			source = scratch;
 		}
-		int num2 = 0;
-		byte[] array5 = null;
-		int num3 = num / 16;
-		if (num3 > 0)
+		int position = 0;
+		byte[] permutation = null;
+		int blockCount = byteCount / 16;
+		if (blockCount > 0)
 		{
 			// The generator is called at most once per call; its output must hold at least 20
 			// entries, each below 16 for blocks and below 4 for groups.
-			array5 = ofbGenerator();
-			int num4 = 0;
-			while (num4 < num3)
+			permutation = ofbGenerator();
+			int block = 0;
+			while (block < blockCount)
 			{
-				int num5 = 0;
-				if ((object)array4 == (object)array)
+				int sourceOffset = 0;
+				if (source == array)
 				{
-					num5 = num2;
+					sourceOffset = position;
 				}
 				else
 				{
-					Buffer.BlockCopy(array, num2, array3, 0, 16);
+					Buffer.BlockCopy(array, position, scratch, 0, 16);
 				}
 				for (int n = 0; n < 16; n++)
 				{
 					// Output byte n takes input byte at permuted position; the block is then
-					// passed to bsx in four 4-byte quarters with the margin values.
-					array2[num2 + n] = array4[num5 + array5[n]];
+					// passed to TransformWord in four 4-byte quarters with the four keys.
+					result[position + n] = source[sourceOffset + permutation[n]];
 				}
-				hb.bsx(array2, num2, transformInitialBlock.Left);
-				hb.bsx(array2, num2 + 4, transformInitialBlock.Top);
-				hb.bsx(array2, num2 + 8, transformInitialBlock.Right);
-				hb.bsx(array2, num2 + 12, transformInitialBlock.Bottom);
-				num2 += 16;
-				num4++;
+				WordCipher.TransformWord(result, position, keys.First);
+				WordCipher.TransformWord(result, position + 4, keys.Second);
+				WordCipher.TransformWord(result, position + 8, keys.Third);
+				WordCipher.TransformWord(result, position + 12, keys.Fourth);
+				position += 16;
+				block++;
 			}
 		}
-		if (num2 < num)
+		if (position < byteCount)
 		{
-			int i = (num - num2) / 4;
-			if (i > 0)
+			int groupCount = (byteCount - position) / 4;
+			if (groupCount > 0)
 			{
-				if (array5 == null)
+				if (permutation == null)
 				{
-					array5 = ofbGenerator();
+					permutation = ofbGenerator();
 				}
-				int j = 0;
-				while (j < i)
+				int group = 0;
+				while (group < groupCount)
 				{
-					int num23 = 0;
-					if ((object)array4 == (object)array)
+					int sourceOffset = 0;
+					if (source == array)
 					{
-						num23 = num2;
+						sourceOffset = position;
 					}
 					else
 					{
-						Buffer.BlockCopy(array, num2, array3, 0, 4);
+						Buffer.BlockCopy(array, position, scratch, 0, 4);
 					}
 					for (int n = 0; n < 4; n++)
 					{
-						array2[num2 + n] = array4[num23 + array5[16 + n]];
+						result[position + n] = source[sourceOffset + permutation[16 + n]];
 					}
-					hb.bsx(array2, num2, transformInitialBlock.Left);
-					num2 += 4;
-					j++;
+					WordCipher.TransformWord(result, position, keys.First);
+					position += 4;
+					group++;
 				}
 			}
 		}
-		int num28 = num - num2;
-		if (num28 > 0)
+		int tailLength = byteCount - position;
+		if (tailLength > 0)
 		{
-			Buffer.BlockCopy(array, num2, array2, num2, num28);
-			hb.bsy(array2, num2, transformInitialBlock.Left);
+			Buffer.BlockCopy(array, position, result, position, tailLength);
+			WordCipher.TransformTail(result, position, keys.First);
 		}
 		// Scratch and permutation buffers are zeroed before returning.
-		if (array5 != null)
+		if (permutation != null)
 		{
-			Array.Clear(array5, 0, array5.Length);
+			Array.Clear(permutation, 0, permutation.Length);
 		}
-		if (array3 != null)
+		if (scratch != null)
 		{
-			Array.Clear(array3, 0, array3.Length);
+			Array.Clear(scratch, 0, scratch.Length);
 		}
-		return array2;
+		return result;
 	}
 
 	/// <summary>
-	/// Reverses ProtectBytes starting at offset: the same generator output and margins must be
+	/// Reverses ProtectBytes starting at offset: the same generator output and keys must be
 	/// supplied. The element count is the byte count divided by the element size, so trailing bytes
 	/// that do not fill an element cannot be copied into the result.
 	/// </summary>
-	public static T[] UnprotectArray<T>(byte[] input, int offset, PageMargins transformInitialBlock, Func<byte[]> ofbGenerator, bool shouldSwapEndianness)
+	public static T[] UnprotectArray<T>(byte[] input, int offset, BlockKeys keys, Func<byte[]> ofbGenerator, bool shouldSwapEndianness)
 	{
 		if (input == null)
 		{
 			return null;
 		}
-		int num = input.Length - offset;
-		if (num <= 0)
+		int byteCount = input.Length - offset;
+		if (byteCount <= 0)
 		{
 			return new T[0];
 		}
-		byte[] array = new byte[Math.Min(num, 16)];
-		int num2 = num;
-		int i = 0;
-		T[] array2 = new T[num2 / fn<T>.bmh];
-		byte[] array3 = (object)array2 as byte[];
-		byte[] array4 = null;
-		if (array3 == null)
+		byte[] block = new byte[Math.Min(byteCount, 16)];
+		int position = 0;
+		T[] result = new T[byteCount / ElementSize<T>.Bytes];
+		byte[] target = (object)result as byte[];
+		byte[] scratch = null;
+		if (target == null)
 		{
-			array4 = new byte[array.Length];
-			array3 = array4;
+			scratch = new byte[block.Length];
+			target = scratch;
 		}
-		byte[] array5 = null;
-		int num3 = (num2 - i) / 16;
-		if (num3 > 0)
+		byte[] permutation = null;
+		int blockCount = (byteCount - position) / 16;
+		if (blockCount > 0)
 		{
-			array5 = ofbGenerator();
+			permutation = ofbGenerator();
 			int j = 0;
-			while (j < num3)
+			while (j < blockCount)
 			{
-				Array.Copy(input, i + offset, array, 0, 16);
+				Array.Copy(input, position + offset, block, 0, 16);
 				// The transform runs before un-permuting, the reverse of ProtectBytes order.
-				hb.bsx(array, 0, transformInitialBlock.Left);
-				hb.bsx(array, 4, transformInitialBlock.Top);
-				hb.bsx(array, 8, transformInitialBlock.Right);
-				hb.bsx(array, 12, transformInitialBlock.Bottom);
-				int num5 = 0;
-				if ((object)array3 == (object)array2)
+				WordCipher.TransformWord(block, 0, keys.First);
+				WordCipher.TransformWord(block, 4, keys.Second);
+				WordCipher.TransformWord(block, 8, keys.Third);
+				WordCipher.TransformWord(block, 12, keys.Fourth);
+				int targetOffset = 0;
+				if ((object)target == (object)result)
 				{
-					num5 = i;
+					targetOffset = position;
 				}
 				for (int n = 0; n < 16; n++)
 				{
 					// Writes each byte back to the position it was taken from.
-					array3[num5 + array5[n]] = array[n];
+					target[targetOffset + permutation[n]] = block[n];
 				}
-				if ((object)array3 != (object)array2)
+				if ((object)target != (object)result)
 				{
-					Buffer.BlockCopy(array3, 0, array2, i, 16);
+					Buffer.BlockCopy(target, 0, result, position, 16);
 				}
-				i += 16;
+				position += 16;
 				j++;
 			}
 		}
-		int num38 = (num2 - i) / 4;
-		if (num38 > 0)
+		int groupCount = (byteCount - position) / 4;
+		if (groupCount > 0)
 		{
-			if (array5 == null)
+			if (permutation == null)
 			{
-				array5 = ofbGenerator();
+				permutation = ofbGenerator();
 			}
 			int k = 0;
-			while (k < num38)
+			while (k < groupCount)
 			{
-				Array.Copy(input, i + offset, array, 0, 4);
-				hb.bsx(array, 0, transformInitialBlock.Left);
-				int num40 = 0;
-				if ((object)array3 == (object)array2)
+				Array.Copy(input, position + offset, block, 0, 4);
+				WordCipher.TransformWord(block, 0, keys.First);
+				int targetOffset = 0;
+				if ((object)target == (object)result)
 				{
-					num40 = i;
+					targetOffset = position;
 				}
 				for (int n = 0; n < 4; n++)
 				{
-					array3[num40 + array5[16 + n]] = array[n];
+					target[targetOffset + permutation[16 + n]] = block[n];
 				}
-				if ((object)array3 != (object)array2)
+				if ((object)target != (object)result)
 				{
-					Buffer.BlockCopy(array4, 0, array2, i, 4);
+					Buffer.BlockCopy(scratch, 0, result, position, 4);
 				}
-				i += 4;
+				position += 4;
 				k++;
 			}
 		}
-		int num49 = num2 - i;
-		if (num49 > 0)
+		int tailLength = byteCount - position;
+		if (tailLength > 0)
 		{
-			Array.Copy(input, i + offset, array, 0, num49);
-			hb.bsy(array, 0, transformInitialBlock.Left);
-			Buffer.BlockCopy(array, 0, array2, i, num49);
+			Array.Copy(input, position + offset, block, 0, tailLength);
+			WordCipher.TransformTail(block, 0, keys.First);
+			Buffer.BlockCopy(block, 0, result, position, tailLength);
 		}
-		if (array5 != null)
+		if (permutation != null)
 		{
-			Array.Clear(array5, 0, array5.Length);
+			Array.Clear(permutation, 0, permutation.Length);
 		}
-		Array.Clear(array, 0, array.Length);
-		if (array4 != null)
+		Array.Clear(block, 0, block.Length);
+		if (scratch != null)
 		{
-			Array.Clear(array4, 0, array4.Length);
+			Array.Clear(scratch, 0, scratch.Length);
 		}
 		// Swapping only happens on big-endian hosts and for elements wider than one byte.
 		if (shouldSwapEndianness)
 		{
-			if (!BitConverter.IsLittleEndian && array2.Length > 0)
+			if (!BitConverter.IsLittleEndian && result.Length > 0)
 			{
-				int elementSize = fn<T>.bmh;
+				int elementSize = ElementSize<T>.Bytes;
 				if (elementSize > 1)
 				{
-					SwapEndianness(array2);
+					SwapEndianness(result);
 				}
 			}
 		}
-		return array2;
+		return result;
 	}
 
 	/// <summary>
 	/// Reverses the bytes of each element in place; float and double may use ByteConverter instead
-	/// depending on gu.brh and gq.bqg.
+	/// depending on FloatSupport.IsNative and DoubleSupport.IsNative.
 	/// </summary>
 	private static void SwapEndianness<T>(T[] input)
 	{
-		int num = fn<T>.bmh;
-		if (num == 1)
+		int elementSize = ElementSize<T>.Bytes;
+		if (elementSize == 1)
 		{
 			return;
 		}
-		byte[] array = new byte[num];
-		byte[] array2 = new byte[num];
+		byte[] bytes = new byte[elementSize];
+		byte[] reversed = new byte[elementSize];
 		for (int i = 0; i < input.Length; i++)
 		{
-			Buffer.BlockCopy(input, i * num, array, 0, num);
-			if (typeof(T) == typeof(float) && !gu.brh)
+			Buffer.BlockCopy(input, i * elementSize, bytes, 0, elementSize);
+			if (typeof(T) == typeof(float) && !FloatSupport.IsNative)
 			{
-				input[i] = (T)((object)ByteConverter.ReadSingle(array, 0));
+				input[i] = (T)((object)ByteConverter.ReadSingle(bytes, 0));
 			}
-			else if (typeof(T) == typeof(double) && !gq.bqg)
+			else if (typeof(T) == typeof(double) && !DoubleSupport.IsNative)
 			{
-				input[i] = (T)((object)ByteConverter.ReadDouble(array, 0));
+				input[i] = (T)((object)ByteConverter.ReadDouble(bytes, 0));
 			}
 			else
 			{
-				for (int j = 0; j < num; j++)
+				for (int j = 0; j < elementSize; j++)
 				{
-					array2[num - j - 1] = array[j];
+					reversed[elementSize - j - 1] = bytes[j];
 				}
-				Buffer.BlockCopy(array2, 0, input, i * num, num);
+				Buffer.BlockCopy(reversed, 0, input, i * elementSize, elementSize);
 			}
 		}
-		Array.Clear(array, 0, array.Length);
-		Array.Clear(array2, 0, array2.Length);
+		Array.Clear(bytes, 0, bytes.Length);
+		Array.Clear(reversed, 0, reversed.Length);
 	}
 }

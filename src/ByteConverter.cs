@@ -70,7 +70,7 @@ internal static class ByteConverter
         if (BitConverter.IsLittleEndian && FloatSupport.IsNative)
             return BitConverter.ToSingle(buffer, offset);
         // The stream covers exactly 4 bytes from the offset. Fewer available bytes throws.
-        BinaryReader binaryReader = new BinaryReader((Stream)new MemoryStream(buffer, offset, 4, false));
+        BinaryReader binaryReader = new BinaryReader(new MemoryStream(buffer, offset, 4, false));
         float single = binaryReader.ReadSingle();
         binaryReader.Close();
         return single;
@@ -80,7 +80,7 @@ internal static class ByteConverter
     {
         if (BitConverter.IsLittleEndian && DoubleSupport.IsNative)
             return BitConverter.ToDouble(buffer, offset);
-        BinaryReader binaryReader = new BinaryReader((Stream)new MemoryStream(buffer, offset, 8, false));
+        BinaryReader binaryReader = new BinaryReader(new MemoryStream(buffer, offset, 8, false));
         double number = binaryReader.ReadDouble();
         binaryReader.Close();
         return number;

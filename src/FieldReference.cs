@@ -11,13 +11,13 @@ sealed class FieldReference : OpaqueValue
 
 	private OpaqueValue inner;
 
-	public FieldReference(System.Reflection.FieldInfo Field, object Target) : this()
+	public FieldReference(System.Reflection.FieldInfo field, object target) : this()
 	{
-		SetField(Field);
-		SetTarget(Target);
+		SetField(field);
+		SetTarget(target);
 	}
 
-	public FieldReference(System.Reflection.FieldInfo Field, object Target, OpaqueValue setter) : this(Field, Target)
+	public FieldReference(System.Reflection.FieldInfo field, object target, OpaqueValue setter) : this(field, target)
 	{
 		SetInner(setter);
 	}
@@ -59,27 +59,26 @@ sealed class FieldReference : OpaqueValue
 	/// <summary>
 	/// Only another field reference (code 18) is accepted; inner is not copied here, unlike Clone.
 	/// </summary>
-	public override ValueWrapper ConvertFrom(ValueWrapper e)
+	public override ValueWrapper ConvertFrom(ValueWrapper source)
 	{
-		SetValueType(e.GetValueType());
-		bool flag = e.GetTypeCode() != 18;
-		if (flag)
+		SetValueType(source.GetValueType());
+		if (source.GetTypeCode() != 18)
 		{
 			throw new ArgumentOutOfRangeException();
 		}
-		FieldReference v = (FieldReference)e;
-		SetTarget(v.GetTarget());
-		SetField(v.GetField());
+		FieldReference reference = (FieldReference)source;
+		SetTarget(reference.GetTarget());
+		SetField(reference.GetField());
 		return this;
 	}
 
 	public override ValueWrapper Clone()
 	{
-		FieldReference v = new FieldReference();
-		v.SetTarget(GetTarget());
-		v.SetField(GetField());
-		v.SetInner(GetInner());
-		v.SetValueType(GetValueType());
-		return v;
+		FieldReference copy = new FieldReference();
+		copy.SetTarget(GetTarget());
+		copy.SetField(GetField());
+		copy.SetInner(GetInner());
+		copy.SetValueType(GetValueType());
+		return copy;
 	}
 }

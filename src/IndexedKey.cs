@@ -7,10 +7,10 @@ internal struct IndexedKey
 
 	private readonly byte flag;
 
-	public IndexedKey(int value, byte linear) : this()
+	public IndexedKey(int value, byte flag) : this()
 	{
 		SetNumber(value);
-		flag = linear;
+		this.flag = flag;
 	}
 
 	[Marker]

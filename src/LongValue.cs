@@ -26,7 +26,7 @@ sealed class LongValue : ValueWrapper
 		this.value = value;
 	}
 
-	public override object GetValue5()
+	public override object GetBoxedValue()
 	{
 		return ReadValue();
 	}
@@ -35,7 +35,7 @@ sealed class LongValue : ValueWrapper
 	/// Unsigned, float and double inputs are cast explicitly, so out-of-range values wrap or
 	/// truncate instead of throwing as Convert.ToInt64 would.
 	/// </summary>
-	public override void SetValue3(object value)
+	public override void SetBoxedValue(object value)
 	{
 		if (value is ulong)
 		{
@@ -73,15 +73,15 @@ sealed class LongValue : ValueWrapper
 		switch (other.GetTypeCode())
 		{
 		case 0:
-			WriteValue(((IntPtr)((IntPtrItem)other).GetNativeValue()).ToInt64());
+			WriteValue((((IntPtrItem)other).GetNativeValue()).ToInt64());
 			break;
 		case 1:
-			WriteValue(((IntValue)other).GetValue2());
+			WriteValue(((IntValue)other).GetInt32());
 			break;
 		case 2:
 			throw new ArgumentOutOfRangeException();
 		case 3:
-			WriteValue(((UIntValue)other).GetValue3());
+			WriteValue(((UIntValue)other).GetUInt32());
 			break;
 		case 4:
 			throw new ArgumentOutOfRangeException();
@@ -116,15 +116,15 @@ sealed class LongValue : ValueWrapper
 			WriteValue(Convert.ToUInt32(((BooleanValue)other).GetFlag()));
 			break;
 		case 16:
-			WriteValue(((BoolValue)other).bjo());
+			WriteValue(((UInt16Value)other).GetValue());
 			break;
 		case 17:
-			WriteValue(((SByteValue)other).bor());
+			WriteValue(((SByteValue)other).GetValue());
 			break;
 		case 18:
 			throw new ArgumentOutOfRangeException();
 		case 19:
-			WriteValue(Convert.ToInt64(((ConvertibleNode)other).bps()));
+			WriteValue(Convert.ToInt64(((EnumValue)other).GetValue()));
 			break;
 		case 20:
 			WriteValue((long)(ulong)((UIntPtrValue)other).GetUIntPtr());
@@ -132,7 +132,7 @@ sealed class LongValue : ValueWrapper
 		case 21:
 			throw new ArgumentOutOfRangeException();
 		case 22:
-			WriteValue((long)((SingleValue)other).GetValue4());
+			WriteValue((long)((SingleValue)other).GetSingle());
 			break;
 		case 23:
 			throw new ArgumentOutOfRangeException();
@@ -141,7 +141,7 @@ sealed class LongValue : ValueWrapper
 		case 25:
 			throw new ArgumentOutOfRangeException();
 		case 26:
-			WriteValue(((CodeNode)other).bcq());
+			WriteValue(((Int16Value)other).GetValue());
 			break;
 		default:
 			throw new ArgumentOutOfRangeException();

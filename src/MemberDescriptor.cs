@@ -1,10 +1,10 @@
 /// <summary>
-/// Descriptor that holds a kind, a name and a flag, and reports kind byte 1.
+/// Descriptor that holds a signature element, a name and a flag, and reports kind byte 1.
 /// </summary>
 internal sealed class MemberDescriptor
     : TypeTag
 {
-    private SignatureElement kind;
+    private SignatureElement signature;
     private string name;
     private bool flag;
 
@@ -12,14 +12,14 @@ internal sealed class MemberDescriptor
     {
     }
 
-    public SignatureElement GetKind2()
+    public SignatureElement GetSignature()
     {
-        return this.kind;
+        return this.signature;
     }
 
-    public void SetKind(SignatureElement kind)
+    public void SetSignature(SignatureElement signature)
     {
-        this.kind = kind;
+        this.signature = signature;
     }
 
     public string GetName()
@@ -44,6 +44,6 @@ internal sealed class MemberDescriptor
 
     public override byte GetKind()
     {
-        return (byte)1;
+        return 1;
     }
 }

@@ -21,12 +21,12 @@ internal sealed class ObjectValue
         this.value = value;
     }
 
-    public override object GetValue5()
+    public override object GetBoxedValue()
     {
-        return (object)this.GetObject();
+        return this.GetObject();
     }
 
-    public override void SetValue3(object value)
+    public override void SetBoxedValue(object value)
     {
         this.SetObject(value);
     }
@@ -36,8 +36,8 @@ internal sealed class ObjectValue
         this.SetValueType(source.GetValueType());
         // This takes whatever boxed value the source reports, so any wrapper can be converted to
         // this one.
-        this.SetObject(source.GetValue5());
-        return (ValueWrapper)this;
+        this.SetObject(source.GetBoxedValue());
+        return this;
     }
 
     public override ValueWrapper Clone()

@@ -1,23 +1,20 @@
 using System;
-using System.Runtime.CompilerServices;
 
 /// <summary>
-/// Base for values without a plain object form; GetValue5 and SetValue3 always throw.
+/// Base for values without a plain object form; GetBoxedValue and SetBoxedValue always throw.
 /// </summary>
 internal abstract class OpaqueValue : ValueWrapper
 {
-	public OpaqueValue(int Target) : base(Target)
+	public OpaqueValue(int typeCode) : base(typeCode)
 	{
 	}
 
-	[SpecialName]
-	public override object GetValue5()
+	public override object GetBoxedValue()
 	{
 		throw new InvalidOperationException();
 	}
 
-	[SpecialName]
-	public override void SetValue3(object value)
+	public override void SetBoxedValue(object value)
 	{
 		throw new InvalidOperationException();
 	}

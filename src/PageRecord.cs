@@ -1,9 +1,7 @@
-using System.Runtime.CompilerServices;
-
 /// <summary>
 /// Plain holder of page number, data, stamp and length; GetPosition returns the stamp.
 /// </summary>
-sealed class PageRecord : IImageMetrics
+sealed class PageRecord : IPageRecord
 {
 	private int pageNumber;
 
@@ -17,7 +15,6 @@ sealed class PageRecord : IImageMetrics
 	{
 	}
 
-	[SpecialName]
 	public int GetPageNumber()
 	{
 		return pageNumber;
@@ -28,7 +25,6 @@ sealed class PageRecord : IImageMetrics
 		pageNumber = value;
 	}
 
-	[SpecialName]
 	public byte[] GetBuffer()
 	{
 		return pageData;
@@ -39,7 +35,6 @@ sealed class PageRecord : IImageMetrics
 		pageData = value;
 	}
 
-	[SpecialName]
 	public long GetPosition()
 	{
 		return pageStamp;

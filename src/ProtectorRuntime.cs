@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 // commit does not hold. The runtime stays inert: nothing here decodes a hidden string or runs a
 // protected body; what would transform data throws NotSupportedException.
 
-internal interface BlockTransform2
+internal interface IBlockTransform
 {
 }
 
@@ -17,7 +17,7 @@ internal interface IKeySource
 {
 }
 
-internal interface IImageMetrics
+internal interface IPageRecord
 {
     int GetPageNumber();
     byte[] GetBuffer();
@@ -44,11 +44,11 @@ internal static class ProtectorRuntime
 }
 
 /// <summary>Sizes of the buffer cache: slot size, slot count, prune threshold, ring length.</summary>
-internal sealed class CacheKey
+internal sealed class CacheSettings
 {
     private readonly int slotSize, slotCount, pruneThreshold, ringLength;
 
-    public CacheKey(int slotSize, int slotCount, int pruneThreshold, int ringLength)
+    public CacheSettings(int slotSize, int slotCount, int pruneThreshold, int ringLength)
     {
         this.slotSize = slotSize;
         this.slotCount = slotCount;
@@ -56,43 +56,34 @@ internal sealed class CacheKey
         this.ringLength = ringLength;
     }
 
-    public int bkf() => slotSize;
-    public int bkj() => slotCount;
-    public int bkl() => pruneThreshold;
-    public int bkn() => ringLength;
+    public int GetSlotSize() => slotSize;
+    public int GetSlotCount() => slotCount;
+    public int GetPruneThreshold() => pruneThreshold;
+    public int GetRingLength() => ringLength;
 }
 
-internal struct PageMargins
+/// <summary>The four keys of BufferCipher, one for each 4-byte quarter of a block.</summary>
+internal struct BlockKeys
 {
-    public int Left;
-    public int Top;
-    public int Right;
-    public int Bottom;
+    public int First;
+    public int Second;
+    public int Third;
+    public int Fourth;
 }
 
-internal static class hb
+internal static class WordCipher
 {
-    public static void bsx(byte[] buffer, int offset, int key) => throw ProtectorRuntime.NotInBuild();
-    public static void bsy(byte[] buffer, int offset, int key) => throw ProtectorRuntime.NotInBuild();
+    public static void TransformWord(byte[] buffer, int offset, int key) => throw ProtectorRuntime.NotInBuild();
+    public static void TransformTail(byte[] buffer, int offset, int key) => throw ProtectorRuntime.NotInBuild();
 }
 
 /// <summary>The byte size of one T.</summary>
-internal static class fn<T>
+internal static class ElementSize<T>
 {
-    public static readonly int bmh = Buffer.ByteLength(new T[1]);
+    public static readonly int Bytes = Buffer.ByteLength(new T[1]);
 }
 
 /// <summary>Whether floats and doubles are stored in the native byte order.</summary>
-internal static class gu
-{
-    public static readonly bool brh = BitConverter.IsLittleEndian;
-}
-
-internal static class gq
-{
-    public static readonly bool bqg = BitConverter.IsLittleEndian;
-}
-
 internal static class FloatSupport
 {
     public static readonly bool IsNative = BitConverter.IsLittleEndian;
@@ -114,16 +105,16 @@ internal sealed class CipherEngine
 }
 
 /// <summary>The keyed hash of IterativeKeyDeriver.</summary>
-internal sealed class ft
+internal sealed class KeyedHash
 {
-    public void bne(byte[] key) => throw ProtectorRuntime.NotInBuild();
-    public int bnf() => throw ProtectorRuntime.NotInBuild();
-    public void bng(byte[] input, int offset, int length) => throw ProtectorRuntime.NotInBuild();
-    public void bnh(byte[] output, int offset) => throw ProtectorRuntime.NotInBuild();
+    public void SetKey(byte[] key) => throw ProtectorRuntime.NotInBuild();
+    public int GetHashSize() => throw ProtectorRuntime.NotInBuild();
+    public void Update(byte[] input, int offset, int length) => throw ProtectorRuntime.NotInBuild();
+    public void Finish(byte[] output, int offset) => throw ProtectorRuntime.NotInBuild();
 }
 
-/// <summary>The block cipher of CascadeCipher2.</summary>
-internal sealed class fo : SymmetricAlgorithm
+/// <summary>The block cipher of FiveLayerCipher.</summary>
+internal sealed class LayerCipher : SymmetricAlgorithm
 {
     public override ICryptoTransform CreateDecryptor(byte[] rgbKey, byte[] rgbIV) => throw ProtectorRuntime.NotInBuild();
     public override ICryptoTransform CreateEncryptor(byte[] rgbKey, byte[] rgbIV) => throw ProtectorRuntime.NotInBuild();
@@ -137,7 +128,7 @@ internal sealed class MarkerAttribute : Attribute
 }
 
 [AttributeUsage(AttributeTargets.Class)]
-internal sealed class MarkerAttribute2 : Attribute
+internal sealed class ClassMarkerAttribute : Attribute
 {
 }
 
@@ -195,14 +186,14 @@ internal abstract class HeldValue<T> : ValueWrapper
     {
     }
 
-    public override object GetValue5() => Value;
+    public override object GetBoxedValue() => Value;
 
-    public override void SetValue3(object value) => Value = value is T held ? held : (T)Convert.ChangeType(value, typeof(T));
+    public override void SetBoxedValue(object value) => Value = value is T held ? held : (T)Convert.ChangeType(value, typeof(T));
 
     public override ValueWrapper ConvertFrom(ValueWrapper source)
     {
         SetValueType(source.GetValueType());
-        SetValue3(source.GetValue5());
+        SetBoxedValue(source.GetBoxedValue());
         return this;
     }
 
@@ -210,22 +201,21 @@ internal abstract class HeldValue<T> : ValueWrapper
 }
 
 internal sealed class IntPtrItem : HeldValue<IntPtr> { public IntPtrItem() : base(0) { } public IntPtr GetNativeValue() => Value; }
-internal sealed class IntValue : HeldValue<int> { public IntValue() : base(1) { } public int GetValue2() => Value; }
-internal sealed class UIntValue : HeldValue<uint> { public UIntValue() : base(3) { } public uint GetValue3() => Value; }
+internal sealed class IntValue : HeldValue<int> { public IntValue() : base(1) { } public int GetInt32() => Value; }
+internal sealed class UIntValue : HeldValue<uint> { public UIntValue() : base(3) { } public uint GetUInt32() => Value; }
 internal sealed class CustomValue : HeldValue<object> { public CustomValue() : base(6) { } }
 internal sealed class DoubleValue : HeldValue<double> { public DoubleValue() : base(8) { } public double GetDouble() => Value; }
 internal sealed class ArrayValue : HeldValue<Array> { public ArrayValue() : base(9) { } }
 internal sealed class HandleValue : HeldValue<object> { public HandleValue() : base(10) { } }
 internal sealed class ByteItem : HeldValue<byte> { public ByteItem() : base(12) { } public byte GetByteValue() => Value; }
-internal sealed class BoolValue : HeldValue<ushort> { public BoolValue() : base(16) { } public ushort bjo() => Value; public ushort GetValue() => Value; }
-internal sealed class SByteValue : HeldValue<sbyte> { public SByteValue() : base(17) { } public sbyte bor() => Value; public sbyte GetValue() => Value; }
-internal sealed class SingleValue : HeldValue<float> { public SingleValue() : base(22) { } public float GetValue4() => Value; }
-internal sealed class CodeNode : HeldValue<short> { public CodeNode() : base(26) { } public short bcq() => Value; public short GetValue() => Value; }
+internal sealed class UInt16Value : HeldValue<ushort> { public UInt16Value() : base(16) { } public ushort GetValue() => Value; }
+internal sealed class SByteValue : HeldValue<sbyte> { public SByteValue() : base(17) { } public sbyte GetValue() => Value; }
+internal sealed class SingleValue : HeldValue<float> { public SingleValue() : base(22) { } public float GetSingle() => Value; }
+internal sealed class Int16Value : HeldValue<short> { public Int16Value() : base(26) { } public short GetValue() => Value; }
 
-internal sealed class ConvertibleNode : HeldValue<Enum>
+internal sealed class EnumValue : HeldValue<Enum>
 {
-    public ConvertibleNode(Enum value) : base(19) { Value = value; }
-    public Enum bps() => Value;
+    public EnumValue(Enum value) : base(19) { Value = value; }
     public Enum GetValue() => Value;
 }
 

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 /// <summary>
 /// Holds an offset and size; GetKind always reports 3.
 /// </summary>
@@ -33,7 +31,6 @@ sealed class RecordHeader : TypeTag
 		this.size = size;
 	}
 
-	[SpecialName]
 	public override byte GetKind()
 	{
 		return 3;

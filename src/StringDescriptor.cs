@@ -22,6 +22,6 @@ internal sealed class StringDescriptor
 
     public override byte GetKind()
     {
-        return (byte)4;
+        return 4;
     }
 }

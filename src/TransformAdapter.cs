@@ -1,11 +1,10 @@
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
 /// <summary>
 /// Forwards every member to the wrapped ICryptoTransform; Dispose disposes it, so the adapter owns
 /// it.
 /// </summary>
-sealed class TransformAdapter : BlockTransform3
+sealed class TransformAdapter : CryptoTransformBase
 {
 	private ICryptoTransform transform;
 
@@ -19,13 +18,11 @@ sealed class TransformAdapter : BlockTransform3
 		transform.Dispose();
 	}
 
-	[SpecialName]
 	public override bool CanReuseTransform()
 	{
 		return transform.CanReuseTransform;
 	}
 
-	[SpecialName]
 	public override int InputBlockSize()
 	{
 		return transform.InputBlockSize;

@@ -12,7 +12,7 @@ internal static class TypeAvailability
     {
         try
         {
-            TypeAvailability.isAvailable = Type.GetType(StringLookup.GetString(-2064160815)) != (Type)null;
+            TypeAvailability.isAvailable = Type.GetType(StringLookup.GetString(-2064160815)) != null;
         }
         catch
         {

@@ -23,12 +23,12 @@ internal sealed class UInt64Value
         this.value = value;
     }
 
-    public override object GetValue5()
+    public override object GetBoxedValue()
     {
-        return (object)this.GetUInt64();
+        return this.GetUInt64();
     }
 
-    public override void SetValue3(object value)
+    public override void SetBoxedValue(object value)
     {
         // Each listed boxed type is unboxed first and then cast unchecked, so -1 gives
         // ulong.MaxValue. Any other type goes through Convert.ToUInt64, which throws on negative
@@ -64,57 +64,57 @@ internal sealed class UInt64Value
             case 0:
                 // The native value is widened through long, so negative pointers wrap to large
                 // unsigned values.
-                this.SetUInt64((ulong)(long)(IntPtr)((IntPtrItem)(object)source).GetNativeValue());
+                this.SetUInt64((ulong)(long)((IntPtrItem)source).GetNativeValue());
                 break;
             case 1:
-                this.SetUInt64((ulong)((IntValue)(object)source).GetValue2());
+                this.SetUInt64((ulong)((IntValue)source).GetInt32());
                 break;
             case 3:
-                this.SetUInt64(((UIntValue)(object)source).GetValue3());
+                this.SetUInt64(((UIntValue)source).GetUInt32());
                 break;
             case 7:
                 // This case uses Convert.ToUInt64, so a negative or out-of-range object throws
                 // instead of wrapping.
-                this.SetUInt64(Convert.ToUInt64(((ObjectValue)(object)source).GetObject()));
-                return (ValueWrapper)this;
+                this.SetUInt64(Convert.ToUInt64(((ObjectValue)source).GetObject()));
+                return this;
             case 8:
-                this.SetUInt64((ulong)((DoubleValue)(object)source).GetDouble());
+                this.SetUInt64((ulong)((DoubleValue)source).GetDouble());
                 break;
             case 12:
-                this.SetUInt64((uint)((ByteItem)(object)source).GetByteValue());
+                this.SetUInt64((uint)((ByteItem)source).GetByteValue());
                 break;
             case 13:
-                this.SetUInt64((ulong)((LongValue)(object)source).ReadValue());
+                this.SetUInt64((ulong)((LongValue)source).ReadValue());
                 break;
             case 14:
-                this.SetUInt64(((UInt64Value)(object)source).GetUInt64());
+                this.SetUInt64(((UInt64Value)source).GetUInt64());
                 break;
             case 15:
                 // Booleans map to 0 or 1.
-                this.SetUInt64((uint)Convert.ToByte(((BooleanValue)(object)source).GetFlag()));
+                this.SetUInt64((uint)Convert.ToByte(((BooleanValue)source).GetFlag()));
                 break;
             case 16:
-                this.SetUInt64((uint)((BoolValue)(object)source).GetValue());
+                this.SetUInt64((uint)((UInt16Value)source).GetValue());
                 break;
             case 17:
-                this.SetUInt64((ulong)((SByteValue)(object)source).GetValue());
+                this.SetUInt64((ulong)((SByteValue)source).GetValue());
                 break;
             case 19:
-                this.SetUInt64(Convert.ToUInt64((object)((ConvertibleNode)(object)source).GetValue()));
+                this.SetUInt64(Convert.ToUInt64((object)((EnumValue)source).GetValue()));
                 break;
             case 20:
-                this.SetUInt64((ulong)(UIntPtr)((UIntPtrValue)(object)source).GetUIntPtr());
+                this.SetUInt64((ulong)(UIntPtr)((UIntPtrValue)source).GetUIntPtr());
                 break;
             case 22:
-                this.SetUInt64((ulong)((SingleValue)(object)source).GetValue4());
+                this.SetUInt64((ulong)((SingleValue)source).GetSingle());
                 break;
             case 26:
-                this.SetUInt64((ulong)((CodeNode)(object)source).GetValue());
+                this.SetUInt64((ulong)((Int16Value)source).GetValue());
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
         }
 
-        return (ValueWrapper)this;
+        return this;
     }
 }

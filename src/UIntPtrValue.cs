@@ -31,12 +31,12 @@ internal sealed class UIntPtrValue
         return copy;
     }
 
-    public override object GetValue5()
+    public override object GetBoxedValue()
     {
-        return (object)this.GetUIntPtr();
+        return this.GetUIntPtr();
     }
 
-    public override void SetValue3(object value)
+    public override void SetBoxedValue(object value)
     {
         // This is an unboxing cast, so it throws unless the object is a boxed nuint.
         this.SetUIntPtr((nuint)value);
@@ -52,43 +52,43 @@ internal sealed class UIntPtrValue
             case 1:
                 // Signed and floating sources are converted through ulong unchecked, so negative
                 // values wrap. For example, -1 becomes all ones.
-                this.SetUIntPtr((UIntPtr)(ulong)((IntValue)(object)source).GetValue2());
+                this.SetUIntPtr((UIntPtr)(ulong)((IntValue)source).GetInt32());
                 break;
             case 3:
-                this.SetUIntPtr((UIntPtr)((UIntValue)(object)source).GetValue3());
+                this.SetUIntPtr((UIntPtr)((UIntValue)source).GetUInt32());
                 break;
             case 7:
-                this.SetUIntPtr((nuint)((ObjectValue)(object)source).GetObject());
+                this.SetUIntPtr((nuint)((ObjectValue)source).GetObject());
                 break;
             case 8:
-                this.SetUIntPtr((UIntPtr)(ulong)((DoubleValue)(object)source).GetDouble());
+                this.SetUIntPtr((UIntPtr)(ulong)((DoubleValue)source).GetDouble());
                 break;
             case 12:
-                this.SetUIntPtr((UIntPtr)(uint)((ByteItem)(object)source).GetByteValue());
+                this.SetUIntPtr((UIntPtr)(uint)((ByteItem)source).GetByteValue());
                 break;
             case 13:
-                this.SetUIntPtr((UIntPtr)(ulong)((LongValue)(object)source).ReadValue());
+                this.SetUIntPtr((UIntPtr)(ulong)((LongValue)source).ReadValue());
                 break;
             case 14:
-                this.SetUIntPtr((UIntPtr)((UInt64Value)(object)source).GetUInt64());
+                this.SetUIntPtr((UIntPtr)((UInt64Value)source).GetUInt64());
                 break;
             case 16:
-                this.SetUIntPtr((UIntPtr)(uint)((BoolValue)(object)source).GetValue());
+                this.SetUIntPtr((UIntPtr)(uint)((UInt16Value)source).GetValue());
                 break;
             case 19:
-                this.SetUIntPtr(new UIntPtr(Convert.ToUInt64((object)((ConvertibleNode)(object)source).GetValue())));
+                this.SetUIntPtr(new UIntPtr(Convert.ToUInt64((object)((EnumValue)source).GetValue())));
                 break;
             case 20:
-                this.SetUIntPtr(((UIntPtrValue)(object)source).GetUIntPtr());
+                this.SetUIntPtr(((UIntPtrValue)source).GetUIntPtr());
                 break;
             case 22:
-                this.SetUIntPtr((UIntPtr)(ulong)((SingleValue)(object)source).GetValue4());
+                this.SetUIntPtr((UIntPtr)(ulong)((SingleValue)source).GetSingle());
                 break;
             // Codes with no case here, such as 0, 15 and 17, throw ArgumentOutOfRangeException.
             default:
                 throw new ArgumentOutOfRangeException();
         }
 
-        return (ValueWrapper)this;
+        return this;
     }
 }

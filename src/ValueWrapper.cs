@@ -9,9 +9,9 @@ internal abstract class ValueWrapper
     private readonly int typeCode;
     private Type valueType;
 
-    public abstract object GetValue5();
+    public abstract object GetBoxedValue();
 
-    public abstract void SetValue3(object value);
+    public abstract void SetBoxedValue(object value);
 
     public abstract ValueWrapper ConvertFrom(ValueWrapper source);
 
@@ -44,12 +44,12 @@ internal abstract class ValueWrapper
             return (ValueWrapper)value;
 
         // When both the value and the type are null, the result is an empty ObjectValue.
-        if (type == (Type)null)
+        if (type == null)
         {
             if (value != null)
                 type = value.GetType();
             else
-                return (ValueWrapper)new ObjectValue();
+                return new ObjectValue();
         }
         type = TypeHelper.UnwrapElement(type);
         int typeCode = TypeHelper.GetTypeCode(type);
@@ -102,7 +102,7 @@ internal abstract class ValueWrapper
                 wrapper = new BooleanValue();
                 break;
             case 16:
-                wrapper = new BoolValue();
+                wrapper = new UInt16Value();
                 break;
             case 17:
                 wrapper = new SByteValue();
@@ -113,9 +113,9 @@ internal abstract class ValueWrapper
                     enumValue = !type.IsNested || !type.DeclaringType.ContainsGenericParameters ? (Enum)Activator.CreateInstance(type) : (Enum)Enum.Parse(type, StringLookup.GetString(-2064161051));
                 else
                     enumValue = (Enum)Enum.ToObject(type, value);
-                // Enum and code-25 results return immediately, so the SetValue3 call below is
+                // Enum and code-25 results return immediately, so the SetBoxedValue call below is
                 // never applied to them.
-                return new ConvertibleNode(enumValue);
+                return new EnumValue(enumValue);
             case 20:
                 wrapper = new UIntPtrValue();
                 break;
@@ -141,7 +141,7 @@ internal abstract class ValueWrapper
                 }
                 return new ObjectItem(value);
             case 26:
-                wrapper = new CodeNode();
+                wrapper = new Int16Value();
                 break;
             default:
                 wrapper = new ObjectValue();
@@ -150,7 +150,7 @@ internal abstract class ValueWrapper
 
         // A null value leaves the wrapper at its default.
         if (value != null)
-            wrapper.SetValue3(value);
+            wrapper.SetBoxedValue(value);
         return wrapper;
     }
 }

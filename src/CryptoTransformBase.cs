@@ -4,7 +4,7 @@ using System;
 /// Abstract form of a block transform, mirroring ICryptoTransform members; Dispose does nothing by
 /// default.
 /// </summary>
-abstract class BlockTransform3 : IDisposable
+abstract class CryptoTransformBase : IDisposable
 {
 	public abstract bool CanReuseTransform();
 
@@ -14,7 +14,7 @@ abstract class BlockTransform3 : IDisposable
 
 	public abstract byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount);
 
-	protected BlockTransform3()
+	protected CryptoTransformBase()
 	{
 	}
 

@@ -4,12 +4,12 @@ using System;
 /// Only one may be placed on a module, and it is not inherited.
 /// </summary>
 [AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
-[MarkerAttribute2]
-internal sealed class ModuleVersionAttribute2 : Attribute
+[ClassMarker]
+internal sealed class ModuleVersionAttribute : Attribute
 {
   public readonly int Version;
 
-	public ModuleVersionAttribute2(int version)
+	public ModuleVersionAttribute(int version)
 	{
 		Version = version;
 	}

@@ -1,32 +1,32 @@
 using System.Security.Cryptography;
 
 /// <summary>
-/// Five cascade layers, each keyed with its own Key and IV drawn in order from one eq stream over
-/// key and identifier. Changing the count or draw order changes every derived key.
+/// Five cascade layers, each keyed with its own Key and IV drawn in order from one key-deriver
+/// stream over key and identifier. Changing the count or draw order changes every derived key.
 /// </summary>
-abstract class CascadeCipher2
+abstract class FiveLayerCipher
 {
 	private readonly SymmetricAlgorithm[] algorithms;
 
-	public CascadeCipher2(byte[] key, long count) : this(key, LongToBytes(count))
+	public FiveLayerCipher(byte[] key, long count) : this(key, LongToBytes(count))
 	{
 	}
 
-	public CascadeCipher2(byte[] key, byte[] identifier)
+	public FiveLayerCipher(byte[] key, byte[] identifier)
 	{
-		IterativeKeyDeriver eq = new IterativeKeyDeriver(key, identifier, 1);
-		SymmetricAlgorithm[] array = new SymmetricAlgorithm[5];
+		IterativeKeyDeriver deriver = new IterativeKeyDeriver(key, identifier, 1);
+		SymmetricAlgorithm[] layers = new SymmetricAlgorithm[5];
 		for (int i = 0; i < 5; i++)
 		{
-			CascadeCipher er = new CascadeCipher(new SymmetricAlgorithm[]
+			CascadeCipher layer = new CascadeCipher(new SymmetricAlgorithm[]
 			{
-				new fo()
+				new LayerCipher()
 			});
-			er.Key = eq.GetBytes(er.KeySize / 8);
-			er.IV = eq.GetBytes(er.GetBlockSize() / 8);
-			array[i] = er;
+			layer.Key = deriver.GetBytes(layer.KeySize / 8);
+			layer.IV = deriver.GetBytes(layer.GetBlockSize() / 8);
+			layers[i] = layer;
 		}
-		algorithms = array;
+		algorithms = layers;
 	}
 
 	protected static int AlignTo4(int bytes)
