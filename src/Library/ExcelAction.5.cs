@@ -40,7 +40,7 @@ namespace Library
             // InputBox with type 8 returns a Range, or false when cancelled.
             if (Globals.IsInputCancel(titleRange) || Globals.IsInputCancel(numberRange))
             {
-                CToast.Err("选择范围" + ERR.Cancel.ToLocalTest());
+                CToast.Err("选择范围" + ERR.Cancel.ToLocalText());
                 return;
             }
             headerRowsCount = (short)titleRange.Rows.Count;

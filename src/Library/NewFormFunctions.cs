@@ -8,7 +8,7 @@ namespace Library
         /// <summary>
         /// 定义按钮状态的枚举
         /// </summary>
-        public enum ButtonStaute
+        public enum ButtonStatus
         {
             EndWork = 0,   // 工作结束状态
             Working = 1    // 工作中状态
@@ -37,23 +37,23 @@ namespace Library
         /// 改变按钮状态
         /// </summary>
         /// <param name="btn">按钮控件</param>
-        /// <param name="statu">按钮状态</param>
+        /// <param name="status">按钮状态</param>
         /// <param name="text">按钮文本</param>
         /// <returns>如果工作中返回true，否则返回false</returns>
-        internal static bool ChangeButtonStaute(AntdUI.Button btn, NewFormFunctions.ButtonStaute statu, string text = "")
+        internal static bool ChangeButtonStatus(AntdUI.Button btn, NewFormFunctions.ButtonStatus status, string text = "")
         {
             if (!string.IsNullOrEmpty(text))
             {
                 btn.Text = text;
             }
 
-            if (statu == NewFormFunctions.ButtonStaute.Working)
+            if (status == NewFormFunctions.ButtonStatus.Working)
             {
                 btn.Enabled = false;
                 return true;
             }
 
-            if (statu == NewFormFunctions.ButtonStaute.EndWork)
+            if (status == NewFormFunctions.ButtonStatus.EndWork)
             {
                 btn.Enabled = true;
                 return false;

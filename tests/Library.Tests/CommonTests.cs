@@ -16,8 +16,8 @@ namespace Library.Tests
         {
             Server.Start(18765, Path.GetTempPath());
             Ini.Sets("Api", "IdCard", "http://127.0.0.1:18765/Api/IdCard?id=", string.Empty, false);
-            Assert.Equal("1990-03-07", IDCard.GetAtt("110101199003071233"));
-            Assert.Equal("1970-01-01", IDCard.GetAtt("110101199003071234"));
+            Assert.Equal("1990-03-07", IDCard.GetBirthDate("110101199003071233"));
+            Assert.Equal("1970-01-01", IDCard.GetBirthDate("110101199003071234"));
         }
 
         [Fact]

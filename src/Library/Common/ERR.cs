@@ -11,7 +11,7 @@ namespace Library.Common
     public static class ERRExtensions
     {
         /// <summary>结果的中文说明</summary>
-        public static string ToLocalTest(this ERR Err)
+        public static string ToLocalText(this ERR Err)
         {
             return Err == ERR.Cancel ? "已取消" : Err.ToString();
         }

@@ -47,7 +47,7 @@ namespace Library.Common
             }
         }
 
-        public static string GetAtt(string id)
+        public static string GetBirthDate(string id)
         {
             var Rsp = GetRsp(id);
             if ((bool)Rsp[0])

@@ -133,9 +133,9 @@ namespace Library.Common
                     string value = reader.ReadToEnd();
                     Trace.WriteLine(value);
                     JObject Rjson = (JObject)JsonConvert.DeserializeObject(value);
-                    if (((object)Rjson[BKStrings.返回.Code]).ToString() != "0")
+                    if (Rjson[BKStrings.返回.Code].ToString() != "0")
                     {
-                        Log.Write(((object)Rjson[BKStrings.返回.Msg]).ToString(), true);
+                        Log.Write(Rjson[BKStrings.返回.Msg].ToString(), true);
                     }
                 }
                 finally
@@ -154,7 +154,7 @@ namespace Library.Common
             }
         }
 
-        public static void Write_defult_ini()
+        public static void WriteDefaultIni()
         {
             try
             {

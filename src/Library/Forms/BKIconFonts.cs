@@ -69,7 +69,7 @@ namespace Library.Forms
             }
             // The flag takes whatever the button helper returns for the Working state; a second
             // click checks it and is turned away until generation ends.
-            isGenerating = NewFormFunctions.ChangeButtonStaute(btn_Save, NewFormFunctions.ButtonStaute.Working, "保存");
+            isGenerating = NewFormFunctions.ChangeButtonStatus(btn_Save, NewFormFunctions.ButtonStatus.Working, "保存");
             // The three colours are written before drawing starts, so they are stored even if
             // drawing later throws.
             Ini.Sets(StringLookup.cdw(-2064160550), StringLookup.cdw(-2064135074), string.Format(StringLookup.cdw(-2064125674), colorPicker1.Value.R, colorPicker1.Value.G, colorPicker1.Value.B), string.Empty, true);
@@ -112,7 +112,7 @@ namespace Library.Forms
             }
             finally
             {
-                isGenerating = NewFormFunctions.ChangeButtonStaute(btn_Save, NewFormFunctions.ButtonStaute.EndWork, "保存");
+                isGenerating = NewFormFunctions.ChangeButtonStatus(btn_Save, NewFormFunctions.ButtonStatus.EndWork, "保存");
             }
             // Redraws the shared UI so it picks up the newly drawn images.
             Globals.UI.Invalidate();

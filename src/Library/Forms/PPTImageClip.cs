@@ -52,7 +52,7 @@ internal class PPTImageClip : BKBaseWindow
             CToast.Alert(StringLookup.cdw(-2064134730), StringLookup.cdw(-2064156173));
             return;
         }
-        isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.Working, StringLookup.cdw(-2064134749));
+        isWorking = NewFormFunctions.ChangeButtonStatus(clipButton, NewFormFunctions.ButtonStatus.Working, StringLookup.cdw(-2064134749));
         List<Shape> tiles = new List<Shape>();
         try
         {
@@ -114,7 +114,7 @@ internal class PPTImageClip : BKBaseWindow
             }
             // The original is deleted once every tile is on the slide.
             shape.Delete();
-            isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.EndWork, StringLookup.cdw(-2064134547));
+            isWorking = NewFormFunctions.ChangeButtonStatus(clipButton, NewFormFunctions.ButtonStatus.EndWork, StringLookup.cdw(-2064134547));
             image = null;
         }
         catch (Exception ex)
@@ -128,7 +128,7 @@ internal class PPTImageClip : BKBaseWindow
             // An early return or a failure gives the button back too.
             if (isWorking)
             {
-                isWorking = NewFormFunctions.ChangeButtonStaute(clipButton, NewFormFunctions.ButtonStaute.EndWork);
+                isWorking = NewFormFunctions.ChangeButtonStatus(clipButton, NewFormFunctions.ButtonStatus.EndWork);
             }
         }
     }

@@ -18,10 +18,10 @@ namespace Library.Forms
         #region ----- 全局资源 -----
 
         //常用语言
-        private Dictionary<string, string> item1;
+        private Dictionary<string, string> commonLanguages;
 
         //其他语言
-        private Dictionary<string, string> item2;
+        private Dictionary<string, string> otherLanguages;
 
         //初始翻译语言
         private string initLanguageA;
@@ -45,7 +45,7 @@ namespace Library.Forms
         internal Translation()
         {
             //常用语言
-            item1 = new Dictionary<string, string>
+            commonLanguages = new Dictionary<string, string>
             {
                 { This.Themes._Language["Translation"][3], This.Themes._Language["Translation"][4] },
                 { This.Themes._Language["Translation"][11], This.Themes._Language["Translation"][12] },
@@ -69,7 +69,7 @@ namespace Library.Forms
             };
 
             //其他语言
-            item2 = new Dictionary<string, string>
+            otherLanguages = new Dictionary<string, string>
             {
                 { This.Themes._Language["Translation"][11], This.Themes._Language["Translation"][12] },
                 { This.Themes._Language["Translation"][21], This.Themes._Language["Translation"][22] },
@@ -93,8 +93,8 @@ namespace Library.Forms
 
             //初始翻译语言
             initLanguageA = This.Themes._Language["Translation"][3];
-            // Both dictionaries are keyed by strings 3 and 11. item2 omits string 3, so the
-            // default target is item2's first entry.
+            // Both dictionaries are keyed by strings 3 and 11. otherLanguages omits string 3, so
+            // the default target is the first entry of otherLanguages.
             initLanguageB = This.Themes._Language["Translation"][11];
 
             InitializeComponent();
@@ -115,12 +115,12 @@ namespace Library.Forms
             }
 
             //初始语言
-            foreach (var item in item1)
+            foreach (var item in commonLanguages)
             {
                 select_language_A.Items.Add(item.Value);
             }
 
-            foreach (var item in item2)
+            foreach (var item in otherLanguages)
             {
                 select_language_B.Items.Add(item.Value);
             }
@@ -129,8 +129,8 @@ namespace Library.Forms
             if (Ini.Gets("Translation", "OriginalLanguage", string.Empty) != string.Empty)
             {
                 // The stored value is a display value, not a key. IndexOfValue returns -1 when
-                // that value is not in item1.
-                select_language_A.SelectedIndex = IndexOfValue(Ini.Gets("Translation", "OriginalLanguage", This.Themes._Language["Translation"][4]), item1);
+                // that value is not in commonLanguages.
+                select_language_A.SelectedIndex = IndexOfValue(Ini.Gets("Translation", "OriginalLanguage", This.Themes._Language["Translation"][4]), commonLanguages);
             }
             else
             {
@@ -140,9 +140,9 @@ namespace Library.Forms
             //读取语言B
             if (Ini.Gets("Translation", "CurrentLanguage", string.Empty) != string.Empty)
             {
-                // The stored target is matched against item2's display values. If it is not found,
-                // the result is -1.
-                select_language_B.SelectedIndex = IndexOfValue(Ini.Gets("Translation", "CurrentLanguage", This.Themes._Language["Translation"][12]), item2);
+                // The stored target is matched against the display values of otherLanguages. If it
+                // is not found, the result is -1.
+                select_language_B.SelectedIndex = IndexOfValue(Ini.Gets("Translation", "CurrentLanguage", This.Themes._Language["Translation"][12]), otherLanguages);
             }
             else
             {
@@ -170,7 +170,7 @@ namespace Library.Forms
             // This relies on Keys listing entries in the same order their values were added to the
             // select in Translation_Load, so that the selected index picks the matching language
             // key.
-            initLanguageA = item1.Keys.ToList()[select_language_A.SelectedIndex];
+            initLanguageA = commonLanguages.Keys.ToList()[select_language_A.SelectedIndex];
 
             // Write the setting only when it differs, which avoids a file write on every
             // selection.
@@ -183,8 +183,9 @@ namespace Library.Forms
         //B修改
         private void select_language_B_SelectedIndexChanged(object sender, AntdUI.IntEventArgs e)
         {
-            // Same index pairing as list A, but against item2, which has no entry for string 3.
-            initLanguageB = item2.Keys.ToList()[select_language_B.SelectedIndex];
+            // Same index pairing as list A, but against otherLanguages, which has no entry for
+            // string 3.
+            initLanguageB = otherLanguages.Keys.ToList()[select_language_B.SelectedIndex];
 
             if (Ini.Gets("Translation", "CurrentLanguage", This.Themes._Language["Translation"][12]) != select_language_B.SelectedValue.ToString())
             {
@@ -244,7 +245,7 @@ namespace Library.Forms
                 {
                     // The returned state is kept in work. A click while a run is in progress then
                     // falls through the outer check and does nothing.
-                    work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.Working, "翻译中…");
+                    work = NewFormFunctions.ChangeButtonStatus(button_rotation, NewFormFunctions.ButtonStatus.Working, "翻译中…");
 
                     BKTranslate BKTranslate = new BKTranslate(API_KEY, SECRET_KEY);
 
@@ -330,7 +331,7 @@ namespace Library.Forms
                         // the two calls.
                         WordFunction.EndRecord();
 
-                        work = NewFormFunctions.ChangeButtonStaute(button_rotation, NewFormFunctions.ButtonStaute.EndWork, "翻   译");
+                        work = NewFormFunctions.ChangeButtonStatus(button_rotation, NewFormFunctions.ButtonStatus.EndWork, "翻   译");
                     }
                 }
             }

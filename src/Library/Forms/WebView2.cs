@@ -32,7 +32,7 @@ namespace Library.Forms
         string title = string.Empty;
         string url = string.Empty;
         System.Windows.Forms.Timer timer;
-        bool mousedb = false;
+        bool mouseDown = false;
         bool IsMax = false;
         int _space1= Library.Common.BKScreen.GetDpiSize(10);
         int _space2 = Library.Common.BKScreen.GetDpiSize(30);
@@ -71,7 +71,7 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
 
             timer = new System.Windows.Forms.Timer();
             timer.Interval = 500;  // 设置时间间隔为500毫秒
-            timer.Tick += new EventHandler(Timer_Tick1);  // 当 Timer 事件触发时，调用 Timer_Tick1 方法
+            timer.Tick += new EventHandler(LongPressTimer_Tick);  // 当 Timer 事件触发时，调用 LongPressTimer_Tick 方法
         }
 
         private async void LoadWindow()
@@ -174,11 +174,11 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
             webView21.GoBack();
         }
 
-        private void MaximiteWindow(object? sender, PaintEventArgs e)
+        private void MaximizeWindow(object? sender, PaintEventArgs e)
         {
         }
 
-        private void MouseEventBHandler(object sender, MouseEventArgs e)
+        private void DoubleClickHandler(object sender, MouseEventArgs e)
         {
             if (this.TopLevel)
             {
@@ -195,35 +195,35 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
 
         private void MouseDown_Click(object sender, MouseEventArgs e)
         {
-            mousedb = true;
+            mouseDown = true;
             IsMax = false;
             timer.Start();  // 开始计时
         }
 
         private void MouseUp_Click(object sender, MouseEventArgs e)
         {
-            mousedb = false;
+            mouseDown = false;
             // 如果计时未超过500毫秒，则是单击事件
             timer.Stop();
         }
 
         private void mouseleavehandler(object sender, EventArgs e)
         {
-            mousedb = false;
+            mouseDown = false;
             timer.Stop();
         }
 
-        private void Timer_Tick1(object sender, EventArgs e)
+        private void LongPressTimer_Tick(object sender, EventArgs e)
         {
-            if (mousedb)
+            if (mouseDown)
             {
                 // 如果计时器正在运行，说明鼠标已经按下500毫秒以上，这是一个长按事件
                 timer.Stop();
                 IsMax = true;
-                Timer_Tick2();
+                ToggleMaximized();
             }
         }
-        private void Timer_Tick2()
+        private void ToggleMaximized()
         {
             if (this.TopLevel)
             {
@@ -607,8 +607,8 @@ Library.Common.BKMath.Str2Int(Library.Common.Ini.Gets(WindowPosistion, Styleshee
             Load += Main_Load;
             LocationChanged += GetCurrentPos;
             Click += txtUrl_Leave;
-            Paint += MaximiteWindow;
-            MouseDoubleClick += MouseEventBHandler;
+            Paint += MaximizeWindow;
+            MouseDoubleClick += DoubleClickHandler;
             Resize += Main_Resize;
             ((System.ComponentModel.ISupportInitialize)webView21).EndInit();
             ResumeLayout(false);
