@@ -119,9 +119,9 @@ namespace Library.Excel
         /// <summary>
         /// 返回选择区域
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="selection"></param>
         /// <returns></returns>
-        private static ScreenRect GetSelectionRect(Excel.Range e)
+        private static ScreenRect GetSelectionRect(Excel.Range selection)
         {
             ScreenRect ro = new ScreenRect();
 
@@ -145,31 +145,31 @@ namespace Library.Excel
 
             cx = Globals.XlsApp.ActiveWindow.PointsToScreenPixelsX(0);
 
-            ro.Left = cx + (Int32)((double)e.Left / ratioX);
+            ro.Left = cx + (Int32)((double)selection.Left / ratioX);
 
             cy = Globals.XlsApp.ActiveWindow.PointsToScreenPixelsY(0);
 
-            ro.Top = cy + (Int32)((double)e.Top / hei);
+            ro.Top = cy + (Int32)((double)selection.Top / hei);
 
             // The converted estimate can be off by a few pixels, so the edge searches below snap
             // it to the real cell borders that RangeFromPoint reports.
             cx = ro.Left;
             cy = ro.Top;
 
-            ro.Left = FindColumnEdge(e.Column, cx, cy);
+            ro.Left = FindColumnEdge(selection.Column, cx, cy);
 
-            ro.Top = FindRowEdge(e.Row, cx, cy);
+            ro.Top = FindRowEdge(selection.Row, cx, cy);
 
             // Until the subtraction at the end, Width and Height hold the right and bottom screen
             // coordinates, not sizes.
-            ro.Width = ro.Left + (Int32)((float)e.Width / ratioX);
-            ro.Height = ro.Top + (Int32)((float)e.Height / hei);
+            ro.Width = ro.Left + (Int32)((float)selection.Width / ratioX);
+            ro.Height = ro.Top + (Int32)((float)selection.Height / hei);
 
             // The column just past the selection marks its right border, and the row just past it
             // marks the bottom border.
-            ro.Width = FindColumnEdge(e.Column + e.Columns.Count, ro.Width, cy);
+            ro.Width = FindColumnEdge(selection.Column + selection.Columns.Count, ro.Width, cy);
 
-            ro.Height = FindRowEdge(e.Row + e.Rows.Count, cx, ro.Height);
+            ro.Height = FindRowEdge(selection.Row + selection.Rows.Count, cx, ro.Height);
             ro.Width -= ro.Left;
             ro.Height -= ro.Top;
 
@@ -179,14 +179,14 @@ namespace Library.Excel
         /// <summary>
         /// 返回单元格位置
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="range"></param>
         /// <returns></returns>
-        public static Rectangle CellLocation(Excel.Range e)
+        public static Rectangle CellLocation(Excel.Range range)
         {
             // Width and height are clipped to the usable window, so a selection larger than the
             // visible area does not produce an oversized rectangle.
             Rectangle cra = GetExcelWindowRect();
-            ScreenRect sel = GetSelectionRect(e);
+            ScreenRect sel = GetSelectionRect(range);
 
             int wid;
             if (sel.Width < cra.Width)
@@ -213,86 +213,86 @@ namespace Library.Excel
         }
 
         /// <summary>
-        /// Walks one pixel at a time along x from h, at height n, to the first pixel whose column
-        /// is e or greater. Column 1 has no column before it, so the start point is returned
+        /// Walks one pixel at a time along x from (x, y) to the first pixel whose column is the
+        /// given column or greater. Column 1 has no column before it, so the start point is returned
         /// unchanged.
         /// </summary>
-        private static Int32 FindColumnEdge(Int32 e, Int32 h, Int32 n)
+        private static Int32 FindColumnEdge(Int32 column, Int32 x, Int32 y)
         {
-            if (e == 1)
+            if (column == 1)
             {
-                return h;
+                return x;
             }
 
             // A null range means the point is off the grid, for example over a header, and the
             // estimate is kept.
-            Excel.Range range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n) as Excel.Range;
+            Excel.Range range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y) as Excel.Range;
             if (range == null)
             {
-                return h;
+                return x;
             }
 
-            if (range.Column >= e)
+            if (range.Column >= column)
             {
                 do
                 {
-                    h--;
-                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range != null && range.Column >= e);
+                    x--;
+                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y);
+                } while (range != null && range.Column >= column);
                 // The loop stops one pixel past the edge, so the last step is undone.
-                h++;
+                x++;
             }
             else
             {
                 // Past the grid's right edge RangeFromPoint gives null, and the walk stops there.
                 do
                 {
-                    h++;
-                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range != null && range.Column < e);
-                h--;
+                    x++;
+                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y);
+                } while (range != null && range.Column < column);
+                x--;
             }
-            return h;
+            return x;
         }
 
         /// <summary>
-        /// Same pixel walk as FindColumnEdge, but along y for row e.
+        /// Same pixel walk as FindColumnEdge, but along y for the given row.
         /// </summary>
-        private static Int32 FindRowEdge(Int32 e, Int32 h, Int32 n)
+        private static Int32 FindRowEdge(Int32 row, Int32 x, Int32 y)
         {
-            if (e == 1)
+            if (row == 1)
             {
-                return n;
+                return y;
             }
 
-            Excel.Range range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n) as Excel.Range;
+            Excel.Range range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y) as Excel.Range;
             if (range == null)
             {
-                return n;
+                return y;
             }
 
-            if (range.Row >= e)
+            if (range.Row >= row)
             {
                 do
                 {
-                    n--;
-                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range != null && range.Row >= e);
-                n++;
+                    y--;
+                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y);
+                } while (range != null && range.Row >= row);
+                y++;
             }
             else
             {
                 do
                 {
-                    n++;
-                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(h, n);
-                } while (range != null && range.Row < e);
-                n--;
+                    y++;
+                    range = Globals.XlsApp.ActiveWindow.RangeFromPoint(x, y);
+                } while (range != null && range.Row < row);
+                y--;
             }
-            return n;
+            return y;
         }
 
-        private void OnWorkbookActivate(Excel.Workbook e)
+        private void OnWorkbookActivate(Excel.Workbook workbook)
         {
             // The overlay is built only while a spotlight is active. On later activations, the
             // existing form is only reparented to the new workbook's grid window.
@@ -336,7 +336,7 @@ namespace Library.Excel
             SetParent(MaskForm.Handle, i);
         }
 
-        private void OnWorkbookBeforeClose(Excel.Workbook e, ref bool h)
+        private void OnWorkbookBeforeClose(Excel.Workbook workbook, ref bool cancel)
         {
             if (MaskForm != null)
             {
@@ -346,7 +346,7 @@ namespace Library.Excel
             }
         }
 
-        public void Tm_Tick(Object e, EventArgs h)
+        public void Tm_Tick(Object sender, EventArgs args)
         {
             if (!Globals.IsRunning)
             {
@@ -376,7 +376,7 @@ namespace Library.Excel
             }
         }
 
-        private void UpdateMask(Excel.Range e)
+        private void UpdateMask(Excel.Range range)
         {
 
             Rectangle bounds;
@@ -397,7 +397,7 @@ namespace Library.Excel
                     bounds = GetExcelWindowRect();
                     MaskForm.Opacity = opt;
 
-                    sel = GetSelectionRect(e);
+                    sel = GetSelectionRect(range);
 
                     // The form is a child of the grid window, so (0, 0) is the grid's top-left
                     // corner and not a screen position.

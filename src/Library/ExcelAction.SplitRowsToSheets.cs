@@ -21,58 +21,58 @@ namespace Library
             try
             {
                 dynamic activeSheet = Globals.XlsApp.ActiveSheet;
-                object tempInput = Input.ShowInput(StringLookup.cdw(-2064179281), StringLookup.cdw(-2064179326), string.Empty);
-                if (Globals.IsInputCancel(tempInput))
+                object keyColumnInput = Input.ShowInput(StringLookup.cdw(-2064179281), StringLookup.cdw(-2064179326), string.Empty);
+                if (Globals.IsInputCancel(keyColumnInput))
                 {
                     return;
                 }
-                string sheetName = tempInput.ToString();
-                object tempInput2 = Input.ShowInput(StringLookup.cdw(-2064129929), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161059));
-                if (Globals.IsInputCancel(tempInput2))
+                string keyColumn = keyColumnInput.ToString();
+                object headerRowsInput = Input.ShowInput(StringLookup.cdw(-2064129929), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161059));
+                if (Globals.IsInputCancel(headerRowsInput))
                 {
                     return;
                 }
-                // i is the number of header rows; data starts at row i + 1.
-                int i = BKMath.Str2Int(tempInput2.ToString());
-                Range range = activeSheet.Range[StringLookup.cdw(-2064129956) + i];
-                object tempInput3 = Input.ShowInput(StringLookup.cdw(-2064129963), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161051));
-                if (Globals.IsInputCancel(tempInput3))
+                // Data starts below the header rows, at row headerRows + 1.
+                int headerRows = BKMath.Str2Int(headerRowsInput.ToString());
+                Range range = activeSheet.Range[StringLookup.cdw(-2064129956) + headerRows];
+                object footerRowsInput = Input.ShowInput(StringLookup.cdw(-2064129963), StringLookup.cdw(-2064179326), StringLookup.cdw(-2064161051));
+                if (Globals.IsInputCancel(footerRowsInput))
                 {
                     return;
                 }
-                // num is the number of footer rows, counted back from the last used cell's row.
-                int num = BKMath.Str2Int(tempInput3.ToString());
+                // Footer rows are counted back from the last used cell's row.
+                int footerRows = BKMath.Str2Int(footerRowsInput.ToString());
                 int end = activeSheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
-                Range range2 = activeSheet.Range[string.Format(StringLookup.cdw(-2064130003), end - num + 1, end)];
+                Range range2 = activeSheet.Range[string.Format(StringLookup.cdw(-2064130003), end - footerRows + 1, end)];
                 Loading.Show(StringLookup.cdw(-2064130013));
                 List<string> shtList = new List<string>();
                 // A blank key cell is one more distinct key, named 空行 as the merge names it, since
                 // a sheet cannot be named with nothing.
-                for (int j = i + 1; j <= end - num; j++)
+                for (int j = headerRows + 1; j <= end - footerRows; j++)
                 {
-                    string text3 = activeSheet.Range[sheetName + j].Value?.ToString();
-                    if (string.IsNullOrEmpty(text3)) text3 = "空行";
-                    if (!shtList.Contains(text3))
+                    string key = activeSheet.Range[keyColumn + j].Value?.ToString();
+                    if (string.IsNullOrEmpty(key)) key = "空行";
+                    if (!shtList.Contains(key))
                     {
-                        shtList.Add(text3);
+                        shtList.Add(key);
                         // A new sheet is created the first time a key is seen and receives the
                         // header before any data row is pasted.
                         dynamic newSheet = Globals.XlsApp.Sheets.Add(After: Globals.XlsApp.ActiveWorkbook.Sheets[Globals.XlsApp.ActiveWorkbook.Sheets.Count]);
-                        newSheet.Name = text3;
+                        newSheet.Name = key;
                         range.Copy();
                         newSheet.Range[StringLookup.cdw(-2064129820)].PasteSpecial(XlPasteType.xlPasteAll);
                     }
-                    activeSheet.Range[string.Format(StringLookup.cdw(-2064129856), sheetName, j)].EntireRow.Copy();
-                    Worksheet targetSheet = Library.Excel.ExcelFunction.GetWorksheetByName(text3);
+                    activeSheet.Range[string.Format(StringLookup.cdw(-2064129856), keyColumn, j)].EntireRow.Copy();
+                    Worksheet targetSheet = Library.Excel.ExcelFunction.GetWorksheetByName(key);
                     // The paste row is one below the last filled cell found by searching up from
                     // the bottom of one column.
-                    int num2 = targetSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
-                    targetSheet.Range[StringLookup.cdw(-2064172917) + num2].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
+                    int pasteRow = targetSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
+                    targetSheet.Range[StringLookup.cdw(-2064172917) + pasteRow].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
                     // Data rows fill 0 to 90 percent of the progress; footers fill the rest. With
-                    // i = 1, num = 2 and end = 11, row 6 shows 5 / 8 * 90 = 56.
-                    Library.Common.Loading.Show(string.Format(StringLookup.cdw(-2064129884), (int)((double)(j - i) / (double)(end - i - num) * 90.0)));
+                    // headerRows = 1, footerRows = 2 and end = 11, row 6 shows 5 / 8 * 90 = 56.
+                    Library.Common.Loading.Show(string.Format(StringLookup.cdw(-2064129884), (int)((double)(j - headerRows) / (double)(end - headerRows - footerRows) * 90.0)));
                 }
-                if (num > 0)
+                if (footerRows > 0)
                 {
                     int process = 0;
                     // The footer is copied once and pasted into every new sheet.
@@ -80,8 +80,8 @@ namespace Library
                     foreach (string item in shtList)
                     {
                         Worksheet itemSheet = Library.Excel.ExcelFunction.GetWorksheetByName(item);
-                        int num3 = itemSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
-                        itemSheet.Range[StringLookup.cdw(-2064172917) + num3].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
+                        int footerRow = itemSheet.Range[StringLookup.cdw(-2064129865)].End[XlDirection.xlUp].Row + 1;
+                        itemSheet.Range[StringLookup.cdw(-2064172917) + footerRow].PasteSpecial(XlPasteType.xlPasteAll, XlPasteSpecialOperation.xlPasteSpecialOperationNone);
                         process++;
                         Loading.Show(string.Format(StringLookup.cdw(-2064129884), (int)((double)process / (double)shtList.Count * 10.0 + 90.0)));
                     }

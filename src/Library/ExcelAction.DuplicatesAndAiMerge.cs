@@ -15,33 +15,33 @@ namespace Library
             try
             {
                 StartAction();
-                string idc = Library.WPF.Input.ShowInput("指定重复列，默认为A列", string.Empty, "A");
-                if (Globals.IsInputCancel(idc)) return;
+                string column = Library.WPF.Input.ShowInput("指定重复列，默认为A列", string.Empty, "A");
+                if (Globals.IsInputCancel(column)) return;
                 dynamic sheet = Globals.XlsApp.ActiveSheet;
                 // The last row is found from the checked column.
-                int lm = sheet.Range[idc + "1048576"].End[XlDirection.xlUp].Row;
+                int lastRow = sheet.Range[column + "1048576"].End[XlDirection.xlUp].Row;
                 List<string> quchuchongfu = new List<string>();
-                List<int> hccf = new List<int>();
+                List<int> duplicateRows = new List<int>();
                 // Row 1 is seeded first so a later row repeating the header value is treated as a
                 // duplicate and deleted.
-                object value22 = ((Range)sheet.Range[idc + "1"]).Value;
-                if (value22 != null) quchuchongfu.Add(value22.ToString());
+                object header = ((Range)sheet.Range[column + "1"]).Value;
+                if (header != null) quchuchongfu.Add(header.ToString());
                 IEnumerator enumerator;
                 // Rows start at 2, also when only row 1 is filled.
-                for (enumerator = ((IEnumerable)sheet.Range[idc + "2:" + idc + Math.Max(lm, 2).ToString()]).GetEnumerator(); enumerator.MoveNext();)
+                for (enumerator = ((IEnumerable)sheet.Range[column + "2:" + column + Math.Max(lastRow, 2).ToString()]).GetEnumerator(); enumerator.MoveNext();)
                 {
-                    global::Microsoft.Office.Interop.Excel.Range range7 = (Range)enumerator.Current;
-                    string text7 = range7.get_Value(global::System.Reflection.Missing.Value)?.ToString();
+                    global::Microsoft.Office.Interop.Excel.Range cell = (Range)enumerator.Current;
+                    string value = cell.get_Value(global::System.Reflection.Missing.Value)?.ToString();
                     // A blank cell is no value to repeat, so rows with a blank cell are kept.
-                    if (string.IsNullOrEmpty(text7)) continue;
-                    if (!quchuchongfu.Contains(text7)) quchuchongfu.Add(text7);
-                    else hccf.Add(range7.Row);
+                    if (string.IsNullOrEmpty(value)) continue;
+                    if (!quchuchongfu.Contains(value)) quchuchongfu.Add(value);
+                    else duplicateRows.Add(cell.Row);
                 }
                 // Deletes bottom-up so earlier deletions do not shift the row numbers still
-                // waiting in hccf; deleting top-down would remove the wrong rows.
-                for (int j = hccf.Count - 1; j >= 0; j--) sheet.Range[idc + hccf[j]].EntireRow.Delete();
+                // waiting in duplicateRows; deleting top-down would remove the wrong rows.
+                for (int j = duplicateRows.Count - 1; j >= 0; j--) sheet.Range[column + duplicateRows[j]].EntireRow.Delete();
                 quchuchongfu = null;
-                hccf = null;
+                duplicateRows = null;
                 Library.Common.CToast.Success("去除重复SKU任务执行成功");
             }
             catch (Exception ex)

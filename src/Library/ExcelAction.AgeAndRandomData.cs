@@ -44,22 +44,22 @@ namespace Library
                 if (item.Value != null)
                 {
                     string text = item.Value.ToString();
-                    string text2 = "";
+                    string age = "";
                     // Values of 14 characters or fewer are skipped; longer ones are read as digits
                     // 7-10 year, 11-12 month, 13-14 day, and non-digits there make Convert throw.
                     if (text.Length > 14)
                     {
-                        int num2 = Convert.ToInt32(text.Substring(6, 4));
-                        int num3 = Convert.ToInt32(text.Substring(10, 2));
-                        int num4 = Convert.ToInt32(text.Substring(12, 2));
-                        int num5 = DateTime.Now.Year - num2;
-                        text2 = num5.ToString();
+                        int birthYear = Convert.ToInt32(text.Substring(6, 4));
+                        int birthMonth = Convert.ToInt32(text.Substring(10, 2));
+                        int birthDay = Convert.ToInt32(text.Substring(12, 2));
+                        int years = DateTime.Now.Year - birthYear;
+                        age = years.ToString();
                         // Takes off one year if this year's birthday hasn't come yet; a 1990-08-15
                         // birth read on 2024-08-14 gives 34 - 1 = 33.
-                        if (DateTime.Now.Month < num3 || (DateTime.Now.Month == num3 && DateTime.Now.Day < num4))
+                        if (DateTime.Now.Month < birthMonth || (DateTime.Now.Month == birthMonth && DateTime.Now.Day < birthDay))
                         {
-                            num5 = Convert.ToInt32(text2) - 1;
-                            text2 = num5.ToString();
+                            years = Convert.ToInt32(age) - 1;
+                            age = years.ToString();
                         }
                         if (type == 1)
                         {
@@ -74,7 +74,7 @@ namespace Library
                         }
                         // Each write goes through Select, so the sheet's selection moves to the
                         // last cell written.
-                        Globals.XlsApp.Selection.Value = text2;
+                        Globals.XlsApp.Selection.Value = age;
                     }
                 }
                 num++;

@@ -24,7 +24,7 @@ namespace Library
             userInput = Globals.XlsApp.InputBox(StringLookup.cdw(-2064179732), StringLookup.cdw(-2064179821), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 8) as Range;
             if (userInput == null)
                 return;
-            int pic = 0;
+            int targetMode = 0;
             if (userInput.Cells.Count > 1)
             {
                 // A target range smaller than the selection would run out of cells before every ID
@@ -35,28 +35,28 @@ namespace Library
                     return;
                 }
 
-                pic = 1;
+                targetMode = 1;
             }
 
             // This is a 1-based position in the selection. It advances for empty cells too, so
             // each output stays aligned with its source row.
-            int picindex = 1;
+            int position = 1;
             foreach (Range cell in currentRange)
             {
                 if (cell.Value != null)
                 {
                     string card = (string)Interaction.CallByName(cell.Value.ToString(), StringLookup.cdw(-2064126991), CallType.Method);
-                    string a = StringLookup.cdw(-2064172469);
+                    string label = StringLookup.cdw(-2064172469);
                     if (card.Length > 17)
                     {
                         // The 17th character (index 16) decides the result by odd or even. For
                         // example, a digit of 7 gives 7 % 2 = 1 and takes the second value.
-                        a = Convert.ToInt32(card.Substring(16, 1)) % 2 != 1 ? StringLookup.cdw(-2064127015) : StringLookup.cdw(-2064127022);
+                        label = Convert.ToInt32(card.Substring(16, 1)) % 2 != 1 ? StringLookup.cdw(-2064127015) : StringLookup.cdw(-2064127022);
                     }
 
-                    if (pic == 1)
+                    if (targetMode == 1)
                     {
-                        Interaction.CallByName(userInput.Cells[picindex], StringLookup.cdw(-2064127004), CallType.Method);
+                        Interaction.CallByName(userInput.Cells[position], StringLookup.cdw(-2064127004), CallType.Method);
                     }
                     else
                     {
@@ -64,15 +64,15 @@ namespace Library
                             userInput.Address[Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing,
                                 Type.Missing].Replace(StringLookup.cdw(-2064172445), string.Empty)];
                         Interaction.CallByName(Globals.XlsApp.ActiveSheet.Range[
-                            ExcelFunction.Num2Char(range.Column) + (range.Row + picindex - 1)], StringLookup.cdw(-2064127004), CallType.Method);
+                            ExcelFunction.Num2Char(range.Column) + (range.Row + position - 1)], StringLookup.cdw(-2064127004), CallType.Method);
                     }
 
                     // The value lands in whatever is selected after the call on the target cell,
                     // so that call must come first.
-                    Globals.XlsApp.Selection.Value = a;
+                    Globals.XlsApp.Selection.Value = label;
                 }
 
-                picindex++;
+                position++;
             }
         }
     }

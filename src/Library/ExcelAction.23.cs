@@ -1,5 +1,0 @@
-namespace Library;
-
-public partial class ExcelAction : CommonAction
-{
-}
