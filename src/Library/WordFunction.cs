@@ -20,9 +20,9 @@ namespace Library
         #endregion
         #endregion
 
-        internal static void StartRecord(string e = "")
+        internal static void StartRecord(string description = "")
         {
-            Globals.WordApp.UndoRecord.StartCustomRecord(e);
+            Globals.WordApp.UndoRecord.StartCustomRecord(description);
         }
 
         internal static void EndRecord()
@@ -159,7 +159,7 @@ namespace Library
         }
         #endregion
         #region 批量处理文本替换
-        public static void HRepalce(string[] search, string[] replace)
+        public static void HReplace(string[] search, string[] replace)
         {
             string text;
             int j, index;
@@ -178,21 +178,21 @@ namespace Library
                         string replacer = replace[index];
                         if (replacer.StartsWith("中文,", StringComparison.Ordinal))
                         {
-                            var para_ = replacer.Split(',');
+                            var parts = replacer.Split(',');
                             text = regex.Replace(text,
                             match => {
-                                string num_ = BKMath.NumberToChinese(BKMath.Str2Int(match.Groups[Library.Common.BKMath.Str2Int(para_[1].Replace("Group", ""))].Value));
-                                return para_[2].Replace("$TEXT$", num_);
+                                string number = BKMath.NumberToChinese(BKMath.Str2Int(match.Groups[Library.Common.BKMath.Str2Int(parts[1].Replace("Group", ""))].Value));
+                                return parts[2].Replace("$TEXT$", number);
                             });
                         }
                         else if (replacer.StartsWith("数字,", StringComparison.Ordinal))
                         {
-                            var para_ = replacer.Split(',');
+                            var parts = replacer.Split(',');
 
                             text = regex.Replace(text,
                             match => {
-                                int num_ = BKMath.ChineseToNumber(match.Groups[Library.Common.BKMath.Str2Int(para_[1].Replace("Group", ""))].Value);
-                                return para_[2].Replace("$TEXT$", num_.ToString());
+                                int number = BKMath.ChineseToNumber(match.Groups[Library.Common.BKMath.Str2Int(parts[1].Replace("Group", ""))].Value);
+                                return parts[2].Replace("$TEXT$", number.ToString());
                             });
                         }
                         else
@@ -475,7 +475,7 @@ namespace Library
         /// <summary>
         /// 智能书名号：&lt;&lt;书名&gt;&gt;、&lt;书名&gt; 和〈书名〉改为《书名》
         /// </summary>
-        internal static void _2228()
+        internal static void SmartTitleMarks()
         {
             ReplaceWildcards("\\<\\<([!\\<\\>^13]@)\\>\\>", "《\\1》");
             ReplaceWildcards("[\\<〈]([!\\<\\>〈〉^13]@)[\\>〉]", "《\\1》");

@@ -80,7 +80,7 @@ namespace Library.Tests
             Assert.Equal(new[] { 123, 15, 2000, 10001, 2024, 120000000, 7 }, new[] { "一百二十三", "十五", "两千", "一万零一", "二〇二四", "一亿二千万", "7" }.Select(BKMath.ChineseToNumber));
             using (var host = new Host("第3章 总则\n第十二条 附则\n", word: true))
             {
-                WordFunction.HRepalce(new[] { @"第(\d+)章", @"第(.+?)条" }, new[] { "中文,Group1,第$TEXT$章", "数字,Group1,第$TEXT$条" });
+                WordFunction.HReplace(new[] { @"第(\d+)章", @"第(.+?)条" }, new[] { "中文,Group1,第$TEXT$章", "数字,Group1,第$TEXT$条" });
                 Assert.Equal(("第三章 总则", "第12条 附则"), (Paragraph(host, 1), Paragraph(host, 2)));
             }
         }

@@ -58,14 +58,14 @@ namespace Library.WebScript
 
         public string GetUserInfo()
         {
-            var str1 = Ini.Gets("VideoInfo", "token", "nihao");
-            var str2 =
+            var token = Ini.Gets("VideoInfo", "token", "nihao");
+            var userId =
                 Ini.Gets("VideoInfo", "user_id", "nihao");
 
             return MessageToString(new Dictionary<string, string>()
             {
-                { "token", str1 },
-                { "user_id", str2 }
+                { "token", token },
+                { "user_id", userId }
             });
         }
 

@@ -170,7 +170,7 @@ namespace Library.WebScript
 			string text = string.Empty;
 			for (int i = 1; i <= Globals.XlsApp.Sheets.Count; i++)
 			{
-				text = (string)(text += Globals.XlsApp.Sheets[i].Name + ",");
+				text += Globals.XlsApp.Sheets[i].Name + ",";
 			}
 			return text.Substring(0, text.Length - 1);
 		}
@@ -182,17 +182,17 @@ namespace Library.WebScript
 			{
 				if (Globals.XlsApp.Selection.Cells.Count > 1)
 				{
-					int num = Globals.XlsApp.Selection.Columns.Count;
-					int num3 = 1;
+					int columnCount = Globals.XlsApp.Selection.Columns.Count;
+					int position = 1;
 					foreach (Range item in Globals.XlsApp.Selection.Cells)
 					{
 						object obj = item.Value;
 						if (obj != null)
 						{
-							str = (string)(str += obj.ToString().Replace("\n", " "));
+							str += obj.ToString().Replace("\n", " ");
 						}
-						str = ((num3 % num != 0) ? (str + ",") : (str + "\n"));
-						num3++;
+						str = ((position % columnCount != 0) ? (str + ",") : (str + "\n"));
+						position++;
 					}
 					str = str.Substring(0, str.Length - 1);
 				}

@@ -333,7 +333,7 @@ namespace Library.WebScript
             double h,
             string type)
         {
-            Library.Word.ToImage2.Done(pageType, pages, dpi, h, type);
+            Library.Word.PageImages.Done(pageType, pages, dpi, h, type);
         }
         //===============================================
         //批量替换

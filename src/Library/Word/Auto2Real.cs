@@ -60,7 +60,7 @@ namespace Library.Word
                 }
                 if (Convert.ToBoolean(Range["智能书名号"]))
                 {
-                    WordFunction._2228();
+                    WordFunction.SmartTitleMarks();
                 }
 
                 CToast.Success("排版完成");
@@ -116,7 +116,7 @@ namespace Library.Word
                     }
                     if (Convert.ToBoolean(value["智能书名号"]))
                     {
-                        WordFunction._2228();
+                        WordFunction.SmartTitleMarks();
                     }
                 }
 

@@ -27,7 +27,7 @@ namespace Library.Word
             int length;
             int i;
             objIndex = 5;
-            objParams = (object)1;
+            objParams = 1;
             Globals.WordApp.Selection.HomeKey(ref objIndex, ref objParams);
             Globals.WordApp.Selection.Font.Name = "Calibri";
             characters = Globals.WordApp.Selection.Characters;

@@ -6,71 +6,71 @@ using System.Drawing;
 using System.IO;
 namespace Library.Word
 {
-	internal class ToImage2
+	internal class PageImages
 	{
-		private static object item;
-		private static object item2;
-		private static dynamic item3;
-		private static dynamic item4;
-		private static dynamic item5;
+		private static object _pageType;
+		private static object _pageList;
+		private static dynamic _dpi;
+		private static dynamic _shortSide;
+		private static dynamic _fileType;
 
-		private static string baseImageFilePath;
+		private static string _baseImageFilePath;
 
-		private static Pages totalPageCount;
+		private static Pages _pages;
 
-		public static void Done(object inputtype, object pagechar, object backColor, object dpi, object outtype)
+		public static void Done(object pageType, object pageList, object dpi, object shortSide, object fileType)
 		{
 			try
 			{
-				item = inputtype;
-				item2 = pagechar;
-				item3 = backColor;
-				item4 = dpi;
-				item5 = outtype;
+				_pageType = pageType;
+				_pageList = pageList;
+				_dpi = dpi;
+				_shortSide = shortSide;
+				_fileType = fileType;
 				dynamic applicationUIService = Activator.CreateInstance(Type.GetTypeFromProgID("JJPro.JJToolbox"));
 				dynamic selectedItem = applicationUIService.ToolbarGetChecked(0, "addinUI.tbimg", 0, "BaseImagePath");
 				// No base path selected: nothing is exported and the path is cleared.
 				if (selectedItem == null)
 				{
-					baseImageFilePath = string.Empty;
+					_baseImageFilePath = string.Empty;
 					return;
 				}
 
-				baseImageFilePath = selectedItem.DocumentProps.ActiveDocument.GetValue("\\", "\\");
+				_baseImageFilePath = selectedItem.DocumentProps.ActiveDocument.GetValue("\\", "\\");
 				// The minute-level time stamp gives each run its own folder; two runs within the
 				// same minute share one.
-				baseImageFilePath = baseImageFilePath + "\\" + Globals.WordApp.ActiveDocument.Name + "_" + DateTime.Now.ToString("MMddHHmm") + "\\";
+				_baseImageFilePath = _baseImageFilePath + "\\" + Globals.WordApp.ActiveDocument.Name + "_" + DateTime.Now.ToString("MMddHHmm") + "\\";
 
-				if (!Directory.Exists(baseImageFilePath))
+				if (!Directory.Exists(_baseImageFilePath))
 				{
-					Directory.CreateDirectory(baseImageFilePath);
+					Directory.CreateDirectory(_baseImageFilePath);
 				}
 
-				totalPageCount = Globals.WordApp.ActiveDocument.ActiveWindow.ActivePane.Pages;
+				_pages = Globals.WordApp.ActiveDocument.ActiveWindow.ActivePane.Pages;
 				TimeTracker.StartTime();
-				if ((string)inputtype == "所有页")
+				if ((string)pageType == "所有页")
 				{
-					int count = totalPageCount.Count;
+					int count = _pages.Count;
 					// Word page numbers are 1-based, so the upper bound is count + 1.
 					Parallel.For(1, count + 1, (int e) =>
 					{
-						ToImage2.ExportPage(e);
+						ExportPage(e);
 					});
 				}
 				else
 				{
 					// Each piece is read as a page number (spaces around it allowed), since the
 					// Pages indexer takes an int.
-					string[] array = ((string)pagechar).Split(',');
+					string[] array = ((string)pageList).Split(',');
 					Parallel.ForEach(array, (string e) =>
 					{
-						ToImage2.ExportPage(int.Parse(e));
+						ExportPage(int.Parse(e));
 					});
 				}
 
 				double num = TimeTracker.EndTime(true);
 				CToast.Success($"成功导出;用时 {num}s");
-				System.Diagnostics.Process.Start(ToImage2.baseImageFilePath);
+				System.Diagnostics.Process.Start(_baseImageFilePath);
 			}
 			catch (Exception ex)
 			{
@@ -87,36 +87,36 @@ namespace Library.Word
                 Microsoft.Office.Interop.Word.Application wordApp = Globals.WordApp;
                 wordApp.StatusBar = "程序处理中,页号:" + item + "...";
                 // The page key is an int page number, for all pages and for a page list alike.
-                Microsoft.Office.Interop.Word.Page page = ToImage2.totalPageCount[(dynamic)item];
+                Microsoft.Office.Interop.Word.Page page = _pages[(dynamic)item];
                 MemoryStream memoryStream = new MemoryStream((byte[])Convert.ChangeType((object)page.EnhMetaFileBits, typeof(byte[])));
                 try
                 {
                     System.Drawing.Image image = System.Drawing.Image.FromStream(memoryStream);
                     try
                     {
-						int num_1;
-						int num;
+						int width;
+						int height;
 						if (image.Width > image.Height)
                         {
                             // Landscape page: width is the larger side, scaled by 1754/1240; with
-                            // item4 = 1240 that gives 1754 x 1240 pixels. The ratio is close to
-                            // the long-to-short side ratio of a portrait page.
-                            num_1 = (int)(ToImage2.item4 * 1754 / 1240);
-                            num = (int)ToImage2.item4;
+                            // _shortSide = 1240 that gives 1754 x 1240 pixels. The ratio is close
+                            // to the long-to-short side ratio of a portrait page.
+                            width = (int)(_shortSide * 1754 / 1240);
+                            height = (int)_shortSide;
                         }
                         else
                         {
-                            // Portrait page: item4 sets the width and the height is item4 * 1754 /
-                            // 1240, so 1240 gives 1240 x 1754.
-                            num_1 = (int)ToImage2.item4;
-                            num = (int)(ToImage2.item4 * 1754 / 1240);
+                            // Portrait page: _shortSide sets the width and the height is
+                            // _shortSide * 1754 / 1240, so 1240 gives 1240 x 1754.
+                            width = (int)_shortSide;
+                            height = (int)(_shortSide * 1754 / 1240);
                         }
-                        Bitmap bitmap = new Bitmap(num_1, num);
+                        Bitmap bitmap = new Bitmap(width, height);
                         try
                         {
-                            // The value from the backColor parameter (item3) becomes the stored
-                            // resolution here; the pixel size comes from item4.
-                            bitmap.SetResolution(ToImage2.item3, ToImage2.item3);
+                            // The dpi becomes the stored resolution here; the pixel size comes
+                            // from _shortSide.
+                            bitmap.SetResolution(_dpi, _dpi);
                             Graphics graphics = Graphics.FromImage(bitmap);
                             try
                             {
@@ -124,7 +124,7 @@ namespace Library.Word
                                 // white first; otherwise those areas stay transparent in Png and
                                 // Gif and come out black in Jpeg.
                                 graphics.Clear(System.Drawing.Color.White);
-                                graphics.DrawImage(image, 0, 0, num_1, num);
+                                graphics.DrawImage(image, 0, 0, width, height);
                             }
                             finally
                             {
@@ -135,21 +135,21 @@ namespace Library.Word
                             }
                             System.Drawing.Imaging.ImageFormat imageFormat = System.Drawing.Imaging.ImageFormat.Jpeg;
                             // Values other than Jpeg, Png, Gif and Bmp keep the Jpeg encoder, but
-                            // the file extension still uses the raw item5 text.
-                            string a = ToImage2.item5.ToString().Trim() as string;
-                            if (a != null)
+                            // the file extension still uses the raw _fileType text.
+                            string format = _fileType.ToString().Trim();
+                            if (format != null)
                             {
-                                if (!(a == ("Jpeg")))
+                                if (!(format == "Jpeg"))
                                 {
-                                    if (a == ("Png"))
+                                    if (format == "Png")
                                     {
                                         imageFormat = System.Drawing.Imaging.ImageFormat.Png;
                                     }
-                                    else if (a == ("Gif"))
+                                    else if (format == "Gif")
                                     {
                                         imageFormat = System.Drawing.Imaging.ImageFormat.Gif;
                                     }
-                                    else if (a == ("Bmp"))
+                                    else if (format == "Bmp")
                                     {
                                         imageFormat = System.Drawing.Imaging.ImageFormat.Bmp;
                                     }
@@ -161,7 +161,7 @@ namespace Library.Word
                             }
                             // The file is named after the page key, so "3" and "3" in a custom
                             // list write the same file.
-                            bitmap.Save(ToImage2.baseImageFilePath + item + ("." + ToImage2.item5), imageFormat);
+                            bitmap.Save(_baseImageFilePath + item + ("." + _fileType), imageFormat);
                         }
                         finally
                         {
