@@ -1,8 +1,8 @@
 using System;
 using System.Security.Cryptography;
 
-// Declarations of the protector runtime's types that the top-level files use and that the first
-// commit does not hold. The runtime stays inert: nothing here decodes a hidden string or runs a
+// Declarations of the protector runtime's types that the top-level files use and that this build
+// does not hold. The runtime stays inert: nothing here decodes a hidden string or runs a
 // protected body; what would transform data throws NotSupportedException.
 
 internal interface IBlockTransform
